@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace VirtualStudio3.Project3
+{
+    public class ProjectPackageHandler3 : MonoBehaviour
+    {
+        
+    }
+}

@@ -1,0 +1,17 @@
+using DG.Tweening;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace VirtualStudio3.Ui3.Cg3 {
+    /// <summary>
+    /// Play is 0, so a default event reads as Play.
+    /// </summary>
+    public enum TransportEvent3 {
+        Play,
+        Pause,
+        SetFrame,
+        OffsetFrame,
+        SetInFrame,
+        SetOutFrame
+    }
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+using UnityEngine.Rendering;
+using UnityEngine.Rendering.PostProcessing;
+
+namespace VirtualStudio3.Ui3.Overlays {
+    
+    /// <summary>
+    /// There is no None member; a default value is Counter (0).
+    /// </summary>
+    public enum MaterialCategory {
+        Counter,
+        Floor
+    }
+}
