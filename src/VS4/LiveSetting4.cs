@@ -18,11 +18,11 @@ namespace VS4
         /// </summary>
         public LiveMediaButton[] liveMediaButtons = new LiveMediaButton[16];
 
-        public VideoInputType actorVideoInputType;
+        public VideoIn.VideoInputType actorVideoInputType;
         public string actorLiveInputName;
-        public VideoInputType displayVideoInputType;
+        public VideoIn.VideoInputType displayVideoInputType;
         public string displayLiveInputName;
-        public VideoInputType overlayVideoInputType;
+        public VideoIn.VideoInputType overlayVideoInputType;
         public string overlayLiveInputName;
     }
 }

@@ -1,6 +1,4 @@
 using UnityEngine;
-using NdiEX;
-using RenderHeads.Media.AVProLiveCamera;
 
 namespace VS4 {
     /// <summary>

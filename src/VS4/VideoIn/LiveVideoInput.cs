@@ -5,7 +5,6 @@ using VirtualStudio3.Actor3;
 using VirtualStudio3.Project3;
 using UnityEngine;
 using VirtualStudio3.Base3;
-using VirtualStudio3.Keyer3;
 
 namespace VS4.VideoIn
 {

@@ -1,8 +1,4 @@
 using UnityEngine;
-using NdiEX;
-using RenderHeads.Media.AVProLiveCamera;
-using Unity.Profiling;
-using UnityEngine.Rendering;
 
 namespace VS4.VideoIn {
     /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Video;
 using VS4;
 using VS4.VideoIn;
 

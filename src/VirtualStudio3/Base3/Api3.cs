@@ -211,7 +211,7 @@ namespace VirtualStudio3.Base3
 
         public static void LoadProjectVersion(int index)
         {
-            string fileName = ProjectSystem3.currentProjectInfo.projectVersions[0].fileName;
+            string fileName = ProjectSystem3.currentProjectInfo.projectVersions[index].fileName;
 
             ProjectSystem3.LoadProjectVersion(Path.Combine(ProjectSystem3.currentProjectInfo.versionsPath, fileName), delegate
             {
@@ -225,7 +225,7 @@ namespace VirtualStudio3.Base3
 
         public static void LoadProjectVersionLive(int index, UnityEngine.Events.UnityAction onFinish)
         {
-            string fileName = ProjectSystem3.currentProjectInfo.projectVersions[0].fileName;
+            string fileName = ProjectSystem3.currentProjectInfo.projectVersions[index].fileName;
             ProjectSystem3.LoadProjectVersion(Path.Combine(ProjectSystem3.currentProjectInfo.versionsPath, fileName), delegate {
                 UpdateProjectNameDisplay();
                 // The caller's continuation runs only after the version has loaded and the name

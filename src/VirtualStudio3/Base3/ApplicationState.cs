@@ -1,4 +1,3 @@
-using VirtualStudio3.Ui3.Ruler;
 
 namespace VirtualStudio3.Base3 {
     /// <summary>

@@ -3,7 +3,6 @@ using System.IO;
 using System.Net.Http;
 using UnityEngine;
 using UnityEngine.Events;
-using VirtualStudio3.Ui3.Colors;
 
 namespace VirtualStudio3.Base3
 {

@@ -3,7 +3,7 @@ using UnityEngine;
 using VirtualStudio3.Base3;
 using VirtualStudio3.Project3;
 using VirtualStudio3.Media3;
-using VS4.LiveSystem4;
+using VS4;
 
 namespace VirtualStudio3.Scenes3
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using DG.Tweening;
 
 namespace VirtualStudio3.Ui3.Inspector {
     /// <summary>

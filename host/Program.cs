@@ -1,0 +1,275 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using Crosstales.FB;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using UniversalDragDrop;
+using VirtualStudio3.Base3;
+using VirtualStudio3.Scenes3;
+
+/// <summary>
+/// The start: does the engine's part. Registers the scenes, loads one, runs frames of 1/60 s and
+/// reads one command a line from standard input.
+/// </summary>
+public static class HostProgram
+{
+    private static bool _initialized;
+    private static readonly Stopwatch _clock = Stopwatch.StartNew();
+
+    /// <summary>
+    /// The program paces frames to the wall clock (replies from the network arrive meanwhile);
+    /// tests run them at once.
+    /// </summary>
+    public static bool realTime;
+
+    public static int Main(string[] args)
+    {
+        string scene = args.Length > 0 ? args[0] : "";
+        if (scene != "login" && (scene != "editor" && scene != "live" || args.Length < 2))
+        {
+            Console.WriteLine("usage: login | editor <project folder> | live <project folder>");
+            return 2;
+        }
+
+        realTime = true;
+        Start(scene, args.Length > 1 ? args[1] : null);
+        string line;
+        while ((line = Console.ReadLine()) != null)
+        {
+            if (!Execute(line))
+                break;
+        }
+        return 0;
+    }
+
+    public static void Start(string scene, string folder)
+    {
+        Scenes.Register();
+        AppConfiguration.configUrl = Environment.GetEnvironmentVariable("VS_CONFIG_URL") ?? "http://127.0.0.1:8085/";
+        // Once per run, as the engine does at start (tests start several scenes in one run).
+        const BindingFlags all = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+        if (!_initialized)
+        {
+            foreach (MethodInfo m in typeof(Api3).Assembly.GetTypes().SelectMany(t => t.GetMethods(all)))
+            {
+                if (m.IsDefined(typeof(RuntimeInitializeOnLoadMethodAttribute)))
+                    m.Invoke(null, null);
+            }
+            _initialized = true;
+        }
+
+        if (scene == "login")
+            SceneManager.LoadScene("Login");
+        else
+        {
+            var info = new InitInfo { command = InitCommand.OpenProject, path = Path.GetFullPath(folder) };
+            if (scene == "editor")
+                ScenesHandler3.LoadEditor(info);
+            else
+                ScenesHandler3.LoadLive(info);
+        }
+        Frames(5);
+    }
+
+    /// <summary>
+    /// Runs one command line. False when the program is to end (quit allowed by wantsToQuit).
+    /// </summary>
+    public static bool Execute(string line)
+    {
+        string[] w = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+        if (w.Length == 0)
+            return true;
+        string rest = w.Length > 1 ? line.Trim().Substring(w[0].Length).Trim() : "";
+        switch (w[0])
+        {
+            case "frames":
+                if (w.Length < 2 || !int.TryParse(w[1], out int n))
+                    Console.WriteLine("frames needs a number");
+                else
+                    Frames(n);
+                return !Application.isQuitRequested;
+            case "key":
+                var keys = new List<KeyCode>();
+                foreach (string k in rest.Split('+', StringSplitOptions.RemoveEmptyEntries))
+                {
+                    if (Enum.TryParse(k, true, out KeyCode key))
+                        keys.Add(key);
+                    else
+                        Console.WriteLine("Unknown key: " + k);
+                }
+                if (keys.Count > 0)
+                    Input.Press(keys.ToArray());
+                break;
+            case "click":
+                Click(rest);
+                break;
+            case "type":
+                Type(w.Length > 1 ? w[1] : "", w.Length > 2 ? rest.Substring(w[1].Length).Trim() : "");
+                break;
+            case "enter":
+            case "exit":
+                Pointer(rest, w[0] == "enter");
+                break;
+            case "drag":
+                if (w.Length < 4 || !float.TryParse(w[^2], out float x) || !float.TryParse(w[^1], out float y))
+                    Console.WriteLine("drag needs NAME X Y");
+                else
+                    Drag(string.Join(" ", w.Skip(1).Take(w.Length - 3)), new Vector2(x, y));
+                break;
+            case "drop":
+                DragDrop.Drop(w.Skip(1).Select(Path.GetFullPath).ToArray());
+                break;
+            case "answer":
+                if (!FileBrowser.Instance.IsOpen)
+                    Console.WriteLine("No file dialog is open");
+                FileBrowser.Instance.Answer(rest == "" ? null : Path.GetFullPath(rest));
+                break;
+            case "screen":
+                Console.Write(Screen());
+                return true;
+            case "quit":
+                Application.Quit();
+                if (Application.isQuitRequested)
+                    return false;
+                Console.WriteLine("Quit cancelled in scene " + SceneManager.GetActiveScene().name);
+                break;
+            default:
+                Console.WriteLine("Unknown command: " + w[0]);
+                return true;
+        }
+        Frames(1);
+        return !Application.isQuitRequested;
+    }
+
+    private static void Frames(int n)
+    {
+        for (int i = 0; i < n && !Application.isQuitRequested; i++)
+        {
+            EngineHost.Frame();
+            long wait = realTime ? 1000 / 60 - _clock.ElapsedMilliseconds : 0;
+            if (wait > 0)
+                Thread.Sleep((int)wait);
+            _clock.Restart();
+        }
+    }
+
+    /// <summary>
+    /// First active object with that name; else the first active button or toggle whose label
+    /// shows that text (cloned list rows share their template's name).
+    /// </summary>
+    private static GameObject Find(string name)
+    {
+        var active = EngineHost.Objects.Where(g => g != null && g.activeInHierarchy).ToList();
+        GameObject go = active.FirstOrDefault(g => g.name == name)
+                        ?? active.FirstOrDefault(g => (g.GetComponent<Button>() != null || g.GetComponent<Toggle>() != null)
+                                                      && g.GetComponentsInChildren<TMP_Text>().Any(t => t.text == name));
+        if (go == null)
+            Console.WriteLine("No active object named " + name);
+        return go;
+    }
+
+    private static void Click(string name)
+    {
+        GameObject go = Find(name);
+        if (go == null)
+            return;
+        var button = go.GetComponent<Button>();
+        var toggle = go.GetComponent<Toggle>();
+        if (button != null && button.interactable)
+            button.onClick.Invoke();
+        else if (toggle != null && toggle.interactable)
+            toggle.isOn = !toggle.isOn;
+        else
+            Console.WriteLine(name + " is not an interactable button or toggle");
+    }
+
+    private static void Type(string name, string text)
+    {
+        GameObject go = Find(name);
+        var field = go == null ? null : go.GetComponent<TMP_InputField>();
+        if (field == null)
+        {
+            if (go != null)
+                Console.WriteLine(name + " is not a text field");
+            return;
+        }
+        EventSystem.current.SetSelectedGameObject(go);
+        field.text = text;
+        field.onEndEdit.Invoke(text);
+        EventSystem.current.SetSelectedGameObject(null);
+    }
+
+    private static void Pointer(string name, bool enter)
+    {
+        GameObject go = Find(name);
+        if (go == null)
+            return;
+        var data = new PointerEventData(EventSystem.current);
+        foreach (Component c in go.GetComponents<Component>())
+        {
+            if (enter && c is IPointerEnterHandler e)
+                e.OnPointerEnter(data);
+            if (!enter && c is IPointerExitHandler x)
+                x.OnPointerExit(data);
+        }
+    }
+
+    private static void Drag(string name, Vector2 position)
+    {
+        GameObject go = Find(name);
+        if (go == null)
+            return;
+        var data = new PointerEventData(EventSystem.current) { position = position };
+        Component[] cs = go.GetComponents<Component>();
+        foreach (var c in cs.OfType<IBeginDragHandler>()) c.OnBeginDrag(data);
+        foreach (var c in cs.OfType<IDragHandler>()) c.OnDrag(data);
+        foreach (var c in cs.OfType<IEndDragHandler>()) c.OnEndDrag(data);
+    }
+
+    /// <summary>
+    /// Every active object in hierarchy order with its text, input text, toggle, image state and
+    /// colour, then the window size.
+    /// </summary>
+    public static string Screen()
+    {
+        var sb = new StringBuilder();
+        foreach (GameObject root in EngineHost.Objects.Where(g => g != null && g.transform.parent == null))
+            Print(sb, root.transform, 0);
+        sb.AppendLine($"Window {UnityEngine.Screen.width}x{UnityEngine.Screen.height}");
+        return sb.ToString();
+    }
+
+    private static void Print(StringBuilder sb, Transform t, int depth)
+    {
+        if (!t.gameObject.activeSelf)
+            return;
+        sb.Append(' ', depth * 2).Append(t.gameObject.name);
+        if (t.GetComponent<TMP_InputField>() is TMP_InputField input)
+            sb.Append(" [").Append(input.text).Append(']');
+        else if (t.GetComponent<TMP_Text>() is TMP_Text text)
+            sb.Append(" \"").Append(text.text.Replace("\n", "\\n")).Append("\" ").Append(Hex(text.color));
+        if (t.GetComponent<Toggle>() is Toggle toggle)
+            sb.Append(toggle.isOn ? " (on)" : " (off)");
+        if (t.GetComponent<RawImage>() is RawImage raw)
+            sb.Append(raw.enabled && raw.texture != null ? $" texture {raw.texture.width}x{raw.texture.height}" : " no texture");
+        if (t.GetComponent<Image>() is Image image)
+            sb.Append(image.enabled ? " image on " : " image off ").Append(Hex(image.color));
+        sb.AppendLine();
+        for (int i = 0; i < t.childCount; i++)
+            Print(sb, t.GetChild(i), depth + 1);
+    }
+
+    private static string Hex(Color c)
+    {
+        return "#" + string.Concat(new[] { c.r, c.g, c.b, c.a }.Select(v => Mathf.RoundToInt(Mathf.Clamp01(v) * 255).ToString("X2")));
+    }
+}

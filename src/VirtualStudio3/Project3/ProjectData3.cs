@@ -1,0 +1,50 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.Serialization;
+using VirtualStudio3.Composition3;
+using VS4;
+
+namespace VirtualStudio3.Project3
+{
+    /// <summary>
+    /// The saved project: clips by type, live settings and project settings. This is the JSON of
+    /// version files and .vs1 files.
+    /// </summary>
+    [Serializable]
+    public class ProjectData3
+    {
+        public Dictionary<CompositionClipType3, List<CompositionClip3>> clips = new Dictionary<CompositionClipType3, List<CompositionClip3>>();
+        public LiveSetting4 liveSetting = new LiveSetting4();
+        public ProjectSettings3 projectSettings = new ProjectSettings3();
+
+        public ProjectData3()
+        {
+            AddMissingClipLists(default);
+        }
+
+        /// <summary>
+        /// Every clip type has a list, also when a file lacks some, since callers index by type.
+        /// </summary>
+        [OnDeserialized]
+        private void AddMissingClipLists(StreamingContext context)
+        {
+            clips ??= new Dictionary<CompositionClipType3, List<CompositionClip3>>();
+            foreach (CompositionClipType3 clipType in Enum.GetValues(typeof(CompositionClipType3)))
+            {
+                if (!clips.ContainsKey(clipType))
+                    clips[clipType] = new List<CompositionClip3>();
+            }
+        }
+    }
+
+    [Serializable]
+    public class ProjectSettings3
+    {
+        public bool castShadows = true;
+        public bool showLightRig;
+        /// <summary>
+        /// One minute at 25 fps.
+        /// </summary>
+        public int projectDurationFrames = 1500;
+    }
+}

@@ -1,0 +1,97 @@
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine.Events;
+using VirtualStudio3.Base3;
+using VirtualStudio3.Composition3;
+
+namespace VirtualStudio3.Project3
+{
+    /// <summary>
+    /// Holds the open project and reads and writes its JSON file. QuickSave writes to the file
+    /// last loaded or saved.
+    /// </summary>
+    public abstract class ProjectSystem3
+    {
+        public static ProjectData3 currentProject = new ProjectData3();
+        public static ProjectInfo3 currentProjectInfo;
+        /// <summary>
+        /// False while a project is read; DVE updates wait for it.
+        /// </summary>
+        public static bool loadFinished;
+
+        private static string _projectFilePath;
+
+        public static void LoadProject(string path, UnityAction onFinish)
+        {
+            Load(path, onFinish);
+        }
+
+        /// <summary>
+        /// A version file that does not exist yet (a new project) loads an empty project, which
+        /// the next save writes there.
+        /// </summary>
+        public static void LoadProjectVersion(string path, UnityAction onFinish)
+        {
+            Load(path, onFinish);
+        }
+
+        private static void Load(string path, UnityAction onFinish)
+        {
+            loadFinished = false;
+            currentProject = File.Exists(path)
+                ? (ProjectData3) Serializer.Deserialize(typeof(ProjectData3), File.ReadAllText(path))
+                : new ProjectData3();
+            _projectFilePath = path;
+            Api3.canQuickSave = true;
+            loadFinished = true;
+
+            // Missing media only raises the flag; the project still opens.
+            string mediaPath = currentProjectInfo?.mediaPath ?? "";
+            foreach (List<CompositionClip3> clipsOfType in currentProject.clips.Values)
+            {
+                foreach (CompositionClip3 clip in clipsOfType)
+                {
+                    if (clip.mediaParams != null && !string.IsNullOrEmpty(clip.mediaParams.mediaPoolFileName)
+                        && !File.Exists(Path.Combine(mediaPath, clip.mediaParams.mediaPoolFileName)))
+                    {
+                        Api3.hasMediaLoadErrors = true;
+                    }
+                }
+            }
+
+            // The loaded state is the first undo step.
+            UndoHandler.Clear();
+            UndoHandler.RecordUndo();
+            ApiEvents3.OnProjectLoaded();
+            onFinish();
+        }
+
+        public static void SaveProject(string path)
+        {
+            File.WriteAllText(path, Serializer.Serialize(typeof(ProjectData3), currentProject, true));
+            _projectFilePath = path;
+            Api3.canQuickSave = true;
+        }
+
+        public static void QuickSave()
+        {
+            if (string.IsNullOrEmpty(_projectFilePath))
+                return;
+
+            SaveProject(_projectFilePath);
+        }
+
+        /// <summary>
+        /// The cleared project has no file, so a quick save asks for one instead of overwriting
+        /// the previous project.
+        /// </summary>
+        public static void ClearProject()
+        {
+            currentProject = new ProjectData3();
+            _projectFilePath = null;
+            Api3.canQuickSave = false;
+            ApiEvents3.Do_ClearProject();
+            UndoHandler.RecordUndo();
+        }
+    }
+}

@@ -1,0 +1,119 @@
+// Stand-in for the Unity engine (UnityEngine.Component, Behaviour, MonoBehaviour): lifecycle messages and coroutines driven by EngineHost.
+using System;
+using System.Collections;
+
+namespace UnityEngine
+{
+    public partial class Component : Object
+    {
+        internal GameObject _go;
+
+        public GameObject gameObject => _go;
+        public Transform transform => _go?.transform;
+        public override string name { get => _go?.name; set { if (_go != null) _go.name = value; } }
+        public string tag { get => _go.tag; set => _go.tag = value; }
+        public bool CompareTag(string t) => _go.CompareTag(t);
+
+        internal void Attach(GameObject go)
+        {
+            _go = go;
+            go._components.Add(this);
+            if (this is MonoBehaviour b) EngineHost.AddBehaviour(b);
+        }
+
+        internal virtual void ResetForClone() { }
+        internal virtual void Kill() => _destroyed = true;
+
+        internal void DestroyComponent()
+        {
+            Kill();
+            _go?._components.Remove(this);
+        }
+
+        public T GetComponent<T>() => _go.GetComponent<T>();
+        public Component GetComponent(Type type) => _go.GetComponent(type);
+        public bool TryGetComponent<T>(out T component) => _go.TryGetComponent(out component);
+        public T[] GetComponents<T>() => _go.GetComponents<T>();
+        public T GetComponentInChildren<T>(bool includeInactive = false) => _go.GetComponentInChildren<T>(includeInactive);
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => _go.GetComponentsInChildren<T>(includeInactive);
+        public T GetComponentInParent<T>(bool includeInactive = false) => _go.GetComponentInParent<T>(includeInactive);
+    }
+
+    public partial class Behaviour : Component
+    {
+        private bool _enabled = true;
+
+        public bool enabled
+        {
+            get => _enabled;
+            set
+            {
+                if (_enabled == value) return;
+                _enabled = value;
+                if (this is MonoBehaviour b && !_destroyed)
+                {
+                    if (value) b.Activate();
+                    else b.Deactivate(false);
+                }
+            }
+        }
+
+        public bool isActiveAndEnabled => _enabled && _go != null && _go.activeInHierarchy;
+    }
+
+    public partial class MonoBehaviour : Behaviour
+    {
+        internal bool _awoken, _enabledCalled, _started;
+
+        internal override void ResetForClone() => _awoken = _enabledCalled = _started = false;
+
+        internal void Activate()
+        {
+            if (EngineHost.Loading || _destroyed || _go == null || !_go.activeInHierarchy) return;
+            if (!_awoken)
+            {
+                _awoken = true;
+                EngineHost.Send(this, "Awake");
+            }
+            if (enabled && !_enabledCalled && !_destroyed && _go.activeInHierarchy)
+            {
+                _enabledCalled = true;
+                EngineHost.Send(this, "OnEnable");
+            }
+        }
+
+        internal void Deactivate(bool stopCoroutines)
+        {
+            if (stopCoroutines) StopAllCoroutines();
+            if (!_enabledCalled) return;
+            _enabledCalled = false;
+            EngineHost.Send(this, "OnDisable");
+        }
+
+        internal override void Kill()
+        {
+            Deactivate(true);
+            if (_awoken) EngineHost.Send(this, "OnDestroy");
+            _destroyed = true;
+        }
+
+        public Coroutine StartCoroutine(IEnumerator routine)
+        {
+            if (routine == null) throw new NullReferenceException("routine is null");
+            if (_go == null || !_go.activeInHierarchy)
+            {
+                Debug.LogError($"Coroutine couldn't be started because the the game object '{name}' is inactive!");
+                return null;
+            }
+            var co = new Coroutine(this, routine);
+            EngineHost.AddCoroutine(co);
+            co.Step();
+            return co;
+        }
+
+        public void StopCoroutine(Coroutine routine) => routine?.Stop();
+        public void StopCoroutine(IEnumerator routine) => EngineHost.StopCoroutines(this, routine);
+        public void StopAllCoroutines() => EngineHost.StopCoroutines(this, null);
+        public static void print(object message) => Debug.Log(message);
+    }
+}

@@ -1,0 +1,124 @@
+// Stand-in for the Unity engine (UnityEngine.Coroutine, YieldInstruction, WaitForSeconds, AsyncOperation ...): coroutines stepped by EngineHost.Frame.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public partial class YieldInstruction { }
+
+    public sealed partial class WaitForSeconds : YieldInstruction
+    {
+        internal readonly float _seconds;
+        public WaitForSeconds(float seconds) { _seconds = seconds; }
+    }
+
+    public sealed partial class WaitForEndOfFrame : YieldInstruction { }
+
+    public abstract partial class CustomYieldInstruction : IEnumerator
+    {
+        public abstract bool keepWaiting { get; }
+        public object Current => null;
+        public bool MoveNext() => keepWaiting;
+        public virtual void Reset() { }
+    }
+
+    public sealed partial class WaitUntil : CustomYieldInstruction
+    {
+        private readonly Func<bool> _predicate;
+        public WaitUntil(Func<bool> predicate) { _predicate = predicate; }
+        public override bool keepWaiting => !_predicate();
+    }
+
+    public sealed partial class WaitWhile : CustomYieldInstruction
+    {
+        private readonly Func<bool> _predicate;
+        public WaitWhile(Func<bool> predicate) { _predicate = predicate; }
+        public override bool keepWaiting => _predicate();
+    }
+
+    public partial class AsyncOperation : YieldInstruction
+    {
+        internal bool _done;
+        internal float _progress;
+        public AsyncOperation() { }
+        internal AsyncOperation(bool done) { _done = done; _progress = done ? 1f : 0f; }
+        public virtual bool isDone => _done;
+        public virtual float progress => isDone ? 1f : _progress;
+        public bool allowSceneActivation { get; set; } = true;
+        public int priority { get; set; }
+    }
+
+    public sealed partial class Coroutine : YieldInstruction
+    {
+        internal readonly MonoBehaviour _owner;
+        internal readonly IEnumerator _routine;
+        private readonly Stack<IEnumerator> _stack = new Stack<IEnumerator>();
+        internal object _wait;
+        private int _waitFrame, _waitEof;
+        private double _waitUntil;
+        internal bool _done;
+
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine)
+        {
+            _owner = owner;
+            _routine = routine;
+            _stack.Push(routine);
+        }
+
+        internal bool WaitsForEndOfFrame => _wait is WaitForEndOfFrame;
+        internal bool ReadyAtEndOfFrame => _wait is WaitForEndOfFrame && _waitEof < EngineHost.EndOfFrameCount;
+
+        internal bool Ready()
+        {
+            if (_done || Time.frameCount <= _waitFrame) return false;
+            switch (_wait)
+            {
+                case WaitForEndOfFrame _: return false;
+                case WaitForSeconds _: return EngineHost.Now >= _waitUntil - 1e-9;
+                case Coroutine c: return c._done;
+                case AsyncOperation a: return a.isDone;
+                default: return true;
+            }
+        }
+
+        internal void Step()
+        {
+            while (!_done)
+            {
+                IEnumerator top = _stack.Peek();
+                bool more;
+                try { more = top.MoveNext(); }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                    Stop();
+                    return;
+                }
+                if (_done) return;
+                if (!more)
+                {
+                    _stack.Pop();
+                    if (_stack.Count == 0) { Stop(true); return; }
+                    continue;
+                }
+                object cur = top.Current;
+                if (cur is IEnumerator nested) { _stack.Push(nested); continue; }
+                _wait = cur;
+                _waitFrame = Time.frameCount;
+                _waitEof = EngineHost.EndOfFrameCount;
+                if (cur is WaitForSeconds w) _waitUntil = EngineHost.Now + w._seconds;
+                return;
+            }
+        }
+
+        internal void Stop(bool finished = false)
+        {
+            if (_done) return;
+            _done = true;
+            EngineHost.RemoveCoroutine(this);
+            if (finished)
+                foreach (Coroutine c in EngineHost.CoroutinesWaitingOn(this)) c.Step();
+        }
+    }
+}

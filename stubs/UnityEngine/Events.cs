@@ -1,0 +1,52 @@
+// Stand-in for the Unity engine (UnityEngine.Events): events holding runtime listeners.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
+    public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
+
+    [Serializable]
+    public abstract partial class UnityEventBase
+    {
+        public abstract void RemoveAllListeners();
+        public int GetPersistentEventCount() => 0;
+    }
+
+    public abstract partial class UnityEventBase<TAction> : UnityEventBase where TAction : Delegate
+    {
+        private readonly List<TAction> _listeners = new List<TAction>();
+        public void AddListener(TAction call) => _listeners.Add(call);
+        public void RemoveListener(TAction call) => _listeners.Remove(call);
+        public override void RemoveAllListeners() => _listeners.Clear();
+        protected TAction[] Listeners => _listeners.ToArray();
+    }
+
+    [Serializable]
+    public partial class UnityEvent : UnityEventBase<UnityAction>
+    {
+        public void Invoke() { foreach (UnityAction a in Listeners) a(); }
+    }
+
+    [Serializable]
+    public partial class UnityEvent<T0> : UnityEventBase<UnityAction<T0>>
+    {
+        public void Invoke(T0 arg0) { foreach (var a in Listeners) a(arg0); }
+    }
+
+    [Serializable]
+    public partial class UnityEvent<T0, T1> : UnityEventBase<UnityAction<T0, T1>>
+    {
+        public void Invoke(T0 arg0, T1 arg1) { foreach (var a in Listeners) a(arg0, arg1); }
+    }
+
+    [Serializable]
+    public partial class UnityEvent<T0, T1, T2> : UnityEventBase<UnityAction<T0, T1, T2>>
+    {
+        public void Invoke(T0 arg0, T1 arg1, T2 arg2) { foreach (var a in Listeners) a(arg0, arg1, arg2); }
+    }
+}
