@@ -43,11 +43,8 @@ public static class HostProgram
         realTime = true;
         Start(scene, args.Length > 1 ? args[1] : null);
         string line;
-        while ((line = Console.ReadLine()) != null)
-        {
-            if (!Execute(line))
-                break;
-        }
+        while (!Application.isQuitRequested && (line = Console.ReadLine()) != null)
+            Execute(line);
         return 0;
     }
 
@@ -89,62 +86,70 @@ public static class HostProgram
         if (w.Length == 0)
             return true;
         string rest = w.Length > 1 ? line.Trim().Substring(w[0].Length).Trim() : "";
-        switch (w[0])
+        // As in the engine, an exception in a handler the command runs is logged and the program goes on.
+        try
         {
-            case "frames":
-                if (w.Length < 2 || !int.TryParse(w[1], out int n))
-                    Console.WriteLine("frames needs a number");
-                else
-                    Frames(n);
-                return !Application.isQuitRequested;
-            case "key":
-                var keys = new List<KeyCode>();
-                foreach (string k in rest.Split('+', StringSplitOptions.RemoveEmptyEntries))
-                {
-                    if (Enum.TryParse(k, true, out KeyCode key))
-                        keys.Add(key);
+            switch (w[0])
+            {
+                case "frames":
+                    if (w.Length < 2 || !int.TryParse(w[1], out int n))
+                        Console.WriteLine("frames needs a number");
                     else
-                        Console.WriteLine("Unknown key: " + k);
-                }
-                if (keys.Count > 0)
-                    Input.Press(keys.ToArray());
-                break;
-            case "click":
-                Click(rest);
-                break;
-            case "type":
-                Type(w.Length > 1 ? w[1] : "", w.Length > 2 ? rest.Substring(w[1].Length).Trim() : "");
-                break;
-            case "enter":
-            case "exit":
-                Pointer(rest, w[0] == "enter");
-                break;
-            case "drag":
-                if (w.Length < 4 || !float.TryParse(w[^2], out float x) || !float.TryParse(w[^1], out float y))
-                    Console.WriteLine("drag needs NAME X Y");
-                else
-                    Drag(string.Join(" ", w.Skip(1).Take(w.Length - 3)), new Vector2(x, y));
-                break;
-            case "drop":
-                DragDrop.Drop(w.Skip(1).Select(Path.GetFullPath).ToArray());
-                break;
-            case "answer":
-                if (!FileBrowser.Instance.IsOpen)
-                    Console.WriteLine("No file dialog is open");
-                FileBrowser.Instance.Answer(rest == "" ? null : Path.GetFullPath(rest));
-                break;
-            case "screen":
-                Console.Write(Screen());
-                return true;
-            case "quit":
-                Application.Quit();
-                if (Application.isQuitRequested)
-                    return false;
-                Console.WriteLine("Quit cancelled in scene " + SceneManager.GetActiveScene().name);
-                break;
-            default:
-                Console.WriteLine("Unknown command: " + w[0]);
-                return true;
+                        Frames(n);
+                    return !Application.isQuitRequested;
+                case "key":
+                    var keys = new List<KeyCode>();
+                    foreach (string k in rest.Split('+', StringSplitOptions.RemoveEmptyEntries))
+                    {
+                        if (Enum.TryParse(k, true, out KeyCode key))
+                            keys.Add(key);
+                        else
+                            Console.WriteLine("Unknown key: " + k);
+                    }
+                    if (keys.Count > 0)
+                        Input.Press(keys.ToArray());
+                    break;
+                case "click":
+                    Click(rest);
+                    break;
+                case "type":
+                    Type(w.Length > 1 ? w[1] : "", w.Length > 2 ? rest.Substring(w[1].Length).Trim() : "");
+                    break;
+                case "enter":
+                case "exit":
+                    Pointer(rest, w[0] == "enter");
+                    break;
+                case "drag":
+                    if (w.Length < 4 || !float.TryParse(w[^2], out float x) || !float.TryParse(w[^1], out float y))
+                        Console.WriteLine("drag needs NAME X Y");
+                    else
+                        Drag(string.Join(" ", w.Skip(1).Take(w.Length - 3)), new Vector2(x, y));
+                    break;
+                case "drop":
+                    DragDrop.Drop(w.Skip(1).Select(Path.GetFullPath).ToArray());
+                    break;
+                case "answer":
+                    if (!FileBrowser.Instance.IsOpen)
+                        Console.WriteLine("No file dialog is open");
+                    FileBrowser.Instance.Answer(rest == "" ? null : Path.GetFullPath(rest));
+                    break;
+                case "screen":
+                    Console.Write(Screen());
+                    return true;
+                case "quit":
+                    Application.Quit();
+                    if (Application.isQuitRequested)
+                        return false;
+                    Console.WriteLine("Quit cancelled in scene " + SceneManager.GetActiveScene().name);
+                    break;
+                default:
+                    Console.WriteLine("Unknown command: " + w[0]);
+                    return true;
+            }
+        }
+        catch (Exception e)
+        {
+            UnityEngine.Debug.LogException(e);
         }
         Frames(1);
         return !Application.isQuitRequested;

@@ -3,6 +3,7 @@ using System.IO;
 using UnityEngine.Events;
 using VirtualStudio3.Base3;
 using VirtualStudio3.Composition3;
+using VirtualStudio3.Media3;
 
 namespace VirtualStudio3.Project3
 {
@@ -47,10 +48,12 @@ namespace VirtualStudio3.Project3
 
             // Missing media only raises the flag; the project still opens.
             string mediaPath = currentProjectInfo?.mediaPath ?? "";
+            MediaPlayerHandler3.Clear();
             foreach (List<CompositionClip3> clipsOfType in currentProject.clips.Values)
             {
                 foreach (CompositionClip3 clip in clipsOfType)
                 {
+                    MediaPlayerHandler3.CreateMediaPlayer(clip);
                     if (clip.mediaParams != null && !string.IsNullOrEmpty(clip.mediaParams.mediaPoolFileName)
                         && !File.Exists(Path.Combine(mediaPath, clip.mediaParams.mediaPoolFileName)))
                     {

@@ -1,0 +1,69 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// One test's world: its own data folder and project folder, a fresh engine, the console captured.
+/// Scenes start through the host's own code, as the program does.
+/// </summary>
+public sealed class Sandbox : IDisposable
+{
+    public readonly string root;
+    public readonly string data;
+    public readonly string project;
+    private readonly StringWriter _log = new StringWriter();
+    private readonly TextWriter _console = Console.Out;
+
+    public Sandbox()
+    {
+        root = Path.Combine(Path.GetTempPath(), "vs-tests", Guid.NewGuid().ToString("N"));
+        data = Directory.CreateDirectory(Path.Combine(root, "data")).FullName;
+        project = Directory.CreateDirectory(Path.Combine(root, "Project")).FullName;
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", data);
+        EngineHost.Reset();
+        Console.SetOut(_log);
+    }
+
+    public string Log => _log.ToString();
+
+    public void Start(string scene, string folder = null) => HostProgram.Start(scene, folder ?? project);
+
+    /// <summary>Runs host commands, one a line, as typed into the program.</summary>
+    public void Run(params string[] commands)
+    {
+        foreach (string command in commands)
+            HostProgram.Execute(command);
+    }
+
+    public static T Find<T>(string name) where T : Component
+    {
+        foreach (GameObject go in EngineHost.Objects)
+            if (go.name == name && go.GetComponent<T>() != null)
+                return go.GetComponent<T>();
+        return null;
+    }
+
+    /// <summary>Writes a one-colour PNG of the given size and returns its path.</summary>
+    public string Png(string name, int width, int height, Color32 color)
+    {
+        var tex = new Texture2D(width, height);
+        var pixels = new Color32[width * height];
+        Array.Fill(pixels, color);
+        tex.SetPixels32(pixels);
+        string path = Path.Combine(root, name);
+        File.WriteAllBytes(path, tex.EncodeToPNG());
+        return path;
+    }
+
+    public void AssertNoException() => Assert.DoesNotContain("Exception", Log);
+
+    public void Dispose()
+    {
+        Console.SetOut(_console);
+        EngineHost.Reset();
+        try { Directory.Delete(root, true); } catch (IOException) { }
+    }
+}
