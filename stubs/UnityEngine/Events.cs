@@ -23,7 +23,8 @@ namespace UnityEngine.Events
         public void AddListener(TAction call) => _listeners.Add(call);
         public void RemoveListener(TAction call) => _listeners.Remove(call);
         public override void RemoveAllListeners() => _listeners.Clear();
-        protected TAction[] Listeners => _listeners.ToArray();
+        /// <summary>As in the engine, a listener whose target object is destroyed is not called.</summary>
+        protected TAction[] Listeners => _listeners.FindAll(l => !(l.Target is UnityEngine.Object o) || o != null).ToArray();
     }
 
     [Serializable]

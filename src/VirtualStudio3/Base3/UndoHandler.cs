@@ -38,12 +38,14 @@ namespace VirtualStudio3.Base3
         }
 
         /// <summary>
-        /// The restored project is a new object, refreshed as a loaded project is.
+        /// The restored project is a new object, refreshed as a loaded project is; the selection
+        /// held clips of the replaced one.
         /// </summary>
         private static void Restore(int index)
         {
             _index = index;
             ProjectSystem3.currentProject = (ProjectData3) Serializer.Deserialize(typeof(ProjectData3), _snapshots[index]);
+            Composition3.ClipSelection3.A_Deselect(false);
             ApiEvents3.OnProjectLoaded();
             ApiEvents3.OnUndoOrRedo();
         }

@@ -21,7 +21,8 @@ namespace VirtualStudio3.Media3
         {
             clip = mediaClip;
             filePath = Path.Combine(ProjectSystem3.currentProjectInfo.mediaPath, clip.mediaParams.mediaPoolFileName);
-            if (clip.mediaParams.type == MediaType3.Image)
+            // A missing file leaves the player without an image; the project load warns about it.
+            if (clip.mediaParams.type == MediaType3.Image && File.Exists(filePath))
             {
                 texture = MediaImporter3.LoadImage(filePath);
             }

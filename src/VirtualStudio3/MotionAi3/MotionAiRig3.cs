@@ -77,11 +77,9 @@ namespace VirtualStudio3.MotionAi3
             get => -_boomTransform.localPosition.z;
             set
             {
-                // Zeroed first so the length is absolute rather than added to the previous one;
-                // the translate is in world space, so it only equals local -z while the parents
-                // add no rotation or scale.
-                _boomTransform.localPosition = Vector3.zero;
-                _boomTransform.Translate(Vector3.back * value, Space.World);
+                // Set in local space, so the length is absolute and runs along the turned and
+                // tilted boom, whatever the parents' rotation.
+                _boomTransform.localPosition = Vector3.back * value;
             }
         }
 

@@ -43,7 +43,7 @@ namespace VirtualStudio3.Project3
         public bool castShadows = true;
         public bool showLightRig;
         /// <summary>
-        /// One minute at 25 fps.
+        /// 25 seconds at the timeline rate of 60 fps.
         /// </summary>
         public int projectDurationFrames = 1500;
     }

@@ -62,6 +62,8 @@ namespace VirtualStudio3.Project3
                 }
             }
 
+            // Selected clips belong to the project before.
+            ClipSelection3.A_Deselect(false);
             // The loaded state is the first undo step.
             UndoHandler.Clear();
             UndoHandler.RecordUndo();

@@ -1,0 +1,371 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using HumanSegmentation;
+using Klak.Ndi;
+using Klak.Syphon;
+using StandIns;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using VirtualStudio3.Actor3;
+using VirtualStudio3.Base3;
+using VirtualStudio3.Composition3;
+using VirtualStudio3.MotionAi3;
+using VirtualStudio3.Project3;
+using VirtualStudio3.Timing3;
+using VS4;
+using VS4.VideoIn;
+using Xunit;
+using VideoInputType = VS4.VideoIn.VideoInputType;
+
+/// <summary>Live mode and its public calls: J8, J11-J14, J18-J21, J40, J41.</summary>
+public class LiveTests
+{
+    // By hand: the target quad's centre, moved back until its height fills 60°.
+    private static readonly Vector3 _studioLarge = new Vector3(0, 2.4f, 1 - 4.8f / (2 * Mathf.Tan(Mathf.PI / 6)));
+    private static readonly Vector3 _actor1Medium = new Vector3(-1, 1.3f, -1.2f / (2 * Mathf.Tan(Mathf.PI / 6)));
+
+    // Start sweep (~4 s), the first move to view 0 (2 s), the camera settled.
+    private const string Ready = "frames 460";
+
+    private static CompositionClip3 View(int i) => ProjectSystem3.currentProject.liveSetting.viewSettingsClips[i];
+    private static void Frame(int i, CenterOfInterest3 centre) =>
+        View(i).motionAiParams.viewSetting = new ViewSetting3 { centerOfInterest = centre, viewSize = ViewSize3.MediumView };
+
+    private static Vector3 Pos(string camera) => Sandbox.Find<Camera>(camera).transform.position;
+    private static void Near(Vector3 expected, Vector3 actual, float tolerance = 0.01f) =>
+        Assert.True(Vector3.Distance(expected, actual) < tolerance, $"expected {expected}, got {actual}");
+
+    private static GameObject Go(string name) => EngineHost.Objects.First(g => g.name == name);
+    private static Image Checkmark(string button) => Go(button).transform.Find("Checkmark").GetComponent<Image>();
+    private static bool Held => Go("ButtonStop").transform.Find("Checkmark").gameObject.activeSelf;
+    private static string Label(string button) => Go(button).transform.Find("Label").GetComponent<TMP_Text>().text;
+
+    // Frames until the deck's UDP packets make cond true (2 s at most).
+    private static void WaitFor(Sandbox s, Func<bool> cond)
+    {
+        for (int i = 0; i < 200 && !cond(); i++)
+        {
+            Thread.Sleep(10);
+            s.Run("frames 1");
+        }
+        Assert.True(cond());
+    }
+
+    private static string DeckArg(DeckDevice deck, string key) => deck.Last(key)?.args.Last() as string;
+    private static Color32 Pixel(RenderTexture t, int x, int y)
+    {
+        RenderTexture.active = t;
+        var tex = new Texture2D(t.width, t.height);
+        tex.ReadPixels(new Rect(0, 0, t.width, t.height), 0, 0);
+        return tex.GetPixels32()[y * t.width + x];
+    }
+
+    private static RenderTexture Rt(LiveVideoInput input, string field) =>
+        (RenderTexture)typeof(LiveVideoInput).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(input);
+
+    [Fact]
+    public void OpenLive_NamesViewsPlacesPreviewsAndSavesOnceAfterFirstMove()
+    {
+        using var s = new Sandbox();
+        using var deck = new DeckDevice();
+        string version = Path.Combine(s.project, "Versions", "version1.json");
+        s.Start("live");
+        s.Run("frames 200");
+        Assert.False(Go("SplashViewport").activeSelf || File.Exists(version));
+        s.Run("frames 260");
+        Assert.Contains("\"CAM 8\"", File.ReadAllText(version));
+        for (int i = 1; i <= 8; i++)
+            Near(_studioLarge, Pos("PreviewCamera" + i));
+        WaitFor(s, () => Enumerable.Range(0, 8).All(i => DeckArg(deck, "/viewpoint/text " + i) == "CAM " + (i + 1))
+                         && DeckArg(deck, "/live/state") == "active" && DeckArg(deck, "/display/state") == "active");
+
+        File.Delete(version);
+        s.Run("key Alpha2", "frames 200");
+        Assert.False(File.Exists(version));
+        s.AssertNoException();
+
+        s.Start("live", Path.Combine(s.root, "missing"));
+        Assert.Equal("2-ProjectsManager", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void ViewKey_WaitsThenMoves_SecondPressCuts()
+    {
+        using var s = new Sandbox();
+        s.Start("live");
+        s.Run(Ready);
+        Frame(1, CenterOfInterest3.Actor1);
+        View(1).motionAiParams.viewSetting.viewDirection = ViewDirection3.FarLeft;
+        Frame(2, CenterOfInterest3.Actor1);
+        Frame(4, CenterOfInterest3.Actor2);
+        s.Run("key Alpha3", "frames 5");
+        Near(_studioLarge, Pos("MainCamera"), 0.001f);
+        Assert.Equal((Color.yellow, 0), (Checkmark("ButtonCam3").color, LiveCameraControl4.cameraIndex));
+        s.Run("frames 10");
+        Assert.Equal(2, LiveCameraControl4.cameraIndex);
+        Assert.True(Vector3.Distance(_studioLarge, Pos("MainCamera")) < 0.5f);
+        s.Run("frames 300");
+        Near(_actor1Medium, Pos("MainCamera"));
+        Assert.Equal(Color.red, Checkmark("ButtonCam3").color);
+
+        s.Run("key Alpha5", "key Alpha5");
+        Near(new Vector3(1, 1.3f, _actor1Medium.z), Pos("MainCamera"), 0.001f);
+        Assert.Equal(4, LiveCameraControl4.cameraIndex);
+        // The same pose after a view turned 30°.
+        s.Run("key Alpha2", "key Alpha2", "key Alpha3", "key Alpha3");
+        Near(_actor1Medium, Pos("MainCamera"), 0.001f);
+        s.AssertNoException();
+    }
+
+    [Fact]
+    public void SpeedKeysSetMoveTime_HoldFreezes_FocusedFieldBlocksKeys()
+    {
+        using var s = new Sandbox();
+        s.Start("live");
+        s.Run(Ready);
+        Frame(1, CenterOfInterest3.Actor1);
+        var rig = Sandbox.Find<MotionAiRig3>("MotionAiRig");
+        s.Run("key E", "key Alpha2", "frames 75");
+        Assert.True(Checkmark("ButtonSpeedFast").enabled);
+        Assert.Equal(-1f, rig.dollyX, 3);
+
+        EventSystem.current.SetSelectedGameObject(Sandbox.Find<TMP_InputField>("InputName").gameObject);
+        s.Run("key Q", "key Escape", "key Alpha1", "frames 30");
+        EventSystem.current.SetSelectedGameObject(null);
+        Assert.True(Checkmark("ButtonSpeedFast").enabled && !Held && LiveCameraControl4.cameraIndex == 1);
+
+        // Slow (4 s): still on the way.
+        s.Run("key Q", "key Alpha1", "frames 75", "key Escape");
+        Assert.True(Checkmark("ButtonSpeedSlow").enabled && !Checkmark("ButtonSpeedFast").enabled && Held);
+        float held = rig.dollyX;
+        Assert.InRange(held, -0.95f, -0.05f);
+        s.Run("frames 300");
+        Vector3 camera = Pos("MainCamera");
+        s.Run("frames 60");
+        Assert.Equal(held, rig.dollyX);
+        Near(camera, Pos("MainCamera"), 0.0001f);
+        s.AssertNoException();
+    }
+
+    [Fact]
+    public void ViewSettings_EditTheCurrentViewsMarker_LockedUnchanged()
+    {
+        using var s = new Sandbox();
+        using var deck = new DeckDevice();
+        s.Start("live");
+        s.Run(Ready, "click MenuViewSettings");
+        Assert.Same(View(0), ClipSelection3.selectedClip);
+        s.Run("key Alpha4", "key Alpha4");
+        Assert.Same(View(3), ClipSelection3.selectedClip);
+
+        Api3.Set_MarkerClip_ViewSetting_ViewSize(ViewSize3.CloseUp);
+        Near(new Vector3(0, 2.64f, 1 - 0.72f / (2 * Mathf.Tan(Mathf.PI / 6))), Pos("PreviewCamera4"));
+        Near(_studioLarge, Pos("PreviewCamera1"));
+        Vector3 preview = Pos("PreviewCamera4");
+        Api3.Set_Clip_Name("Wide");
+        Assert.Equal(("Wide", "Wide"), (Label("ButtonCam4"), View(3).clipParams.name));
+        WaitFor(s, () => DeckArg(deck, "/viewpoint/text 3") == "Wide");
+
+        Api3.Set_Clip_Locked(true);
+        Api3.Set_MarkerClip_ViewSetting_ViewSize(ViewSize3.WideAngleView);
+        Api3.Set_Clip_Name("Other");
+        Assert.NotEqual(ViewSize3.WideAngleView, View(3).motionAiParams.viewSetting.viewSize);
+        Assert.Equal((preview, "Wide"), (Pos("PreviewCamera4"), Label("ButtonCam4")));
+        s.AssertNoException();
+    }
+
+    [Fact]
+    public void MenuButtons_OpenOnePanelAtATime()
+    {
+        using var s = new Sandbox();
+        s.Start("live");
+        s.Run("frames 300");
+        string[] menus = { "ActorInput", "DisplayInput", "ActorSettings", "ViewSettings", "Images", "VideoOut" };
+        string[] panels = { "PanelActorInput", "PanelDisplayInput", "InspectorActorClip", "InspectorMarker", "PanelImages", "PanelVideoOut" };
+        panels = panels.Select(p => p + "Viewport").ToArray();
+        Assert.Equal(new[] { "PanelImagesViewport" }, panels.Where(p => Go(p).activeSelf));
+        foreach (int i in new[] { 0, 1, 2, 3, 4, 5, 3, 2, 1, 0, 4 })
+        {
+            s.Run("click Menu" + menus[i]);
+            Assert.Equal(new[] { panels[i] }, panels.Where(p => Go(p).activeSelf));
+            Assert.True(Checkmark("Menu" + menus[i]).enabled);
+            if (i == 2)
+                Assert.Same(ProjectSystem3.currentProject.liveSetting.actorSettingsClip, ClipSelection3.selectedClip);
+        }
+        s.AssertNoException();
+    }
+
+    [Fact]
+    public void VideoInput_StoresChoice_OpensWebcamOrNdi_UnknownStaysClosed_AiCutsOut()
+    {
+        using var s = new Sandbox();
+        Environment.SetEnvironmentVariable("UNITY_WEBCAMS", "Cam A=" + s.Png("a.png", 8, 8, new Color32(255, 0, 0, 255)) + ",Cam B");
+        try
+        {
+            s.Start("live");
+            s.Run("frames 150");
+            var display = Sandbox.Find<LiveVideoInput>("VideoInputDisplay");
+            LiveSetting4 ls = ProjectSystem3.currentProject.liveSetting;
+            display.SetInput(VideoInputType.Webcam, "Cam A");
+            s.Run("frames 1");
+            Assert.Equal(("Cam A", VideoInputType.Webcam, new Color32(255, 0, 0, 255)),
+                (ls.displayLiveInputName, ls.displayVideoInputType, Pixel(Rt(display, "_rtOut"), 320, 180)));
+
+            display.SetInput(VideoInputType.Webcam, "cam a");
+            Graphics.Blit(new RenderTexture(8, 8, 0), Rt(display, "_rtOut"));
+            s.Run("frames 2");
+            Assert.Equal(("cam a", new Color32(0, 0, 0, 0)), (ls.displayLiveInputName, Pixel(Rt(display, "_rtOut"), 320, 180)));
+
+            display.SetInput(VideoInputType.Ndi, "Virtual Studio");
+            var receiver = Sandbox.Find<NdiReceiver>("VideoInputDisplay");
+            Assert.Equal((VideoInputType.Ndi, true, "Virtual Studio"), (ls.displayVideoInputType, receiver.enabled, receiver.ndiName));
+
+            var actor = Sandbox.Find<LiveVideoInput>("VideoInputActor");
+            ls.actorSettingsClip.actorParams.actorSettings[0].keyerSettings.keyType = ActorKeyType3.Ai;
+            actor.SetInput(VideoInputType.Webcam, "Cam B");
+            s.Run("frames 1");
+            Assert.Equal((true, "Cam B", VideoInputType.Webcam), (actor.useAi, ls.actorLiveInputName, ls.actorVideoInputType));
+            Assert.Equal((new Color32(200, 150, 120, 255), 0), (Pixel(Rt(actor, "_rtAi"), 320, 144), Pixel(Rt(actor, "_rtAi"), 5, 5).a));
+            s.AssertNoException();
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("UNITY_WEBCAMS", null);
+        }
+    }
+
+    [Fact]
+    public void Window_VideoOut_FpsDisplay_Hover_WebcamLog()
+    {
+        using var s = new Sandbox();
+        Screen.SetResolution(1280, 720, FullScreenMode.Windowed);
+        s.Start("live");
+        Assert.Equal((1600, 900), (Screen.width, Screen.height));
+        s.Run("click ToggleSettings");
+        Assert.Equal((960, 900), (Screen.width, Screen.height));
+        s.Run("click ToggleSettings");
+        Assert.Equal((1600, 900), (Screen.width, Screen.height));
+        Assert.Contains("Name: Stand-in Camera", s.Log);
+        Assert.Contains("webcam found", s.Log);
+
+        var fps = Sandbox.Find<TMP_Text>("TextFps");
+        Assert.Equal(("60", Color.white), (fps.text, fps.color));
+        Sandbox.Find<UpdateTimer3>("UpdateTimer").enabled = false;
+        UpdateTimer3.frameRate = 59.6f;
+        s.Run("frames 1");
+        Assert.Equal(("60", Color.white), (fps.text, fps.color));
+        UpdateTimer3.frameRate = 45.4f;
+        s.Run("frames 1");
+        Assert.Equal(("45", Color.red), (fps.text, fps.color));
+
+        bool hidden = !Go("HoverGroup").activeSelf;
+        s.Run("enter ButtonHover");
+        bool shown = Go("HoverGroup").activeSelf;
+        s.Run("exit ButtonHover");
+        Assert.Equal((true, true, false), (hidden, shown, Go("HoverGroup").activeSelf));
+
+        Behaviour ndi = Sandbox.Find<NdiSender>("VideoOut"), syphon = Sandbox.Find<SyphonServer>("VideoOut");
+        s.Run("click MenuVideoOut");
+        Assert.False(ndi.enabled || syphon.enabled || Checkmark("ButtonNdiOut").enabled || Checkmark("ButtonSyphonOut").enabled);
+        s.Run("click ButtonNdiOut");
+        Assert.True(ndi.enabled && Checkmark("ButtonNdiOut").enabled && !syphon.enabled && !Checkmark("ButtonSyphonOut").enabled);
+        s.Run("click ButtonSyphonOut", "click ButtonNdiOut");
+        Assert.True(!ndi.enabled && !Checkmark("ButtonNdiOut").enabled && syphon.enabled && Checkmark("ButtonSyphonOut").enabled);
+    }
+
+    [Fact]
+    public void Deck_PressSwitchesView_ViewChangeReachesDeck()
+    {
+        using var s = new Sandbox();
+        using var deck = new DeckDevice();
+        s.Start("live");
+        s.Run(Ready);
+        Frame(2, CenterOfInterest3.Actor1);
+        deck.Press("/press/viewpoint", 2);
+        WaitFor(s, () => LiveCameraControl4.cameraIndex == 2);
+        s.Run("frames 200");
+        Near(_actor1Medium, Pos("MainCamera"));
+        WaitFor(s, () => DeckArg(deck, "/viewpoint/state 2") == "active" && DeckArg(deck, "/viewpoint/state 0") == "normal");
+
+        s.Run("key Alpha6");
+        WaitFor(s, () => DeckArg(deck, "/viewpoint/state 5") == "wait");
+        s.Run("frames 20");
+        WaitFor(s, () => DeckArg(deck, "/viewpoint/state 5") == "active" && DeckArg(deck, "/viewpoint/state 2") == "normal");
+
+        deck.Press("/press/hold");
+        WaitFor(s, () => Held && DeckArg(deck, "/hold/state") == "active");
+        s.AssertNoException();
+    }
+
+    [Fact]
+    public void MotionAi_RigFromViewTargets_CameraPoseFromRig()
+    {
+        using var s = new Sandbox();
+        s.Start("live");
+        var p = new MotionAiParams3 { viewSetting = new ViewSetting3 { centerOfInterest = CenterOfInterest3.Actor1, viewSize = ViewSize3.MediumView } };
+        MotionRigSetting3 rig = MotionAiSystem3.ComputeRigSetting(p);
+        Near(new Vector3(-1, 1.3f, 0), new Vector3(rig.dollyX, rig.lift, rig.dollyZ), 0.0001f);
+        Near(new Vector3(-_actor1Medium.z, 0, 0), new Vector3(rig.boomLength, rig.boomTurn, 0), 0.0001f);
+
+        p.viewSetting.viewDirection = ViewDirection3.FarLeft;
+        p.viewSetting.viewAlignment = ViewAlignment3.GoldenRatioLeft;
+        rig = MotionAiSystem3.ComputeRigSetting(p);
+        float w = 1.2f * 16 / 18; // half width
+        Assert.Equal(-1 - (w / ((1 + Mathf.Sqrt(5)) / 2) - w), rig.dollyX, 4);
+        Assert.Equal(30f, rig.boomTurn, 3);
+
+        MotionFrame3 frame = MotionAiHelper3.ConvertRigToMotionFrame(new MotionRigSetting3
+        {
+            dollyX = 1, dollyZ = 2, lift = 1.5f, boomTurn = 90, boomLength = 2, headTurn = 10, fieldOfView = 35, focusDistance = 3
+        });
+        Near(new Vector3(-1, 1.5f, 2), frame.cameraPosition, 0.001f);
+        Near(new Vector3(0, 100, 0), frame.cameraAngles, 0.01f);
+        Assert.Equal((35f, 3f), (frame.fieldOfView, frame.focusDistance));
+    }
+
+    [Fact]
+    public void MotionVariations_GroupAroundSetting_ShakeFadedAtEnds()
+    {
+        var setting = new MotionRigSetting3 { dollyX = 1, lift = 1.5f, boomTurn = 10, boomTilt = 2, boomLength = 3 };
+        var marker = new CompositionClip3 { motionAiParams = new MotionAiParams3() };
+        marker.motionAiParams.viewOffset = new ViewOffset3 { horizontal = 0.5f, height = 0.2f, direction = 1, lineOfSight = 1, distance = 0.3f };
+        var part = new MotionSequencePart3 { markerStart = marker, startFrame = 100, durationFrames = 50 };
+
+        MotionRigSettingGroup3 still = MotionAiVariations3.ComputeRigGroup(setting, part);
+        foreach (MotionRigSetting3 r in new[] { still.start, still.end })
+            Assert.Equal((1.5f, 1.7f, 30f, 7f, 3.3f), (r.dollyX, r.lift, r.boomTurn, r.boomTilt, r.boomLength));
+
+        marker.motionAiParams.motionAi = new MotionAiSetting3 { strength = 1, variant = 3, stress = 2, speed = 1 };
+        MotionRigSettingGroup3 moving = MotionAiVariations3.ComputeRigGroup(setting, part);
+        Assert.NotEqual(moving.start.boomTurn, moving.end.boomTurn);
+        Assert.Equal(30f, (moving.start.boomTurn + moving.end.boomTurn) / 2, 3);
+        Assert.Equal(1.5f, (moving.start.dollyX + moving.end.dollyX) / 2, 4);
+
+        var frame = new MotionFrame3 { cameraPosition = new Vector3(1, 2, 3) };
+        // Faded in and out over a tenth of the part each.
+        foreach (int end in new[] { 100, 150 })
+            Assert.Equal(frame.cameraPosition, MotionAiVariations3.ShakeMotionFrame(frame, end, part).cameraPosition);
+        Assert.Equal(1 + (Mathf.Sin(0.04f * 63) + 0.234f) * 0.008f, MotionAiVariations3.ShakeMotionFrame(frame, 102, part).cameraPosition.x, 5);
+        var expected = new Vector3(Mathf.Sin(0.5f * 63) + 0.234f, Mathf.Sin(0.5f * 78) + 0.567f, Mathf.Sin(0.5f * 34) + 0.890f) * 0.02f;
+        Near(frame.cameraPosition + expected, MotionAiVariations3.ShakeMotionFrame(frame, 125, part).cameraPosition, 0.0001f);
+    }
+
+    [Fact]
+    public void Segmentation_AiBlit_CutsOutPersonFromBackdrop()
+    {
+        using var s = new Sandbox();
+        s.Start("live");
+        var input = new Texture2D(64, 64);
+        input.SetPixels32(Enumerable.Range(0, 64 * 64).Select(i =>
+            Math.Abs(i % 64 - 32) < 12 && Math.Abs(i / 64 - 32) < 20 ? new Color32(220, 40, 40, 255) : new Color32(0, 180, 60, 255)).ToArray());
+        var output = new RenderTexture(128, 128, 0);
+        Compositor.AiBlit(input, output);
+        Assert.Equal((new Color32(220, 40, 40, 255), 0, 0), (Pixel(output, 64, 64), Pixel(output, 4, 4).a, Pixel(output, 64, 120).a));
+    }
+}

@@ -1,0 +1,246 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using VirtualStudio3.Audio3;
+using VirtualStudio3.Base3;
+using VirtualStudio3.Composition3;
+using VirtualStudio3.Media3;
+using VirtualStudio3.Project3;
+using VirtualStudio3.Recording3;
+using VirtualStudio3.Scenes3;
+using VirtualStudio3.Timing3;
+using Xunit;
+
+/// <summary>Main menu, shortcuts, exports, project info, help (J27, J31, J32, J35, J36, J37).</summary>
+public class MenuTests
+{
+    private static bool Active(string name) => EngineHost.Objects.Any(g => g.name == name && g.activeInHierarchy);
+
+    private static string Text(string name) => Sandbox.Find<TMP_Text>(name).text;
+
+    private static List<CompositionClip3> Markers => ProjectSystem3.currentProject.clips[CompositionClipType3.Marker];
+
+    [Fact]
+    public void ProjectMenu_SavesExportsAndEditsInfo()
+    {
+        using var s = new Sandbox();
+        s.Start("editor");
+        string version = Path.Combine(s.project, "Versions", "version1.json");
+
+        // Save needs Command: the plain key does nothing.
+        s.Run("key S");
+        Assert.False(File.Exists(version));
+        s.Run("key LeftCommand+S");
+        Assert.True(File.Exists(version));
+
+        string vs1 = Path.Combine(s.root, "Show.vs1");
+        s.Run("click MenuProject", "click Menu_Project_Save_As", "answer " + vs1);
+        Assert.Contains("\"clips\"", File.ReadAllText(vs1));
+        Assert.Equal("Show", Api3.currentProjectName);
+        Assert.False(Active("PopupProject"));
+
+        string png = Path.Combine(s.root, "shot.png");
+        s.Run("click MenuProject", "click Menu_Project_Export_Image", "answer " + png);
+        var image = new Texture2D(2, 2);
+        Assert.True(image.LoadImage(File.ReadAllBytes(png)));
+        Assert.Equal((1920, 1080), (image.width, image.height));
+        // Cancelled: nothing written.
+        s.Run("key LeftCommand+G", "answer");
+        Assert.Single(Directory.GetFiles(s.root, "*.png"));
+
+        s.Run("click MenuProject", "click Menu_Project_EditInfo");
+        Assert.Equal("Project", Sandbox.Find<TMP_InputField>("InputProjectName").text);
+        s.Run("type InputProjectName Night Show", "type InputProjectInfo Second take", "click ButtonProjectInfoSave");
+        string info = File.ReadAllText(Path.Combine(s.project, "projectInfo.json"));
+        Assert.Contains("Night Show", info);
+        Assert.Contains("Second take", info);
+        Assert.Equal("Night Show", Text("TextProjectName"));
+        Assert.False(Active("EditProjectInfoViewport"));
+
+        s.Run("click MenuProject", "click Menu_Project_Manager", "frames 2");
+        Assert.Contains("Loaded scene: 2-ProjectsManager", s.Log);
+        Assert.Equal(InitCommand.SelectProject, ScenesHandler3.GetInitInfo().command);
+        s.AssertNoException();
+    }
+
+    [Fact]
+    public void EditShortcuts_AddUndoRedoDeselectDelete()
+    {
+        using var s = new Sandbox();
+        s.Start("editor");
+
+        // A plain key is ignored while a text field has focus; a wrong modifier does nothing.
+        EventSystem.current.SetSelectedGameObject(Sandbox.Find<TMP_InputField>("InputProjectName").gameObject);
+        s.Run("key M");
+        Assert.Empty(Markers);
+        EventSystem.current.SetSelectedGameObject(null);
+        s.Run("key LeftCommand+M", "key LeftAlt+M");
+        Assert.Empty(Markers);
+
+        s.Run("key M");
+        Assert.Single(Markers);
+        Assert.Same(Markers[0], ClipSelection3.selectedClip);
+        s.Run("key LeftCommand+Z");
+        Assert.Empty(Markers);
+        s.Run("key LeftCommand+Y");
+        Assert.Single(Markers);
+
+        ClipSelection3.Select(Markers[0]);
+        s.Run("key LeftCommand+D");
+        Assert.Empty(ClipSelection3.selection);
+
+        ClipSelection3.Select(Markers[0]);
+        s.Run("key Delete");
+        Assert.Contains("delete the selected", Text("TextDialog"));
+        Assert.Single(Markers);
+        s.Run("click ButtonDialogConfirm");
+        Assert.Empty(Markers);
+
+        s.Run("key N");
+        Assert.Contains("not implemented", Text("TextDialog"));
+
+        // Quit from the editor autosaves and goes to the project manager instead.
+        Assert.False(File.Exists(Path.Combine(s.project, "Versions", "version1.json")));
+        s.Run("key LeftCommand+Q", "frames 2");
+        Assert.True(File.Exists(Path.Combine(s.project, "Versions", "version1.json")));
+        Assert.Contains("Loaded scene: 2-ProjectsManager", s.Log);
+        Assert.False(Application.isQuitRequested);
+        s.AssertNoException();
+    }
+
+    [Fact]
+    public void MediaSettingsInfoHelpMenus_DoTheirCases()
+    {
+        using var s = new Sandbox();
+        s.Start("editor");
+
+        string png = s.Png("logo.png", 64, 32, new Color32(255, 0, 0, 255));
+        s.Run("click MenuMedia", "click Menu_Import_Image", "answer " + png);
+        string mp4 = Mp4(Path.Combine(s.root, "clip.mp4"), 1000, 2000);
+        s.Run("click MenuMedia", "click Menu_Import_Video", "answer " + mp4);
+        var items = MediaFileHandler3.GetMediaItems();
+        Assert.Equal(new[] { MediaType3.Image, MediaType3.Video }, items.Select(i => i.type));
+        Assert.Equal(120, items[1].durationFrames);
+        Assert.True(File.Exists(Path.Combine(s.project, "Media", "clip.mp4")));
+
+        string wav = Path.Combine(s.root, "music.wav");
+        s.Run("click MenuMedia", "click Menu_Import_Audio", "answer " + wav);
+        Assert.Equal(wav, AudioSystem3.soundtrackPath);
+
+        foreach (string panel in new[] { "Edit_Studio", "Edit_Lighting", "Post_Processing", "Project_Settings" })
+        {
+            s.Run("click MenuSettings", "click Menu_Settings_" + panel);
+            string viewport = "Inspector" + panel.Replace("Edit_", "").Replace("_", "") + "Viewport";
+            Assert.True(Active(viewport), viewport);
+        }
+        Assert.Single(new[] { "Studio", "Lighting", "PostProcessing", "ProjectSettings" }, p => Active("Inspector" + p + "Viewport"));
+
+        s.Run("click MenuInfo", "click Menu_Info_Open_About");
+        Assert.Contains("Version " + Application.version, Text("TextDialog"));
+        Assert.True(Active("DialogViewport"));
+        s.Run("click MenuInfo", "click Menu_Info_Open_Feedback");
+        Assert.True(Active("FeedbackViewport"));
+
+        s.Run("click MenuHelp", "click Menu_Help_Open_UserManual", "key F2");
+        Assert.Contains("OpenURL: https://usermanual.example/docs/index.html", s.Log);
+        Assert.Contains("OpenURL: file://" + Path.Combine(Application.streamingAssetsPath, "UserManual/quickstart.html"), s.Log);
+        s.AssertNoException();
+    }
+
+    [Fact]
+    public void ExportVideo_CapturesWhileTimelinePlays()
+    {
+        using var s = new Sandbox();
+        s.Start("editor");
+        ProjectSystem3.currentProject.projectSettings.projectDurationFrames = 30;
+        TimeBase3.A_SetFrame(12); // the export starts at 0 wherever the playhead is
+
+        s.Run("click MenuProject", "click Menu_Project_Export_Video");
+        Assert.True(TimeBase3.isPlaying);
+        Assert.Equal("Exporting video ...", Text("TextExportVideo"));
+        s.Run("frames 40");
+
+        string file = VideoCapture3.lastFileSaved;
+        Assert.StartsWith(s.data, file);
+        Assert.Equal(30, TimeBase3.currentFrame);
+        Assert.Contains(file, Text("TextExportVideo"));
+        byte[] avi = File.ReadAllBytes(file);
+        Assert.Equal("RIFF", Encoding.ASCII.GetString(avi, 0, 4));
+        // Half a second of timeline at the capture's 30 frames per second.
+        Assert.InRange(BitConverter.ToInt32(avi, 48), 14, 17);
+        s.Run("click ButtonExportVideoClose");
+        Assert.False(Active("ExportVideoViewport"));
+        s.AssertNoException();
+    }
+
+    [Fact]
+    public void MenuPopups_OneOpenWithBlockLayer()
+    {
+        using var s = new Sandbox();
+        s.Start("editor");
+        string[] popups = { "PopupProject", "PopupEdit", "PopupMedia", "PopupSettings", "PopupInfo", "PopupHelp" };
+        Assert.DoesNotContain(popups.Append("BlockUi"), Active);
+
+        s.Run("click MenuProject");
+        Assert.True(Active("PopupProject") && Active("BlockUi"));
+        s.Run("click MenuEdit");
+        Assert.Equal(new[] { "PopupEdit" }, popups.Where(Active));
+        Assert.True(Active("BlockUi"));
+        s.Run("click MenuEdit");
+        Assert.DoesNotContain(popups.Append("BlockUi"), Active);
+
+        s.Run("click MenuHelp", "click ButtonCloseMenu");
+        Assert.DoesNotContain(popups.Append("BlockUi"), Active);
+        s.Run("click MenuHelp");
+        Assert.True(Active("PopupHelp"));
+        s.AssertNoException();
+    }
+
+    [Fact]
+    public void Screenshot_CallbackAfterFrameEnds()
+    {
+        using var s = new Sandbox();
+        s.Start("editor");
+        Texture2D first = null, last = null;
+        var probe = new GameObject("Probe").AddComponent<LateProbe>();
+        probe.read = () => last;
+        MakeScreenshot.Capture(t => first = t);
+        MakeScreenshot.Capture(t => last = t);
+        Assert.Null(last);
+        EngineHost.Frame();
+        // Not yet there in LateUpdate, handed on at the end of that frame; only the last request is kept.
+        Assert.Null(probe.seen);
+        Assert.Null(first);
+        Assert.NotNull(last);
+        Assert.Equal((Screen.width, Screen.height), (last.width, last.height));
+        last = null;
+        s.Run("frames 3");
+        Assert.Null(last);
+    }
+
+    private class LateProbe : MonoBehaviour
+    {
+        public Func<object> read;
+        public object seen = "not run";
+        private void LateUpdate() => seen = read();
+    }
+
+    /// <summary>Smallest MP4: ftyp and a movie header with the duration.</summary>
+    private static string Mp4(string path, int timescale, int duration)
+    {
+        using var w = new BinaryWriter(File.Create(path));
+        void Box(string type, int size) { w.Write(System.Buffers.Binary.BinaryPrimitives.ReverseEndianness(size)); w.Write(Encoding.ASCII.GetBytes(type)); }
+        void Int(int v) => w.Write(System.Buffers.Binary.BinaryPrimitives.ReverseEndianness(v));
+        Box("ftyp", 16); w.Write(Encoding.ASCII.GetBytes("isom")); Int(512);
+        Box("moov", 116); Box("mvhd", 108);
+        Int(0); Int(0); Int(0); Int(timescale); Int(duration); Int(0x10000); w.Write((short)1); w.Write(new byte[10]);
+        foreach (int m in new[] { 0x10000, 0, 0, 0, 0x10000, 0, 0, 0, 0x40000000 }) Int(m);
+        w.Write(new byte[24]); Int(2);
+        return path;
+    }
+}

@@ -1,0 +1,370 @@
+using System.IO;
+using System.Linq;
+using Crosstales.FB;
+using Newtonsoft.Json.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using VirtualStudio3.Actor3;
+using VirtualStudio3.Base3;
+using VirtualStudio3.Composition3;
+using VirtualStudio3.MotionAi3;
+using VirtualStudio3.Project3;
+using VirtualStudio3.Scenes3;
+using VirtualStudio3.Timing3;
+using VirtualStudio3.Ui3.Timeline;
+using Xunit;
+
+/// <summary>
+/// J7 open a project, J9 save/load/autosave, J10 quit, J29 undo/redo, and the rules they rest on.
+/// </summary>
+public class ProjectTests
+{
+    private static CompositionClip3 Marker(string name, int frame) => new CompositionClip3
+    {
+        uid = Helpers3.CreateUid(), clipType = CompositionClipType3.Marker,
+        clipParams = new ClipParams3 { name = name, startFrame = frame }, motionAiParams = new MotionAiParams3()
+    };
+
+    private static ProjectData3 Project(params CompositionClip3[] clips)
+    {
+        var project = new ProjectData3();
+        foreach (CompositionClip3 clip in clips)
+            project.clips[clip.clipType].Add(clip);
+        return project;
+    }
+
+    private static void Write(string path, ProjectData3 project) =>
+        File.WriteAllText(path, Serializer.Serialize(typeof(ProjectData3), project, true));
+
+    private static ProjectData3 Read(string path) => (ProjectData3)Serializer.Deserialize(typeof(ProjectData3), File.ReadAllText(path));
+
+    private static string[] Markers(ProjectData3 project = null) =>
+        (project ?? ProjectSystem3.currentProject).clips[CompositionClipType3.Marker].Select(c => c.clipParams.name).ToArray();
+
+    private static bool Active(string name) => EngineHost.Objects.Any(g => g.name == name && g.activeInHierarchy);
+
+    private static string Text(string name) => Sandbox.Find<TMP_Text>(name).text;
+
+    /// <summary>A project named name with version 1 ("First") and version 2 ("Second"), last edited 2.</summary>
+    private static ProjectInfo3 MakeProject(string folder, string name)
+    {
+        ProjectInfo3 info = ProjectsFileManager3.LoadProjectInfo(folder);
+        info.name = name;
+        info.projectVersions.Add(new ProjectVersion { name = "Version 2", fileName = "version2.json" });
+        info.lastEditedVersionIndex = 1;
+        ProjectsFileManager3.SaveProjectInfo(info);
+        Write(Path.Combine(info.versionsPath, "version1.json"), Project(Marker("First", 10)));
+        Write(Path.Combine(info.versionsPath, "version2.json"), Project(Marker("Second", 20)));
+        return info;
+    }
+
+    [Fact]
+    public void OpenProject_LoadsLastEditedVersion_AndShowsItsName()
+    {
+        using var s = new Sandbox();
+        MakeProject(s.project, "My Show");
+        s.Start("editor");
+
+        Assert.Equal("1-VirtualStudio-Editor", SceneManager.GetActiveScene().name);
+        Assert.Equal("My Show", ProjectSystem3.currentProjectInfo.name);
+        Assert.Equal(new[] { "Second" }, Markers());
+        Assert.Single(UiTimeline3.timelineClips);
+        Assert.Equal("My Show", Text("TextProjectName"));
+        s.AssertNoException();
+    }
+
+    [Fact]
+    public void OpenProject_MissingFolder_LoadsProjectsManager()
+    {
+        using var s = new Sandbox();
+        s.Start("editor", Path.Combine(s.root, "Gone"));
+
+        Assert.Equal("2-ProjectsManager", SceneManager.GetActiveScene().name);
+        Assert.Contains("Loaded scene: 2-ProjectsManager", s.Log);
+        Assert.False(Directory.Exists(Path.Combine(s.root, "Gone")));
+    }
+
+    [Fact]
+    public void OpenTemplate_EditInfoDialog_SavesInfoOnConfirm()
+    {
+        using var s = new Sandbox();
+        MakeProject(s.project, "Template");
+        Scenes.Register();
+        ScenesHandler3.LoadEditor(new InitInfo { command = InitCommand.OpenTemplate, path = s.project });
+        s.Run("frames 3");
+
+        Assert.True(Active("EditProjectInfoViewport"));
+        Assert.False(Active("ButtonProjectInfoCancel"));
+        Assert.Equal("Template", Sandbox.Find<TMP_InputField>("InputProjectName").text);
+        Assert.Equal(new[] { "Second" }, Markers());
+
+        s.Run("type InputProjectName My Show", "type InputProjectInfo Evening news", "click ButtonProjectInfoSave");
+        ProjectInfo3 saved = ProjectsFileManager3.LoadProjectInfo(s.project);
+        Assert.Equal("My Show", saved.name);
+        Assert.Equal("Evening news", saved.info);
+        Assert.Equal("My Show", Text("TextProjectName"));
+        Assert.False(Active("EditProjectInfoViewport"));
+        s.AssertNoException();
+    }
+
+    [Fact]
+    public void SaveAs_ThenLoad_BringsBackClipsLiveSettingsAndName()
+    {
+        using var s = new Sandbox();
+        s.Start("editor");
+        Api3.AddViewMarkerAtCurrentFrame();
+        Api3.Set_Clip_Name("Cam A");
+        ProjectSystem3.currentProject.liveSetting.actorLiveInputName = "Studio Cam";
+        string file = Path.Combine(s.root, "Show.vs1"), name = Api3.currentProjectName;
+
+        // Mistake: a cancelled dialog writes nothing and keeps the name.
+        Api3.SaveProject();
+        s.Run("answer");
+        Assert.Empty(Directory.GetFiles(s.root, "*.vs1"));
+        Assert.Equal(name, Api3.currentProjectName);
+
+        Api3.SaveProject();
+        s.Run("answer " + Path.Combine(s.root, "Show"));
+        Assert.True(File.Exists(file));
+        Assert.Equal("Show", Api3.currentProjectName);
+        Assert.Equal(new[] { "Cam A" }, Markers(Read(file)));
+
+        // Save now writes to that file without a dialog.
+        Api3.AddViewMarkerAtCurrentFrame();
+        Api3.QuickSave();
+        Assert.False(FileBrowser.Instance.IsOpen);
+        Assert.Equal(2, Markers(Read(file)).Length);
+
+        // A cleared project has no file: Save asks again instead of overwriting Show.vs1.
+        Api3.ClearProject();
+        Api3.currentProjectName = "Other";
+        Api3.QuickSave();
+        Assert.True(FileBrowser.Instance.IsOpen);
+        s.Run("answer");
+        Assert.Equal(2, Markers(Read(file)).Length);
+
+        Api3.LoadProject();
+        s.Run("answer " + file, "frames 2");
+        Assert.Equal(2, Markers().Length);
+        Assert.Contains("Cam A", Markers());
+        Assert.Equal("Studio Cam", ProjectSystem3.currentProject.liveSetting.actorLiveInputName);
+        Assert.Equal("Show", Api3.currentProjectName);
+        Assert.Equal(2, UiTimeline3.timelineClips.Count);
+        Assert.False(Active("DialogViewport"));
+        s.AssertNoException();
+    }
+
+    [Fact]
+    public void Load_MissingMedia_OpensWarning_NextCleanLoadDoesNot()
+    {
+        using var s = new Sandbox();
+        s.Start("editor");
+        var display = new CompositionClip3
+        {
+            uid = Helpers3.CreateUid(), clipType = CompositionClipType3.Display,
+            clipParams = new ClipParams3 { name = "Logo", duration = 100 },
+            mediaParams = new MediaParams3 { type = MediaType3.Image, mediaPoolFileName = "logo.png" }
+        };
+        string broken = Path.Combine(s.root, "Broken.vs1"), clean = Path.Combine(s.root, "Clean.vs1");
+        Write(broken, Project(display));
+        Write(clean, Project(Marker("M", 0)));
+
+        Api3.LoadProject();
+        s.Run("answer " + broken);
+        Assert.True(Active("DialogViewport"));
+        Assert.Contains("media files are missing", Text("TextDialog"));
+        Assert.Equal("Logo", ProjectSystem3.currentProject.clips[CompositionClipType3.Display].Single().clipParams.name);
+
+        s.Run("click ButtonDialogConfirm");
+        Api3.LoadProject();
+        s.Run("answer " + clean);
+        Assert.False(Active("DialogViewport"));
+        Assert.Equal("Clean", Api3.currentProjectName);
+        s.AssertNoException();
+    }
+
+    [Fact]
+    public void LoadProjectVersion_ThenAutoSave_WritesThatVersionOnly()
+    {
+        using var s = new Sandbox();
+        ProjectInfo3 info = MakeProject(s.project, "Versions");
+        s.Start("editor");
+        Api3.SetCurrentFrame(40);
+        Api3.LoadProjectVersion(0);
+        s.Run("frames 3");
+        Assert.Equal(new[] { "First" }, Markers());
+        Assert.Equal(0, TimeBase3.currentFrame);
+
+        Api3.AddViewMarkerAtCurrentFrame();
+        Api3.AutoSave();
+        Assert.Equal(2, Markers(Read(Path.Combine(info.versionsPath, "version1.json"))).Length);
+        Assert.Equal(new[] { "Second" }, Markers(Read(Path.Combine(info.versionsPath, "version2.json"))));
+        s.AssertNoException();
+    }
+
+    [Fact]
+    public void Quit_InEditor_AutosavesNewProject_AndOpensProjectsManager()
+    {
+        using var s = new Sandbox();
+        s.Start("editor");
+        Assert.Equal("Project", ProjectSystem3.currentProjectInfo.name);
+        Assert.Empty(Markers());
+        Api3.AddViewMarkerAtCurrentFrame();
+
+        s.Run("click MenuProject", "click Menu_Project_Quit", "frames 2");
+        string version = Path.Combine(s.project, "Versions", "version1.json");
+        Assert.True(File.Exists(version));
+        Assert.Single(Markers(Read(version)));
+        Assert.False(Application.isQuitRequested);
+        Assert.Equal("2-ProjectsManager", SceneManager.GetActiveScene().name);
+        var init = (InitInfo)Serializer.Deserialize(typeof(InitInfo), File.ReadAllText(Path.Combine(s.data, "editorInit")));
+        Assert.Equal(InitCommand.SelectProject, init.command);
+        Assert.Equal(ProjectSystem3.currentProjectInfo.uid, init.uid);
+        s.AssertNoException();
+    }
+
+    [Fact]
+    public void Quit_InLogin_GoesThrough()
+    {
+        using var s = new Sandbox();
+        s.Start("login");
+        s.Run("quit");
+        Assert.True(Application.isQuitRequested);
+        Assert.Contains("Application.Quit", s.Log);
+    }
+
+    [Fact]
+    public void UndoRedo_ViewMarker_FromMenu()
+    {
+        using var s = new Sandbox();
+        s.Start("editor");
+        // Mistake: nothing to undo leaves the project as loaded.
+        s.Run("click MenuEdit", "click Menu_Edit_Undo");
+        Assert.Empty(Markers());
+
+        Api3.AddViewMarkerAtCurrentFrame();
+        s.Run("frames 1");
+        Assert.Single(Markers());
+        Assert.Single(UiTimeline3.timelineClips);
+
+        s.Run("click MenuEdit", "click Menu_Edit_Undo");
+        Assert.Empty(Markers());
+        Assert.Empty(UiTimeline3.timelineClips);
+        s.Run("click MenuEdit", "click Menu_Edit_Redo");
+        Assert.Equal(new[] { "M" }, Markers());
+        Assert.Single(UiTimeline3.timelineClips);
+        s.AssertNoException();
+    }
+
+    [Fact]
+    public void Undo_NewRecordAfterUndo_DropsRedoSteps()
+    {
+        using var s = new Sandbox();
+        s.Start("editor");
+        foreach (int frame in new[] { 10, 20 })
+        {
+            Api3.SetCurrentFrame(frame);
+            Api3.AddViewMarkerAtCurrentFrame();
+        }
+        UndoHandler.Undo();
+        Assert.Equal(new[] { 10 }, Starts());
+
+        Api3.SetCurrentFrame(30);
+        Api3.AddViewMarkerAtCurrentFrame();
+        UndoHandler.Redo();
+        Assert.Equal(new[] { 10, 30 }, Starts());
+        UndoHandler.Undo();
+        Assert.Equal(new[] { 10 }, Starts());
+        UndoHandler.Undo();
+        Assert.Empty(Starts());
+        UndoHandler.Redo();
+        UndoHandler.Redo();
+        UndoHandler.Redo();
+        Assert.Equal(new[] { 10, 30 }, Starts());
+        s.AssertNoException();
+    }
+
+    private static int[] Starts() =>
+        ProjectSystem3.currentProject.clips[CompositionClipType3.Marker].Select(c => c.clipParams.startFrame).ToArray();
+
+    [Fact]
+    public void ProjectInfo_RoundTrip_StoresRelativePaths_AndFollowsAMovedFolder()
+    {
+        using var s = new Sandbox();
+        ProjectInfo3 info = ProjectsFileManager3.LoadProjectInfo(s.project);
+        Assert.Equal("Project", info.name);
+        Assert.Equal("version1.json", info.projectVersions.Single().fileName);
+        Assert.True(Directory.Exists(Path.Combine(s.project, "Media")));
+
+        info.name = "Show";
+        info.lastEditedVersionIndex = 1;
+        info.projectVersions.Add(new ProjectVersion { name = "Take 2", fileName = "take2.json" });
+        ProjectsFileManager3.SaveProjectInfo(info);
+        Assert.Equal(Path.Combine(s.project, "Versions"), info.versionsPath);
+        var stored = JObject.Parse(File.ReadAllText(Path.Combine(s.project, "projectInfo.json")));
+        Assert.Equal("Versions", (string)stored["versionsPath"]);
+        Assert.Equal("Media", (string)stored["mediaPath"]);
+
+        string moved = Path.Combine(s.root, "Moved");
+        Directory.Move(s.project, moved);
+        ProjectInfo3 back = ProjectsFileManager3.LoadProjectInfo(moved);
+        Assert.Equal(("Show", info.uid, 1, moved), (back.name, back.uid, back.lastEditedVersionIndex, back.path));
+        Assert.Equal(Path.Combine(moved, "Versions"), back.versionsPath);
+        Assert.Equal(Path.Combine(moved, "AutoSave"), back.autoSavePath);
+        Assert.Equal(new[] { "version1.json", "take2.json" }, back.projectVersions.Select(v => v.fileName));
+    }
+
+    [Fact]
+    public void Serializer_RoundTripsFieldsOnly_IntoNewObjects()
+    {
+        var clip = new CompositionClip3
+        {
+            uid = "a1", clipType = CompositionClipType3.Actor, clipParams = new ClipParams3 { name = "Anna", startFrame = 5, duration = 20 },
+            actorParams = new ActorParams3 { split = true }, gameObject = new GameObject("View")
+        };
+        clip.actorParams.actorSettings[1].keyerSettings.keyColor = new Color(0.1f, 0.2f, 0.3f, 1f);
+        clip.actorParams.actorSettings[1].keyerSettings.edgeCrop.left = 0.25f;
+        string json = Serializer.Serialize(typeof(CompositionClip3), clip, false);
+        Assert.DoesNotContain("endFrame", json);
+        Assert.DoesNotContain("gameObject", json);
+        Assert.DoesNotContain("linear", json);
+
+        var copy = (CompositionClip3)Serializer.Deserialize(typeof(CompositionClip3), json);
+        Assert.NotSame(clip.actorParams, copy.actorParams);
+        Assert.Null(copy.gameObject);
+        Assert.Equal((5, 25, true), (copy.clipParams.startFrame, copy.clipParams.endFrame, copy.actorParams.split));
+        Assert.Equal(2, copy.actorParams.actorSettings.Length);
+        Assert.Equal(new Color(0.1f, 0.2f, 0.3f, 1f), copy.actorParams.actorSettings[1].keyerSettings.keyColor);
+        Assert.Equal(0.25f, copy.actorParams.actorSettings[1].keyerSettings.edgeCrop.left);
+
+        var frame = new MotionFrame3 { cameraPosition = new Vector3(1, 2, 3), fieldOfView = 40 };
+        string frameJson = Serializer.Serialize(typeof(MotionFrame3), frame, false);
+        Assert.DoesNotContain("normalized", frameJson);
+        var frameCopy = (MotionFrame3)Serializer.Deserialize(typeof(MotionFrame3), frameJson);
+        Assert.Equal((new Vector3(1, 2, 3), 40f), (frameCopy.cameraPosition, frameCopy.fieldOfView));
+    }
+
+    [Fact]
+    public void Load_OldFileWithoutSomeClipListsAndSettings_OpensWithEveryList()
+    {
+        using var s = new Sandbox();
+        s.Start("editor");
+        var old = JObject.Parse(Serializer.Serialize(typeof(ProjectData3), Project(Marker("Old", 3)), false));
+        foreach (JProperty list in ((JObject)old["clips"]).Properties().Where(p => p.Name != "Marker").ToList())
+            list.Remove();
+        old.Remove("projectSettings");
+        string file = Path.Combine(s.root, "Old.vs1");
+        File.WriteAllText(file, old.ToString());
+
+        Api3.LoadProject();
+        s.Run("answer " + file, "frames 2");
+        Assert.Equal(new[] { "Old" }, Markers());
+        foreach (CompositionClipType3 type in System.Enum.GetValues(typeof(CompositionClipType3)))
+            Assert.NotNull(ProjectSystem3.currentProject.clips[type]);
+        Assert.Equal(1500, ProjectSystem3.currentProject.projectSettings.projectDurationFrames);
+        Api3.AddViewMarkerAtCurrentFrame();
+        Assert.Equal(2, Markers().Length);
+        s.AssertNoException();
+    }
+}
