@@ -25,13 +25,11 @@ public class EditorTests
 {
     private static List<CompositionClip3> Clips(CompositionClipType3 type) => ProjectSystem3.currentProject.clips[type];
 
-    private static bool Active(string name) => EngineHost.Objects.Any(g => g.name == name && g.activeInHierarchy);
-
     private static bool Shows(CompositionClip3 clip, string part) => UiTimeline3.timelineClips[clip.uid].transform.Find(part).gameObject.activeSelf;
 
     private static T[] Views<T>() where T : Component => EngineHost.Objects.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<T>()).Where(v => v != null).ToArray();
 
-    private static string DialogText => Active("DialogViewport") ? Sandbox.Find<TMP_Text>("TextDialog").text : null;
+    private static string DialogText => Sandbox.Active("DialogViewport") ? Sandbox.Find<TMP_Text>("TextDialog").text : null;
 
     private static Sandbox Editor()
     {
@@ -348,18 +346,18 @@ public class EditorTests
     public void Lighting_StoredAndApplied()
     {
         using var s = Editor();
-        Assert.True(Active("ShadowActor1") && !Active("LightRig"));
+        Assert.True(Sandbox.Active("ShadowActor1") && !Sandbox.Active("LightRig"));
         Api3.SetCastShadows(false);
         Api3.SetShowLightRig(true);
-        Assert.True(!Active("ShadowActor1") && !Active("ShadowActor2") && Active("LightRig"));
+        Assert.True(!Sandbox.Active("ShadowActor1") && !Sandbox.Active("ShadowActor2") && Sandbox.Active("LightRig"));
         Api3.QuickSave();
 
         s.Start("editor");
         ProjectSettings3 settings = ProjectSystem3.currentProject.projectSettings;
         Assert.Equal((false, true), (settings.castShadows, settings.showLightRig));
-        Assert.True(!Active("ShadowActor2") && Active("LightRig"));
+        Assert.True(!Sandbox.Active("ShadowActor2") && Sandbox.Active("LightRig"));
         Api3.SetCastShadows(true);
-        Assert.True(Active("ShadowActor2"));
+        Assert.True(Sandbox.Active("ShadowActor2"));
         s.AssertNoException();
     }
 

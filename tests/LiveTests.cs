@@ -46,17 +46,6 @@ public class LiveTests
     private static bool Held => Go("ButtonStop").transform.Find("Checkmark").gameObject.activeSelf;
     private static string Label(string button) => Go(button).transform.Find("Label").GetComponent<TMP_Text>().text;
 
-    // Frames until the deck's UDP packets make cond true (2 s at most).
-    private static void WaitFor(Sandbox s, Func<bool> cond)
-    {
-        for (int i = 0; i < 200 && !cond(); i++)
-        {
-            Thread.Sleep(10);
-            s.Run("frames 1");
-        }
-        Assert.True(cond());
-    }
-
     private static string DeckArg(DeckDevice deck, string key) => deck.Last(key)?.args.Last() as string;
     private static Color32 Pixel(RenderTexture t, int x, int y)
     {
@@ -82,7 +71,7 @@ public class LiveTests
         Assert.Contains("\"CAM 8\"", File.ReadAllText(version));
         for (int i = 1; i <= 8; i++)
             Near(_studioLarge, Pos("PreviewCamera" + i));
-        WaitFor(s, () => Enumerable.Range(0, 8).All(i => DeckArg(deck, "/viewpoint/text " + i) == "CAM " + (i + 1))
+        s.Until(() => Enumerable.Range(0, 8).All(i => DeckArg(deck, "/viewpoint/text " + i) == "CAM " + (i + 1))
                          && DeckArg(deck, "/live/state") == "active" && DeckArg(deck, "/display/state") == "active");
 
         File.Delete(version);
@@ -170,7 +159,7 @@ public class LiveTests
         Vector3 preview = Pos("PreviewCamera4");
         Api3.Set_Clip_Name("Wide");
         Assert.Equal(("Wide", "Wide"), (Label("ButtonCam4"), View(3).clipParams.name));
-        WaitFor(s, () => DeckArg(deck, "/viewpoint/text 3") == "Wide");
+        s.Until(() => DeckArg(deck, "/viewpoint/text 3") == "Wide");
 
         Api3.Set_Clip_Locked(true);
         Api3.Set_MarkerClip_ViewSetting_ViewSize(ViewSize3.WideAngleView);
@@ -288,18 +277,18 @@ public class LiveTests
         s.Run(Ready);
         Frame(2, CenterOfInterest3.Actor1);
         deck.Press("/press/viewpoint", 2);
-        WaitFor(s, () => LiveCameraControl4.cameraIndex == 2);
+        s.Until(() => LiveCameraControl4.cameraIndex == 2);
         s.Run("frames 200");
         Near(_actor1Medium, Pos("MainCamera"));
-        WaitFor(s, () => DeckArg(deck, "/viewpoint/state 2") == "active" && DeckArg(deck, "/viewpoint/state 0") == "normal");
+        s.Until(() => DeckArg(deck, "/viewpoint/state 2") == "active" && DeckArg(deck, "/viewpoint/state 0") == "normal");
 
         s.Run("key Alpha6");
-        WaitFor(s, () => DeckArg(deck, "/viewpoint/state 5") == "wait");
+        s.Until(() => DeckArg(deck, "/viewpoint/state 5") == "wait");
         s.Run("frames 20");
-        WaitFor(s, () => DeckArg(deck, "/viewpoint/state 5") == "active" && DeckArg(deck, "/viewpoint/state 2") == "normal");
+        s.Until(() => DeckArg(deck, "/viewpoint/state 5") == "active" && DeckArg(deck, "/viewpoint/state 2") == "normal");
 
         deck.Press("/press/hold");
-        WaitFor(s, () => Held && DeckArg(deck, "/hold/state") == "active");
+        s.Until(() => Held && DeckArg(deck, "/hold/state") == "active");
         s.AssertNoException();
     }
 

@@ -30,19 +30,6 @@ public class LoginTests
         return server;
     }
 
-    /// <summary>Runs frames until the network reply shows.</summary>
-    private static void Until(Sandbox s, Func<bool> done)
-    {
-        for (int i = 0; i < 300 && !done(); i++)
-        {
-            s.Run("frames 1");
-            Thread.Sleep(5);
-        }
-        Assert.True(done(), "no result after 300 frames");
-    }
-
-    private static bool Shown(string name) => EngineHost.Objects.Any(g => g.name == name && g.activeInHierarchy);
-
     private static string Text(string name) =>
         EngineHost.Objects.First(g => g.name == name && g.activeInHierarchy).GetComponent<TMP_Text>().text;
 
@@ -66,9 +53,9 @@ public class LoginTests
     {
         using var s = new Sandbox();
         using var server = Login(s, "getConfig.json", SameVersion);
-        Until(s, () => Shown("LoginViewport"));
+        s.Until(() => Sandbox.Active("LoginViewport"));
         Assert.Equal("Sign in to the studio", Text("TextLogin"));
-        Assert.False(Shown("DialogViewport"));
+        Assert.False(Sandbox.Active("DialogViewport"));
         s.AssertNoException();
     }
 
@@ -77,24 +64,24 @@ public class LoginTests
     {
         using var s = new Sandbox();
         using var server = Login(s, "getConfig.txt", "invalid_request");
-        Until(s, () => Shown("DialogViewport"));
+        s.Until(() => Sandbox.Active("DialogViewport"));
         Assert.Equal("Server error:\ninvalid_request", Text("TextDialog"));
         Assert.Equal("Retry", Sandbox.Find<Button>("ButtonDialogConfirm").GetComponentInChildren<TMP_Text>().text);
-        Assert.True(Shown("ButtonDialogCancel"));
+        Assert.True(Sandbox.Active("ButtonDialogCancel"));
 
         File.WriteAllText(Path.Combine(s.root, "getConfig.txt"), "{\"version\":\"0.96b\"}");
         s.Run("click ButtonDialogConfirm");
-        Until(s, () => Shown("DialogViewport"));
+        s.Until(() => Sandbox.Active("DialogViewport"));
         Assert.StartsWith("Invalid format.", Text("TextDialog"));
-        Assert.False(Shown("LoginViewport"));
+        Assert.False(Sandbox.Active("LoginViewport"));
 
         File.Delete(Path.Combine(s.root, "getConfig.txt"));
         File.WriteAllText(Path.Combine(s.root, "getConfig.json"), "{\"version\":\"1.0\",\"message\":\"Version 1.0 is out\"}");
         s.Run("click ButtonDialogConfirm");
-        Until(s, () => Shown("DialogViewport"));
+        s.Until(() => Sandbox.Active("DialogViewport"));
         Assert.Equal("Version 1.0 is out", Text("TextDialog"));
         Assert.Equal("Update", Sandbox.Find<Button>("ButtonDialogConfirm").GetComponentInChildren<TMP_Text>().text);
-        Assert.False(Shown("LoginViewport"));
+        Assert.False(Sandbox.Active("LoginViewport"));
         s.AssertNoException();
     }
 
@@ -107,8 +94,8 @@ public class LoginTests
             if (stored)
                 File.WriteAllText(Path.Combine(s.data, "LicenseCertificate.hlf"), "{\"serial\":\"0000\",\"key\":\"0000\",\"expirationDate\":\"2099-01-01\"}");
             using var server = Login(s, "getConfig.json", SameVersion);
-            Assert.True(Shown("LicenseDialogViewport"));
-            Assert.False(Shown("ValidationInfo"));
+            Assert.True(Sandbox.Active("LicenseDialogViewport"));
+            Assert.False(Sandbox.Active("ValidationInfo"));
             Assert.Equal(stored, s.Log.Contains("License validation failed: wrong serial"));
         }
     }
@@ -125,7 +112,7 @@ public class LoginTests
             Assert.Contains("No valid export path: /Volumes", s.Log);
             s.Run("click ButtonUp", "click ButtonExport");
             Assert.Contains("No valid export path: /\n", s.Log.Replace("\r", ""));
-            Assert.True(Shown("LicenseExportViewport"));
+            Assert.True(Sandbox.Active("LicenseExportViewport"));
 
             s.Run("click " + Path.GetFileName(folder), "click ButtonExport");
             string file = Path.Combine(folder, "VirtualStudio1_License_Request.hlr");
@@ -133,7 +120,7 @@ public class LoginTests
             Assert.Equal("Holodeck One V1", (string)request["application"]);
             Assert.Equal(LicenseBase.GetSerial(), (string)request["serial"]);
             Assert.StartsWith(DateTime.Now.ToString("yyyy-MM-dd_"), (string)request["date"]);
-            Assert.False(Shown("LicenseExportViewport"));
+            Assert.False(Sandbox.Active("LicenseExportViewport"));
             Assert.Equal("License request exported.\n" + file, Text("TextInfo"));
             s.AssertNoException();
         }
@@ -156,13 +143,13 @@ public class LoginTests
             using var server = Login(s, "getConfig.json", SameVersion);
             s.Run("click ButtonLicenseInstall", "click " + Path.GetFileName(folder), "click other.hlf", "click ButtonInstall");
             Assert.Contains("License validation failed: wrong serial", s.Log);
-            Assert.True(Shown("ValidationInfo"));
-            Assert.True(Shown("LicenseDialogViewport"));
+            Assert.True(Sandbox.Active("ValidationInfo"));
+            Assert.True(Sandbox.Active("LicenseDialogViewport"));
 
             // Opens again in the folder of the last pick.
             s.Run("click ButtonLicenseInstall", "click mine.hlf", "click ButtonInstall");
             Assert.Contains("License validation failed: wrong key", s.Log);
-            Assert.True(Shown("LicenseDialogViewport"));
+            Assert.True(Sandbox.Active("LicenseDialogViewport"));
             Assert.False(File.Exists(Path.Combine(s.data, "LicenseCertificate.hlf")));
             Assert.False(LicenseManager.ValidateLicense());
             s.AssertNoException();
@@ -230,7 +217,7 @@ public class LoginTests
         List<ProjectBundleInfo3> bundles = null;
         string error = null;
         DownloadHandler3.DownloadBundlesDb("bundles", l => bundles = l, e => error = e);
-        Until(s, () => bundles != null || error != null);
+        s.Until(() => bundles != null || error != null);
         Assert.Null(error);
         ProjectBundleInfo3 bundle = Assert.Single(bundles);
         Assert.Equal("Studio A", bundle.name);
@@ -238,13 +225,13 @@ public class LoginTests
 
         Texture2D icon = null;
         DownloadHandler3.DownloadImage(bundle.iconUrl, t => icon = t);
-        Until(s, () => icon != null);
+        s.Until(() => icon != null);
         Assert.Equal((4, 2), (icon.width, icon.height));
         Assert.Equal(new Color32(255, 0, 0, 255), icon.GetPixels32()[0]);
 
         string path = null;
         DownloadHandler3.DownloadProjectBundle(bundle, (p, b) => path = p, _ => { }, e => error = e);
-        Until(s, () => path != null || error != null);
+        s.Until(() => path != null || error != null);
         Assert.Null(error);
         Assert.Equal(Path.Combine(s.data, "Tmp"), Path.GetDirectoryName(path));
         Assert.Equal(bytes, File.ReadAllBytes(path));
@@ -254,7 +241,7 @@ public class LoginTests
         bool done = false;
         DownloadHandler3.DownloadBundlesDb("bundles", l => error = "catalogue", e => error = e);
         DownloadHandler3.DownloadImage(bundle.iconUrl, t => { icon = t; done = true; });
-        Until(s, () => error != null && done);
+        s.Until(() => error != null && done);
         Assert.Equal("Can't reach url.", error);
         Assert.Null(icon);
         s.AssertNoException();

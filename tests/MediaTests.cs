@@ -52,32 +52,6 @@ public class MediaTests
         ((ProjectData3)Serializer.Deserialize(typeof(ProjectData3),
             File.ReadAllText(Path.Combine(s.project, "Versions", "version1.json")))).liveSetting.liveMediaButtons;
 
-    /// <summary>Smallest MP4 a reader takes for its length: a file type box and a movie header.</summary>
-    private static string Mp4(Sandbox s, string name, int seconds)
-    {
-        var mvhd = new byte[108];
-        void Put(int at, int v) { mvhd[at] = (byte)(v >> 24); mvhd[at + 1] = (byte)(v >> 16); mvhd[at + 2] = (byte)(v >> 8); mvhd[at + 3] = (byte)v; }
-        Put(0, 108);
-        "mvhd"u8.CopyTo(mvhd.AsSpan(4));
-        Put(20, 1000);
-        Put(24, seconds * 1000);
-        Put(28, 0x10000);
-        mvhd[32] = 1;
-        Put(44, 0x10000);
-        Put(60, 0x10000);
-        Put(76, 0x40000000);
-        Put(104, 2);
-        var moov = new byte[8 + 108];
-        moov[3] = (byte)moov.Length;
-        "moov"u8.CopyTo(moov.AsSpan(4));
-        mvhd.CopyTo(moov, 8);
-        byte[] ftyp = { 0, 0, 0, 20, (byte)'f', (byte)'t', (byte)'y', (byte)'p', (byte)'i', (byte)'s', (byte)'o', (byte)'m', 0, 0, 2, 0,
-            (byte)'m', (byte)'p', (byte)'4', (byte)'1' };
-        string path = Path.Combine(s.root, name);
-        File.WriteAllBytes(path, ftyp.Concat(moov).ToArray());
-        return path;
-    }
-
     [Fact]
     public void DropImportsImagesInOrderWithProgressAndSkipsOtherFiles()
     {
@@ -110,7 +84,7 @@ public class MediaTests
 
         // A video comes after the images whatever the order; a taken file name gets a suffix.
         int calls = 0;
-        DragDropMediaImport4.ImportMediaList(new[] { Mp4(s, "clip.mp4", 3), png }, () => calls++);
+        DragDropMediaImport4.ImportMediaList(new[] { s.Mp4("clip.mp4", 3), png }, () => calls++);
         s.Run("frames 20");
         Assert.Equal(1, calls);
         MediaPoolItem3[] items = MediaFileHandler3.GetMediaItems().ToArray();

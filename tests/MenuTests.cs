@@ -19,8 +19,6 @@ using Xunit;
 /// <summary>Main menu, shortcuts, exports, project info, help (J27, J31, J32, J35, J36, J37).</summary>
 public class MenuTests
 {
-    private static bool Active(string name) => EngineHost.Objects.Any(g => g.name == name && g.activeInHierarchy);
-
     private static string Text(string name) => Sandbox.Find<TMP_Text>(name).text;
 
     private static List<CompositionClip3> Markers => ProjectSystem3.currentProject.clips[CompositionClipType3.Marker];
@@ -42,7 +40,7 @@ public class MenuTests
         s.Run("click MenuProject", "click Menu_Project_Save_As", "answer " + vs1);
         Assert.Contains("\"clips\"", File.ReadAllText(vs1));
         Assert.Equal("Show", Api3.currentProjectName);
-        Assert.False(Active("PopupProject"));
+        Assert.False(Sandbox.Active("PopupProject"));
 
         string png = Path.Combine(s.root, "shot.png");
         s.Run("click MenuProject", "click Menu_Project_Export_Image", "answer " + png);
@@ -60,7 +58,7 @@ public class MenuTests
         Assert.Contains("Night Show", info);
         Assert.Contains("Second take", info);
         Assert.Equal("Night Show", Text("TextProjectName"));
-        Assert.False(Active("EditProjectInfoViewport"));
+        Assert.False(Sandbox.Active("EditProjectInfoViewport"));
 
         s.Run("click MenuProject", "click Menu_Project_Manager", "frames 2");
         Assert.Contains("Loaded scene: 2-ProjectsManager", s.Log);
@@ -121,7 +119,7 @@ public class MenuTests
 
         string png = s.Png("logo.png", 64, 32, new Color32(255, 0, 0, 255));
         s.Run("click MenuMedia", "click Menu_Import_Image", "answer " + png);
-        string mp4 = Mp4(Path.Combine(s.root, "clip.mp4"), 1000, 2000);
+        string mp4 = s.Mp4("clip.mp4", 2);
         s.Run("click MenuMedia", "click Menu_Import_Video", "answer " + mp4);
         var items = MediaFileHandler3.GetMediaItems();
         Assert.Equal(new[] { MediaType3.Image, MediaType3.Video }, items.Select(i => i.type));
@@ -136,15 +134,15 @@ public class MenuTests
         {
             s.Run("click MenuSettings", "click Menu_Settings_" + panel);
             string viewport = "Inspector" + panel.Replace("Edit_", "").Replace("_", "") + "Viewport";
-            Assert.True(Active(viewport), viewport);
+            Assert.True(Sandbox.Active(viewport), viewport);
         }
-        Assert.Single(new[] { "Studio", "Lighting", "PostProcessing", "ProjectSettings" }, p => Active("Inspector" + p + "Viewport"));
+        Assert.Single(new[] { "Studio", "Lighting", "PostProcessing", "ProjectSettings" }, p => Sandbox.Active("Inspector" + p + "Viewport"));
 
         s.Run("click MenuInfo", "click Menu_Info_Open_About");
         Assert.Contains("Version " + Application.version, Text("TextDialog"));
-        Assert.True(Active("DialogViewport"));
+        Assert.True(Sandbox.Active("DialogViewport"));
         s.Run("click MenuInfo", "click Menu_Info_Open_Feedback");
-        Assert.True(Active("FeedbackViewport"));
+        Assert.True(Sandbox.Active("FeedbackViewport"));
 
         s.Run("click MenuHelp", "click Menu_Help_Open_UserManual", "key F2");
         Assert.Contains("OpenURL: https://usermanual.example/docs/index.html", s.Log);
@@ -174,7 +172,7 @@ public class MenuTests
         // Half a second of timeline at the capture's 30 frames per second.
         Assert.InRange(BitConverter.ToInt32(avi, 48), 14, 17);
         s.Run("click ButtonExportVideoClose");
-        Assert.False(Active("ExportVideoViewport"));
+        Assert.False(Sandbox.Active("ExportVideoViewport"));
         s.AssertNoException();
     }
 
@@ -184,20 +182,20 @@ public class MenuTests
         using var s = new Sandbox();
         s.Start("editor");
         string[] popups = { "PopupProject", "PopupEdit", "PopupMedia", "PopupSettings", "PopupInfo", "PopupHelp" };
-        Assert.DoesNotContain(popups.Append("BlockUi"), Active);
+        Assert.DoesNotContain(popups.Append("BlockUi"), Sandbox.Active);
 
         s.Run("click MenuProject");
-        Assert.True(Active("PopupProject") && Active("BlockUi"));
+        Assert.True(Sandbox.Active("PopupProject") && Sandbox.Active("BlockUi"));
         s.Run("click MenuEdit");
-        Assert.Equal(new[] { "PopupEdit" }, popups.Where(Active));
-        Assert.True(Active("BlockUi"));
+        Assert.Equal(new[] { "PopupEdit" }, popups.Where(Sandbox.Active));
+        Assert.True(Sandbox.Active("BlockUi"));
         s.Run("click MenuEdit");
-        Assert.DoesNotContain(popups.Append("BlockUi"), Active);
+        Assert.DoesNotContain(popups.Append("BlockUi"), Sandbox.Active);
 
         s.Run("click MenuHelp", "click ButtonCloseMenu");
-        Assert.DoesNotContain(popups.Append("BlockUi"), Active);
+        Assert.DoesNotContain(popups.Append("BlockUi"), Sandbox.Active);
         s.Run("click MenuHelp");
-        Assert.True(Active("PopupHelp"));
+        Assert.True(Sandbox.Active("PopupHelp"));
         s.AssertNoException();
     }
 
@@ -228,19 +226,5 @@ public class MenuTests
         public Func<object> read;
         public object seen = "not run";
         private void LateUpdate() => seen = read();
-    }
-
-    /// <summary>Smallest MP4: ftyp and a movie header with the duration.</summary>
-    private static string Mp4(string path, int timescale, int duration)
-    {
-        using var w = new BinaryWriter(File.Create(path));
-        void Box(string type, int size) { w.Write(System.Buffers.Binary.BinaryPrimitives.ReverseEndianness(size)); w.Write(Encoding.ASCII.GetBytes(type)); }
-        void Int(int v) => w.Write(System.Buffers.Binary.BinaryPrimitives.ReverseEndianness(v));
-        Box("ftyp", 16); w.Write(Encoding.ASCII.GetBytes("isom")); Int(512);
-        Box("moov", 116); Box("mvhd", 108);
-        Int(0); Int(0); Int(0); Int(timescale); Int(duration); Int(0x10000); w.Write((short)1); w.Write(new byte[10]);
-        foreach (int m in new[] { 0x10000, 0, 0, 0, 0x10000, 0, 0, 0, 0x40000000 }) Int(m);
-        w.Write(new byte[24]); Int(2);
-        return path;
     }
 }

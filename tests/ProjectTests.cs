@@ -42,8 +42,6 @@ public class ProjectTests
     private static string[] Markers(ProjectData3 project = null) =>
         (project ?? ProjectSystem3.currentProject).clips[CompositionClipType3.Marker].Select(c => c.clipParams.name).ToArray();
 
-    private static bool Active(string name) => EngineHost.Objects.Any(g => g.name == name && g.activeInHierarchy);
-
     private static string Text(string name) => Sandbox.Find<TMP_Text>(name).text;
 
     /// <summary>A project named name with version 1 ("First") and version 2 ("Second"), last edited 2.</summary>
@@ -94,8 +92,8 @@ public class ProjectTests
         ScenesHandler3.LoadEditor(new InitInfo { command = InitCommand.OpenTemplate, path = s.project });
         s.Run("frames 3");
 
-        Assert.True(Active("EditProjectInfoViewport"));
-        Assert.False(Active("ButtonProjectInfoCancel"));
+        Assert.True(Sandbox.Active("EditProjectInfoViewport"));
+        Assert.False(Sandbox.Active("ButtonProjectInfoCancel"));
         Assert.Equal("Template", Sandbox.Find<TMP_InputField>("InputProjectName").text);
         Assert.Equal(new[] { "Second" }, Markers());
 
@@ -104,7 +102,7 @@ public class ProjectTests
         Assert.Equal("My Show", saved.name);
         Assert.Equal("Evening news", saved.info);
         Assert.Equal("My Show", Text("TextProjectName"));
-        Assert.False(Active("EditProjectInfoViewport"));
+        Assert.False(Sandbox.Active("EditProjectInfoViewport"));
         s.AssertNoException();
     }
 
@@ -151,7 +149,7 @@ public class ProjectTests
         Assert.Equal("Studio Cam", ProjectSystem3.currentProject.liveSetting.actorLiveInputName);
         Assert.Equal("Show", Api3.currentProjectName);
         Assert.Equal(2, UiTimeline3.timelineClips.Count);
-        Assert.False(Active("DialogViewport"));
+        Assert.False(Sandbox.Active("DialogViewport"));
         s.AssertNoException();
     }
 
@@ -172,14 +170,14 @@ public class ProjectTests
 
         Api3.LoadProject();
         s.Run("answer " + broken);
-        Assert.True(Active("DialogViewport"));
+        Assert.True(Sandbox.Active("DialogViewport"));
         Assert.Contains("media files are missing", Text("TextDialog"));
         Assert.Equal("Logo", ProjectSystem3.currentProject.clips[CompositionClipType3.Display].Single().clipParams.name);
 
         s.Run("click ButtonDialogConfirm");
         Api3.LoadProject();
         s.Run("answer " + clean);
-        Assert.False(Active("DialogViewport"));
+        Assert.False(Sandbox.Active("DialogViewport"));
         Assert.Equal("Clean", Api3.currentProjectName);
         s.AssertNoException();
     }

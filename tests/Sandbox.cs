@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -44,6 +46,34 @@ public sealed class Sandbox : IDisposable
             if (go.name == name && go.GetComponent<T>() != null)
                 return go.GetComponent<T>();
         return null;
+    }
+
+    public static bool Active(string name) => EngineHost.Objects.Any(g => g.name == name && g.activeInHierarchy);
+
+    /// <summary>Runs frames until done holds (network and UDP replies arrive between frames).</summary>
+    public void Until(Func<bool> done)
+    {
+        for (int i = 0; i < 300 && !done(); i++)
+        {
+            Run("frames 1");
+            Thread.Sleep(5);
+        }
+        Assert.True(done(), "no result after 300 frames");
+    }
+
+    /// <summary>Smallest MP4 a reader takes for its length: a file type box and a movie header.</summary>
+    public string Mp4(string name, int seconds)
+    {
+        string path = Path.Combine(root, name);
+        using var w = new BinaryWriter(File.Create(path));
+        void Box(string type, int size) { Int(size); w.Write(System.Text.Encoding.ASCII.GetBytes(type)); }
+        void Int(int v) => w.Write(System.Buffers.Binary.BinaryPrimitives.ReverseEndianness(v));
+        Box("ftyp", 16); w.Write(System.Text.Encoding.ASCII.GetBytes("isom")); Int(512);
+        Box("moov", 116); Box("mvhd", 108);
+        Int(0); Int(0); Int(0); Int(1000); Int(seconds * 1000); Int(0x10000); w.Write((short)1); w.Write(new byte[10]);
+        foreach (int m in new[] { 0x10000, 0, 0, 0, 0x10000, 0, 0, 0, 0x40000000 }) Int(m);
+        w.Write(new byte[24]); Int(2);
+        return path;
     }
 
     /// <summary>Writes a one-colour PNG of the given size and returns its path.</summary>
