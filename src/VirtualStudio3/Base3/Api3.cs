@@ -277,7 +277,7 @@ namespace VirtualStudio3.Base3
             }
         }
 
-        private static Texture2D CreateTexture2DFromRenderTexture(RenderTexture tmpRt)
+        internal static Texture2D CreateTexture2DFromRenderTexture(RenderTexture tmpRt)
         {
             var tmpTex = new Texture2D(tmpRt.width, tmpRt.height, TextureFormat.RGBA32, false);
             // ReadPixels reads from whichever RenderTexture is active, so the temporary one has to

@@ -154,12 +154,7 @@ namespace VirtualStudio3.Media3
             int height = Mathf.Max(1, _iconWidth * image.height / image.width);
             var rt = new RenderTexture(_iconWidth, height, 0, RenderTextureFormat.ARGB32);
             Graphics.Blit(image, rt);
-            var icon = new Texture2D(_iconWidth, height, TextureFormat.RGBA32, false);
-            RenderTexture.active = rt;
-            icon.ReadPixels(new Rect(0, 0, _iconWidth, height), 0, 0);
-            icon.Apply();
-            RenderTexture.active = null;
-            return icon;
+            return Api3.CreateTexture2DFromRenderTexture(rt);
         }
 
         /// <summary>
