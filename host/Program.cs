@@ -29,7 +29,7 @@ public static class HostProgram
     /// The program paces frames to the wall clock (replies from the network arrive meanwhile);
     /// tests run them at once.
     /// </summary>
-    public static bool realTime;
+    private static bool _realTime;
 
     public static int Main(string[] args)
     {
@@ -40,7 +40,7 @@ public static class HostProgram
             return 2;
         }
 
-        realTime = true;
+        _realTime = true;
         Start(scene, args.Length > 1 ? args[1] : null);
         string line;
         while (!Application.isQuitRequested && (line = Console.ReadLine()) != null)
@@ -160,7 +160,7 @@ public static class HostProgram
         for (int i = 0; i < n && !Application.isQuitRequested; i++)
         {
             EngineHost.Frame();
-            long wait = realTime ? 1000 / 60 - _clock.ElapsedMilliseconds : 0;
+            long wait = _realTime ? 1000 / 60 - _clock.ElapsedMilliseconds : 0;
             if (wait > 0)
                 Thread.Sleep((int)wait);
             _clock.Restart();
@@ -244,7 +244,7 @@ public static class HostProgram
     /// Every active object in hierarchy order with its text, input text, toggle, image state and
     /// colour, then the window size.
     /// </summary>
-    public static string Screen()
+    private static string Screen()
     {
         var sb = new StringBuilder();
         foreach (GameObject root in EngineHost.Objects.Where(g => g != null && g.transform.parent == null))

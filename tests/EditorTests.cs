@@ -316,6 +316,8 @@ public class EditorTests
     [Fact]
     public void MediaPool_Import_Deselect_DeleteSelected()
     {
+        // The editor opened after a live session: the mode is still Live until the scene init sets it.
+        Api3.applicationMode = ApplicationMode.Live;
         using var s = Editor();
         string png = s.Png("logo.png", 64, 32, new Color32(0, 0, 255, 255));
         s.Run("click MenuMedia", "click Menu_Import_Image", "answer");

@@ -1,7 +1,6 @@
 // Stand-in for the Crosstales File Browser asset (Crosstales.FB.FileBrowser, Crosstales.Common.Util.Singleton<T>): a
-// file dialog is "open" (IsOpen, Title) until the host answers it with FileBrowser.Instance.Answer(path);
+// file dialog is "open" (IsOpen) until the host answers it with FileBrowser.Instance.Answer(path);
 // an empty answer cancels.
-using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -43,22 +42,20 @@ namespace Crosstales.FB
         private string[] _extensions;
 
         public bool IsOpen { get; private set; }
-        public string Title { get; private set; }
 
         public void SaveFileAsync(UnityAction<string> callback, string title, string directory, string defaultName, params string[] extensions) =>
-            Show(true, title, extensions, callback);
+            Show(true, extensions, callback);
 
         public void OpenSingleFileAsync(string title, string directory, string defaultName, params string[] extensions) =>
-            Show(false, title, extensions, null);
+            Show(false, extensions, null);
 
         public void OpenFilesAsync(string title, string directory, string defaultName, bool multiselect, params string[] extensions) =>
-            Show(false, title, extensions, null);
+            Show(false, extensions, null);
 
-        private void Show(bool save, string title, string[] extensions, UnityAction<string> onSave)
+        private void Show(bool save, string[] extensions, UnityAction<string> onSave)
         {
             IsOpen = true;
             _isSave = save;
-            Title = title;
             _extensions = extensions ?? new string[0];
             _onSave = onSave;
         }

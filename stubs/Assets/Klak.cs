@@ -39,8 +39,5 @@ namespace Klak.Ndi
 
 namespace Klak.Syphon
 {
-    public partial class SyphonServer : MonoBehaviour
-    {
-        public Texture sourceTexture;
-    }
+    public partial class SyphonServer : MonoBehaviour { }
 }

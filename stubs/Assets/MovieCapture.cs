@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
-using StbImageWriteSharp;
 using UnityEngine;
 
 namespace RenderHeads.Media.AVProMovieCapture
@@ -100,12 +99,11 @@ namespace RenderHeads.Media.AVProMovieCapture
             if (due <= written) return;
             CaptureStats.NumDroppedFrames += due - written - 1;
             _frame.DrawFrom(CaptureSource);
-            using var jpg = new MemoryStream();
-            new ImageWriter().WriteJpg(_frame.ToRgbaTopDown(), _frame.width, _frame.height, ColorComponents.RedGreenBlueAlpha, jpg, 90);
-            _index.Add(((int)(_writer.BaseStream.Position - 220), (int)jpg.Length));
+            byte[] jpg = _frame.EncodeToJPG(90);
+            _index.Add(((int)(_writer.BaseStream.Position - 220), jpg.Length));
             Id("00dc");
-            _writer.Write((int)jpg.Length);
-            _writer.Write(jpg.ToArray());
+            _writer.Write(jpg.Length);
+            _writer.Write(jpg);
             if (jpg.Length % 2 == 1) _writer.Write((byte)0);
             CaptureStats.NumEncodedFrames++;
         }

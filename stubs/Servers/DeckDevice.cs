@@ -15,7 +15,6 @@ namespace StandIns
     {
         private readonly UdpClient _client;
         private readonly IPEndPoint _app;
-        private readonly List<string> _received = new List<string>();
         private readonly Dictionary<string, OscMessage> _last = new Dictionary<string, OscMessage>();
         private volatile bool _closed;
 
@@ -27,19 +26,13 @@ namespace StandIns
             new Thread(Receive) { IsBackground = true }.Start();
         }
 
-        /// <summary>Every message received so far, one line each, e.g. <c>/viewpoint/state 2 "active"</c>.</summary>
-        public IReadOnlyList<string> Received
-        {
-            get { lock (_received) return _received.ToList(); }
-        }
-
         /// <summary>
         /// The last message for a button: key is the address, followed by the index for indexed
         /// buttons, e.g. "/viewpoint/text 0" or "/hold/state"; null when none came.
         /// </summary>
         public OscMessage Last(string key)
         {
-            lock (_received) return _last.TryGetValue(key, out OscMessage message) ? message : null;
+            lock (_last) return _last.TryGetValue(key, out OscMessage message) ? message : null;
         }
 
         public void Press(string address, params object[] args)
@@ -66,11 +59,7 @@ namespace StandIns
                     string key = message.args.Length > 0 && message.args[0] is int index
                         ? message.address + " " + index
                         : message.address;
-                    lock (_received)
-                    {
-                        _received.Add(line);
-                        _last[key] = message;
-                    }
+                    lock (_last) _last[key] = message;
                     Console.WriteLine("deck: " + line);
                 }
                 catch (Exception e)

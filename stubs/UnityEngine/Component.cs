@@ -11,8 +11,6 @@ namespace UnityEngine
         public GameObject gameObject => _go;
         public Transform transform => _go?.transform;
         public override string name { get => _go?.name; set { if (_go != null) _go.name = value; } }
-        public string tag { get => _go.tag; set => _go.tag = value; }
-        public bool CompareTag(string t) => _go.CompareTag(t);
 
         internal void Attach(GameObject go)
         {
@@ -31,12 +29,7 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() => _go.GetComponent<T>();
-        public Component GetComponent(Type type) => _go.GetComponent(type);
-        public bool TryGetComponent<T>(out T component) => _go.TryGetComponent(out component);
-        public T[] GetComponents<T>() => _go.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => _go.GetComponentInChildren<T>(includeInactive);
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => _go.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>(bool includeInactive = false) => _go.GetComponentInParent<T>(includeInactive);
     }
 
     public partial class Behaviour : Component
@@ -111,9 +104,6 @@ namespace UnityEngine
             return co;
         }
 
-        public void StopCoroutine(Coroutine routine) => routine?.Stop();
-        public void StopCoroutine(IEnumerator routine) => EngineHost.StopCoroutines(this, routine);
-        public void StopAllCoroutines() => EngineHost.StopCoroutines(this, null);
-        public static void print(object message) => Debug.Log(message);
+        public void StopAllCoroutines() => EngineHost.StopCoroutines(this);
     }
 }

@@ -15,44 +15,16 @@ namespace UnityEngine
 
     public sealed partial class WaitForEndOfFrame : YieldInstruction { }
 
-    public abstract partial class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public virtual void Reset() { }
-    }
-
-    public sealed partial class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> _predicate;
-        public WaitUntil(Func<bool> predicate) { _predicate = predicate; }
-        public override bool keepWaiting => !_predicate();
-    }
-
-    public sealed partial class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> _predicate;
-        public WaitWhile(Func<bool> predicate) { _predicate = predicate; }
-        public override bool keepWaiting => _predicate();
-    }
-
     public partial class AsyncOperation : YieldInstruction
     {
         internal bool _done;
-        internal float _progress;
-        public AsyncOperation() { }
-        internal AsyncOperation(bool done) { _done = done; _progress = done ? 1f : 0f; }
+        internal AsyncOperation(bool done = false) { _done = done; }
         public virtual bool isDone => _done;
-        public virtual float progress => isDone ? 1f : _progress;
-        public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
     }
 
     public sealed partial class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour _owner;
-        internal readonly IEnumerator _routine;
         private readonly Stack<IEnumerator> _stack = new Stack<IEnumerator>();
         internal object _wait;
         private int _waitFrame, _waitEof;
@@ -62,11 +34,9 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             _owner = owner;
-            _routine = routine;
             _stack.Push(routine);
         }
 
-        internal bool WaitsForEndOfFrame => _wait is WaitForEndOfFrame;
         internal bool ReadyAtEndOfFrame => _wait is WaitForEndOfFrame && _waitEof < EngineHost.EndOfFrameCount;
 
         internal bool Ready()

@@ -16,7 +16,6 @@ namespace UnityEngine
         private static readonly List<GameObject> _objects = new List<GameObject>();
         private static readonly List<MonoBehaviour> _behaviours = new List<MonoBehaviour>();
         private static readonly List<Coroutine> _coroutines = new List<Coroutine>();
-        private static readonly List<(double at, Object obj)> _destroyLater = new List<(double, Object)>();
         private static readonly Dictionary<(Type, string), MethodInfo> _methods = new Dictionary<(Type, string), MethodInfo>();
         private static readonly EngineSyncContext _sync = new EngineSyncContext();
         private static int _loading;
@@ -26,8 +25,6 @@ namespace UnityEngine
         internal static double Now => FrameCount / 60.0;
         internal static bool Loading => _loading > 0;
 
-        /// <summary>Posts (await continuations) run on the frame loop, in the next Frame.</summary>
-        public static SynchronizationContext SyncContext => _sync;
         public static IReadOnlyList<GameObject> Objects => _objects.ToArray();
 
         internal static void Register(GameObject go) => _objects.Add(go);
@@ -36,15 +33,14 @@ namespace UnityEngine
         internal static void AddCoroutine(Coroutine c) => _coroutines.Add(c);
         internal static void RemoveCoroutine(Coroutine c) => _coroutines.Remove(c);
         internal static List<Coroutine> CoroutinesWaitingOn(Coroutine c) => _coroutines.Where(w => w._wait == c).ToList();
-        internal static void DestroyLater(Object obj, float t) => _destroyLater.Add((Now + t, obj));
 
-        internal static void StopCoroutines(MonoBehaviour owner, IEnumerator routine)
+        internal static void StopCoroutines(MonoBehaviour owner)
         {
-            foreach (Coroutine c in _coroutines.Where(c => c._owner == owner && (routine == null || c._routine == routine)).ToList()) c.Stop();
+            foreach (Coroutine c in _coroutines.Where(c => c._owner == owner).ToList()) c.Stop();
         }
 
         /// <summary>Runs build with Awake/OnEnable deferred, then calls them in creation order on active objects.</summary>
-        public static void Load(Action build)
+        internal static void Load(Action build)
         {
             _loading++;
             try { build(); }
@@ -52,11 +48,6 @@ namespace UnityEngine
             if (_loading > 0) return;
             foreach (MonoBehaviour b in _behaviours.ToArray())
                 if (!b._destroyed && b._go.activeInHierarchy) b.Activate();
-        }
-
-        public static void Frames(int n)
-        {
-            for (int i = 0; i < n; i++) Frame();
         }
 
         /// <summary>One frame of 1/60 s: scene load, time, posts, Start, Update, coroutines, LateUpdate, end of frame, input.</summary>
@@ -81,11 +72,6 @@ namespace UnityEngine
                 if (c.Ready()) c.Step();
             foreach (MonoBehaviour b in behaviours)
                 if (b._started && !b._destroyed && b._enabledCalled) Send(b, "LateUpdate");
-            foreach (var d in _destroyLater.Where(d => d.at <= Now + 1e-9).ToList())
-            {
-                _destroyLater.Remove(d);
-                Object.Destroy(d.obj);
-            }
             EndOfFrameCount++;
             foreach (Coroutine c in _coroutines.ToArray())
                 if (c.ReadyAtEndOfFrame && !c._done) c.Step();
@@ -100,7 +86,6 @@ namespace UnityEngine
             _objects.Clear();
             _behaviours.Clear();
             _coroutines.Clear();
-            _destroyLater.Clear();
             _loading = 0;
             FrameCount = EndOfFrameCount = 0;
             _sync.Clear();
@@ -110,11 +95,11 @@ namespace UnityEngine
             Application.ResetState();
             Screen.ResetState();
             PlayerPrefs.ResetState();
-            ResetStandIns();
+            RenderTexture.active = null;
+            Graphics.lastTarget = null;
+            UniversalDragDrop.DragDrop.Clear();
+            Klak.Ndi.NdiSender._senders.Clear();
         }
-
-        /// <summary>Implemented by the other stand-ins (file browser, drag and drop) to clear their state.</summary>
-        static partial void ResetStandIns();
 
         internal static object Send(MonoBehaviour b, string message)
         {

@@ -7,14 +7,11 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
-    public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
 
     [Serializable]
     public abstract partial class UnityEventBase
     {
         public abstract void RemoveAllListeners();
-        public int GetPersistentEventCount() => 0;
     }
 
     public abstract partial class UnityEventBase<TAction> : UnityEventBase where TAction : Delegate
@@ -37,17 +34,5 @@ namespace UnityEngine.Events
     public partial class UnityEvent<T0> : UnityEventBase<UnityAction<T0>>
     {
         public void Invoke(T0 arg0) { foreach (var a in Listeners) a(arg0); }
-    }
-
-    [Serializable]
-    public partial class UnityEvent<T0, T1> : UnityEventBase<UnityAction<T0, T1>>
-    {
-        public void Invoke(T0 arg0, T1 arg1) { foreach (var a in Listeners) a(arg0, arg1); }
-    }
-
-    [Serializable]
-    public partial class UnityEvent<T0, T1, T2> : UnityEventBase<UnityAction<T0, T1, T2>>
-    {
-        public void Invoke(T0 arg0, T1 arg1, T2 arg2) { foreach (var a in Listeners) a(arg0, arg1, arg2); }
     }
 }

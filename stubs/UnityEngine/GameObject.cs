@@ -12,8 +12,6 @@ namespace UnityEngine
         internal bool _dontDestroyOnLoad;
         private Transform _transform;
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
@@ -29,8 +27,6 @@ namespace UnityEngine
         {
             name = src.name;
             _activeSelf = src._activeSelf;
-            tag = src.tag;
-            layer = src.layer;
             map[src] = this;
             foreach (Component c in src.LiveComponents)
             {
@@ -46,12 +42,8 @@ namespace UnityEngine
         internal IEnumerable<Component> LiveComponents => _components.Where(c => !c._destroyed).ToList();
 
         public Transform transform => _transform;
-        public GameObject gameObject => this;
-        public string tag { get; set; } = "Untagged";
-        public int layer { get; set; }
         public bool activeSelf => _activeSelf;
         public bool activeInHierarchy => _activeSelf && !_destroyed && (_transform.parent == null || _transform.parent.gameObject.activeInHierarchy);
-        public bool CompareTag(string t) => tag == t;
 
         public void SetActive(bool value)
         {
@@ -87,17 +79,6 @@ namespace UnityEngine
 
         public Component AddComponent(Type type)
         {
-            if (typeof(Transform).IsAssignableFrom(type))
-            {
-                if (type.IsInstanceOfType(_transform)) return null;
-                var nt = (Transform)Activator.CreateInstance(type, true);
-                nt.Attach(this);
-                _components.Remove(nt);
-                _components[_components.IndexOf(_transform)] = nt;
-                nt.TakeOver(_transform);
-                _transform._destroyed = true;
-                return _transform = nt;
-            }
             var c = (Component)Activator.CreateInstance(type, true);
             c.Attach(this);
             if (c is MonoBehaviour b && activeInHierarchy) b.Activate();
@@ -106,8 +87,7 @@ namespace UnityEngine
 
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
         public Component GetComponent(Type type) => _components.FirstOrDefault(c => !c._destroyed && type.IsInstanceOfType(c));
-        public bool TryGetComponent<T>(out T component) => (component = GetComponent<T>()) != null;
-        public T[] GetComponents<T>() => _components.Where(c => !c._destroyed).OfType<T>().ToArray();
+        public T[] GetComponents<T>() => LiveComponents.OfType<T>().ToArray();
 
         public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
@@ -122,32 +102,6 @@ namespace UnityEngine
             if (!includeInactive && !activeInHierarchy) return;
             list.AddRange(GetComponents<T>());
             foreach (Transform ch in transform.Children) ch.gameObject.CollectInChildren(list, includeInactive);
-        }
-
-        public T GetComponentInParent<T>(bool includeInactive = false)
-        {
-            for (Transform t = transform; t != null; t = t.parent)
-                if (includeInactive || t.gameObject.activeInHierarchy)
-                {
-                    T c = t.gameObject.GetComponent<T>();
-                    if (c != null) return c;
-                }
-            return default;
-        }
-
-        public static GameObject Find(string name)
-        {
-            foreach (GameObject go in EngineHost.Objects)
-            {
-                if (!go.activeInHierarchy) continue;
-                if (go.name == name) return go;
-                if (name.Contains('/') && go.transform.parent == null)
-                {
-                    Transform t = go.transform.Find(name.Substring(name.IndexOf('/') + 1));
-                    if (go.name == name.Substring(0, name.IndexOf('/')) && t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-                }
-            }
-            return null;
         }
     }
 }

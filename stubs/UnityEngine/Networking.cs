@@ -19,27 +19,23 @@ namespace UnityEngine
         private readonly List<KeyValuePair<string, string>> _fields = new List<KeyValuePair<string, string>>();
 
         public void AddField(string fieldName, string value) => _fields.Add(new KeyValuePair<string, string>(fieldName, value ?? ""));
-        public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString());
 
-        public Dictionary<string, string> headers => new Dictionary<string, string> { ["Content-Type"] = "application/x-www-form-urlencoded" };
         public byte[] data => Encoding.UTF8.GetBytes(string.Join("&", _fields.Select(f => Uri.EscapeDataString(f.Key) + "=" + Uri.EscapeDataString(f.Value))));
     }
 }
 
 namespace UnityEngine.Networking
 {
-    public partial class DownloadHandler : IDisposable
+    public partial class DownloadHandler
     {
         internal byte[] _data;
 
         public byte[] data => _data;
         public string text => _data == null ? "" : Encoding.UTF8.GetString(_data);
         public string error { get; internal set; }
-        public bool isDone { get; internal set; }
 
         /// <summary>Runs on the request's task once all bytes are in; returns false when they can't be used.</summary>
         internal virtual bool Complete() => true;
-        public virtual void Dispose() { }
     }
 
     public partial class DownloadHandlerBuffer : DownloadHandler { }
@@ -87,7 +83,6 @@ namespace UnityEngine.Networking
     {
         internal UnityWebRequest webRequest;
         public override bool isDone => webRequest.isDone;
-        public override float progress => isDone ? 1f : webRequest.downloadProgress;
     }
 
     public partial class UnityWebRequest : IDisposable
@@ -98,7 +93,6 @@ namespace UnityEngine.Networking
         private readonly CancellationTokenSource _cancel = new CancellationTokenSource();
         private byte[] _body;
         private volatile bool _isDone;
-        private string _contentType;
         private UnityWebRequestAsyncOperation _operation;
 
         public string url { get; set; }
@@ -119,7 +113,7 @@ namespace UnityEngine.Networking
 
         public static UnityWebRequest Post(string uri, WWWForm formData) => new UnityWebRequest(uri, "POST")
         {
-            downloadHandler = new DownloadHandlerBuffer(), _body = formData.data, _contentType = formData.headers["Content-Type"]
+            downloadHandler = new DownloadHandlerBuffer(), _body = formData.data
         };
 
         /// <summary>Starts the request on a background task and returns at once; the operation is done when it ends.</summary>
@@ -140,7 +134,7 @@ namespace UnityEngine.Networking
                 if (_body != null)
                 {
                     message.Content = new ByteArrayContent(_body);
-                    message.Content.Headers.TryAddWithoutValidation("Content-Type", _contentType);
+                    message.Content.Headers.TryAddWithoutValidation("Content-Type", "application/x-www-form-urlencoded");
                 }
                 using HttpResponseMessage response = await _client.SendAsync(message, HttpCompletionOption.ResponseHeadersRead, _cancel.Token);
                 long? length = response.Content.Headers.ContentLength;
@@ -185,15 +179,13 @@ namespace UnityEngine.Networking
             result = r;
             error = err;
             downloadProgress = 1f;
-            if (downloadHandler != null) downloadHandler.isDone = true;
             _isDone = true;
         }
 
-        /// <summary>Stops a running request and frees its download handler.</summary>
+        /// <summary>Stops a running request.</summary>
         public void Dispose()
         {
             if (!_isDone) _cancel.Cancel();
-            downloadHandler?.Dispose();
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.Object): destroyed objects compare equal to null, Instantiate clones hierarchies, Destroy is immediate.
+// Stand-in for the Unity engine (UnityEngine.Object, ScriptableObject): destroyed objects compare equal to null, Instantiate clones hierarchies, Destroy is immediate.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -7,9 +7,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public enum FindObjectsSortMode { None, InstanceID }
-    public enum FindObjectsInactive { Exclude, Include }
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
+    public enum FindObjectsSortMode { None }
 
     public partial class Object
     {
@@ -19,9 +17,6 @@ namespace UnityEngine
         private string _name = "";
 
         public virtual string name { get => _name; set => _name = value; }
-        public HideFlags hideFlags { get; set; }
-        public int GetInstanceID() => _id;
-        internal virtual bool IsAlive => !_destroyed;
         internal Object CopyFresh()
         {
             Object copy = (Object)MemberwiseClone();
@@ -30,25 +25,17 @@ namespace UnityEngine
             return copy;
         }
 
-        private static bool IsNull(Object o) => ReferenceEquals(o, null) || !o.IsAlive;
+        private static bool IsNull(Object o) => ReferenceEquals(o, null) || o._destroyed;
         public static bool operator ==(Object a, Object b) => IsNull(a) ? IsNull(b) : !IsNull(b) && ReferenceEquals(a, b);
         public static bool operator !=(Object a, Object b) => !(a == b);
-        public static implicit operator bool(Object o) => !IsNull(o);
         public override bool Equals(object other) => other is Object o ? this == o : other == null && IsNull(this);
         public override int GetHashCode() => _id;
         public override string ToString() => $"{name} ({GetType().FullName})";
 
-        /// <summary>Copy of a plain engine object (textures, materials override to copy their data).</summary>
-        protected virtual Object CloneObject() => (Object)MemberwiseClone();
         /// <summary>Called once when a plain engine object is destroyed.</summary>
         protected virtual void OnObjectDestroyed() { }
 
         public static void Destroy(Object obj) => DestroyImmediate(obj);
-        public static void Destroy(Object obj, float t)
-        {
-            if (t <= 0) DestroyImmediate(obj);
-            else EngineHost.DestroyLater(obj, t);
-        }
 
         public static void DestroyImmediate(Object obj)
         {
@@ -65,39 +52,19 @@ namespace UnityEngine
             if (go != null) go.transform.root.gameObject._dontDestroyOnLoad = true;
         }
 
-        public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original, null, true);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent, false);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Instantiate((Object)original, parent, worldPositionStays);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent = null) where T : Object
-        {
-            T copy = (T)Instantiate((Object)original, parent, false);
-            Transform t = (copy as GameObject)?.transform ?? (copy as Component)?.transform;
-            if (t != null) { t.position = position; t.rotation = rotation; }
-            return copy;
-        }
-
-        public static Object Instantiate(Object original, Transform parent, bool worldPositionStays)
+        /// <summary>Clones the hierarchy of a game object (or of a component's object) under parent.</summary>
+        public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
             if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject srcGo = original as GameObject ?? (original as Component)?.gameObject;
-            if (srcGo == null)
-            {
-                Object copy = original.CloneObject();
-                copy._id = ++_nextId;
-                copy._destroyed = false;
-                copy.name = original.name + "(Clone)";
-                return copy;
-            }
             var map = new Dictionary<Object, Object>();
             GameObject root = CloneTree(srcGo, map);
             root.name = srcGo.name + "(Clone)";
             foreach (var pair in map)
                 if (pair.Value is Component c && !(c is Transform)) RemapFields(c, map);
-            var pose = (srcGo.transform.position, srcGo.transform.rotation, srcGo.transform.lossyScale);
             root.transform.SetParentRaw(parent);
-            if (worldPositionStays) root.transform.SetWorldPose(pose.Item1, pose.Item2, pose.Item3);
             if (root.activeInHierarchy) root.OnActiveChanged(true);
-            return map[original];
+            return (T)map[original];
         }
 
         private static GameObject CloneTree(GameObject src, Dictionary<Object, Object> map)
@@ -134,17 +101,13 @@ namespace UnityEngine
                 }
         }
 
-        public static T FindObjectOfType<T>() where T : Object => FindObjectsByType<T>(FindObjectsSortMode.None).FirstOrDefault();
-        public static T FindFirstObjectByType<T>() where T : Object => FindObjectOfType<T>();
-        public static T FindAnyObjectByType<T>() where T : Object => FindObjectOfType<T>();
-        public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsByType<T>(FindObjectsSortMode.None);
-        public static T[] FindObjectsByType<T>(FindObjectsSortMode sortMode) where T : Object => FindObjectsByType<T>(FindObjectsInactive.Exclude, sortMode);
-        public static T[] FindObjectsByType<T>(FindObjectsInactive inactive, FindObjectsSortMode sortMode) where T : Object
+        /// <summary>Objects and components of type T on active objects, in creation order.</summary>
+        public static T[] FindObjectsByType<T>(FindObjectsSortMode sortMode) where T : Object
         {
             var found = new List<T>();
             foreach (GameObject go in EngineHost.Objects)
             {
-                if (inactive == FindObjectsInactive.Exclude && !go.activeInHierarchy) continue;
+                if (!go.activeInHierarchy) continue;
                 if (go is T g) found.Add(g);
                 foreach (Component c in go.LiveComponents)
                     if (c is T tc) found.Add(tc);
@@ -152,18 +115,9 @@ namespace UnityEngine
             return found.ToArray();
         }
     }
-}
 
-namespace UnityEngine
-{
     public partial class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
-        public static ScriptableObject CreateInstance(Type type)
-        {
-            var so = (ScriptableObject)Activator.CreateInstance(type, true);
-            so.name = "";
-            return so;
-        }
+        public static T CreateInstance<T>() where T : ScriptableObject => (T)Activator.CreateInstance(typeof(T), true);
     }
 }

@@ -10,8 +10,8 @@ using StbImageWriteSharp;
 
 namespace UnityEngine
 {
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, BGRA32 = 14, R8 = 63 }
-    public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, Default = 7, ARGBFloat = 11, R8 = 16 }
+    public enum TextureFormat { RGBA32 = 4 }
+    public enum RenderTextureFormat { ARGB32 = 0 }
 
     public partial class Texture : Object
     {
@@ -59,13 +59,6 @@ namespace UnityEngine
             _pixels = result;
         }
 
-        protected override Object CloneObject()
-        {
-            var copy = (Texture)MemberwiseClone();
-            copy._pixels = (Color32[])Pixels.Clone();
-            return copy;
-        }
-
         /// <summary>Image bytes (RGBA, rows top-down) of the pixels, for the encoders.</summary>
         internal byte[] ToRgbaTopDown()
         {
@@ -96,12 +89,7 @@ namespace UnityEngine
 
     public partial class Texture2D : Texture
     {
-        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
-        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) : this(width, height, textureFormat, mipChain, false) { }
-        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain, bool linear)
-        {
-            SetSize(width, height);
-        }
+        public Texture2D(int width, int height, TextureFormat textureFormat = TextureFormat.RGBA32, bool mipChain = true) => SetSize(width, height);
 
         /// <summary>Decodes a PNG/JPG file's bytes; the texture takes the image's size.</summary>
         public bool LoadImage(byte[] data, bool markNonReadable = false)
@@ -150,9 +138,7 @@ namespace UnityEngine
         /// <summary>Uploads the pixels to the GPU in the engine; here Blit reads the pixels themselves, so nothing is left to do.</summary>
         public void Apply(bool updateMipmaps = true, bool makeNoLongerReadable = false) { }
 
-        public Color[] GetPixels() => Pixels.Select(c => (Color)c).ToArray();
         public Color32[] GetPixels32() => (Color32[])Pixels.Clone();
-        public void SetPixels(Color[] colors) => Pixels = colors.Select(c => (Color32)c).ToArray();
         public void SetPixels32(Color32[] colors) => Pixels = (Color32[])colors.Clone();
     }
 
@@ -160,11 +146,7 @@ namespace UnityEngine
     {
         public static RenderTexture active { get; set; }
 
-        public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) { }
-        public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
-        {
-            SetSize(width, height);
-        }
+        public RenderTexture(int width, int height, int depth, RenderTextureFormat format = RenderTextureFormat.ARGB32) => SetSize(width, height);
     }
 
     public partial class Shader : Object
@@ -191,46 +173,25 @@ namespace UnityEngine
 
     public partial class Material : Object
     {
-        private Dictionary<int, object> _values = new Dictionary<int, object>();
+        private readonly Dictionary<int, object> _values = new Dictionary<int, object>();
         private readonly List<int> _textureOrder = new List<int>();
 
-        public Shader shader { get; set; }
-
-        public Material(Shader shader)
-        {
-            this.shader = shader;
-            name = shader == null ? "" : shader.name;
-        }
-
-        public Material(Material source)
-        {
-            shader = source.shader;
-            name = source.name;
-            _values = new Dictionary<int, object>(source._values);
-            _textureOrder.AddRange(source._textureOrder);
-        }
-
-        protected override Object CloneObject() => new Material(this);
+        public Material(Shader shader) => name = shader == null ? "" : shader.name;
 
         public void SetFloat(int id, float value) => _values[id] = value;
-        public void SetFloat(string name, float value) => SetFloat(Shader.PropertyToID(name), value);
         public void SetInt(int id, int value) => _values[id] = value;
         public void SetInt(string name, int value) => SetInt(Shader.PropertyToID(name), value);
         public void SetColor(int id, Color value) => _values[id] = value;
-        public void SetColor(string name, Color value) => SetColor(Shader.PropertyToID(name), value);
         public void SetTexture(int id, Texture value)
         {
             _values[id] = value;
             if (!_textureOrder.Contains(id)) _textureOrder.Add(id);
         }
-        public void SetTexture(string name, Texture value) => SetTexture(Shader.PropertyToID(name), value);
 
         public float GetFloat(int id) => _values.TryGetValue(id, out object v) ? Convert.ToSingle(v) : 0f;
         public float GetFloat(string name) => GetFloat(Shader.PropertyToID(name));
         public int GetInt(int id) => _values.TryGetValue(id, out object v) ? Convert.ToInt32(v) : 0;
         public int GetInt(string name) => GetInt(Shader.PropertyToID(name));
-        public Color GetColor(int id) => _values.TryGetValue(id, out object v) && v is Color c ? c : new Color(0, 0, 0, 0);
-        public Color GetColor(string name) => GetColor(Shader.PropertyToID(name));
         public Texture GetTexture(int id) => _values.TryGetValue(id, out object v) ? v as Texture : null;
         public Texture GetTexture(string name) => GetTexture(Shader.PropertyToID(name));
 
@@ -272,33 +233,12 @@ namespace UnityEngine
         public RenderTexture targetTexture { get; set; }
     }
 
+    /// <summary>The engine's unit quad in the XY plane: uv and uv2 of the corners bottom-left, bottom-right, top-left, top-right.</summary>
     public partial class Mesh : Object
     {
-        private Vector3[] _vertices = new Vector3[0];
-        private Vector2[] _uv = new Vector2[0], _uv2 = new Vector2[0];
+        private static Vector2[] Corners => new[] { new Vector2(0, 0), new Vector2(1, 0), new Vector2(0, 1), new Vector2(1, 1) };
+        private Vector2[] _uv = Corners, _uv2 = Corners;
 
-        public Mesh() { }
-
-        internal Mesh(Mesh source)
-        {
-            name = source.name;
-            _vertices = source.vertices;
-            _uv = source.uv;
-            _uv2 = source.uv2;
-        }
-
-        /// <summary>The engine's unit quad in the XY plane: corners bottom-left, bottom-right, top-left, top-right.</summary>
-        internal static Mesh Quad() => new Mesh
-        {
-            name = "Quad",
-            _vertices = new[] { new Vector3(-0.5f, -0.5f, 0), new Vector3(0.5f, -0.5f, 0), new Vector3(-0.5f, 0.5f, 0), new Vector3(0.5f, 0.5f, 0) },
-            _uv = new[] { new Vector2(0, 0), new Vector2(1, 0), new Vector2(0, 1), new Vector2(1, 1) },
-            _uv2 = new[] { new Vector2(0, 0), new Vector2(1, 0), new Vector2(0, 1), new Vector2(1, 1) }
-        };
-
-        protected override Object CloneObject() => new Mesh(this);
-
-        public Vector3[] vertices { get => (Vector3[])_vertices.Clone(); set => _vertices = (Vector3[])value.Clone(); }
         public Vector2[] uv { get => (Vector2[])_uv.Clone(); set => _uv = (Vector2[])value.Clone(); }
         public Vector2[] uv2 { get => (Vector2[])_uv2.Clone(); set => _uv2 = (Vector2[])value.Clone(); }
     }
@@ -306,24 +246,9 @@ namespace UnityEngine
     public partial class MeshFilter : Component
     {
         private Mesh _mesh;
-        private bool _ownMesh;
 
-        public Mesh sharedMesh
-        {
-            get => _mesh != null ? _mesh : _mesh = Mesh.Quad();
-            set { _mesh = value; _ownMesh = false; }
-        }
-
-        /// <summary>The first read gives this filter its own copy of the shared mesh.</summary>
-        public Mesh mesh
-        {
-            get
-            {
-                if (!_ownMesh) { _mesh = new Mesh(sharedMesh); _ownMesh = true; }
-                return _mesh;
-            }
-            set { _mesh = value; _ownMesh = true; }
-        }
+        /// <summary>This filter's own quad, made on the first read.</summary>
+        public Mesh mesh { get => _mesh != null ? _mesh : _mesh = new Mesh(); set => _mesh = value; }
     }
 
     public partial class Renderer : Component
@@ -367,8 +292,6 @@ namespace UnityEngine
         public int requestedHeight { get; set; }
         public bool isPlaying { get; private set; }
 
-        public WebCamTexture() : this("", 640, 480, 30) { }
-        public WebCamTexture(string deviceName) : this(deviceName, 640, 480, 30) { }
         public WebCamTexture(string deviceName, int requestedWidth, int requestedHeight, int requestedFPS)
         {
             this.deviceName = deviceName;

@@ -1,17 +1,12 @@
 // Stand-in for the Unity engine (UnityEngine.SceneManagement): scenes are builder actions registered by the host and loaded on the next frame.
 using System;
 using System.Collections.Generic;
-using UnityEngine.Events;
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
-
     public partial struct Scene
     {
         public string name { get; internal set; }
-        public bool isLoaded => name == SceneManager.GetActiveScene().name;
-        public bool IsValid() => !string.IsNullOrEmpty(name);
     }
 
     public static partial class SceneManager
@@ -19,8 +14,6 @@ namespace UnityEngine.SceneManagement
         private static readonly Dictionary<string, Action> _scenes = new Dictionary<string, Action>();
         private static string _pending;
         private static string _active = "";
-
-        public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
         /// <summary>Makes a scene loadable by name; build creates its objects.</summary>
         public static void Register(string name, Action build) => _scenes[name] = build;
@@ -44,7 +37,6 @@ namespace UnityEngine.SceneManagement
             _active = name;
             EngineHost.Load(_scenes[name]);
             Debug.Log($"Loaded scene: {name}");
-            sceneLoaded?.Invoke(GetActiveScene(), LoadSceneMode.Single);
         }
 
         internal static void ResetState()

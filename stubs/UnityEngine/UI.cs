@@ -1,18 +1,15 @@
 // Stand-in for the Unity UI package (UnityEngine.UI: Graphic, Image, RawImage, Selectable, Button, Toggle, LayoutElement,
 // VerticalLayoutGroup) and UnityEngine.RectTransformUtility: the components hold their state and raise their events;
-// nothing is drawn. The host clicks through IPointerClickHandler.
+// nothing is drawn.
 using System;
 using UnityEngine.Events;
-using UnityEngine.EventSystems;
 
 namespace UnityEngine
 {
     public static partial class RectTransformUtility
     {
         /// <summary>True when the point lies in the rect placed at the transform's world position.</summary>
-        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint) => RectangleContainsScreenPoint(rect, screenPoint, null);
-
-        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam)
+        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint)
         {
             if (rect == null) return false;
             Vector3 p = rect.position;
@@ -43,10 +40,9 @@ namespace UnityEngine.UI
         [SerializeField] private bool m_Interactable = true;
 
         public bool interactable { get => m_Interactable; set => m_Interactable = value; }
-        public virtual bool IsInteractable() => m_Interactable;
     }
 
-    public partial class Button : Selectable, IPointerClickHandler
+    public partial class Button : Selectable
     {
         [Serializable]
         public class ButtonClickedEvent : UnityEvent { }
@@ -54,16 +50,9 @@ namespace UnityEngine.UI
         [SerializeField] private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
 
         public ButtonClickedEvent onClick { get => m_OnClick; set => m_OnClick = value; }
-
-        /// <summary>A left click on an active, interactable button raises onClick.</summary>
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (eventData.button != PointerEventData.InputButton.Left || !isActiveAndEnabled || !IsInteractable()) return;
-            m_OnClick.Invoke();
-        }
     }
 
-    public partial class Toggle : Selectable, IPointerClickHandler
+    public partial class Toggle : Selectable
     {
         [Serializable]
         public class ToggleEvent : UnityEvent<bool> { }
@@ -81,12 +70,6 @@ namespace UnityEngine.UI
                 m_IsOn = value;
                 onValueChanged.Invoke(value);
             }
-        }
-
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (eventData.button != PointerEventData.InputButton.Left || !isActiveAndEnabled || !IsInteractable()) return;
-            isOn = !isOn;
         }
     }
 

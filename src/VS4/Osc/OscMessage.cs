@@ -6,7 +6,7 @@ using System.Text;
 namespace VS4.Osc
 {
     /// <summary>
-    /// One OSC 1.0 message: an address and int, float, string or blob arguments, big-endian and
+    /// One OSC 1.0 message: an address and int, string or blob arguments, big-endian and
     /// padded to four bytes. A null argument is sent as an empty string.
     /// </summary>
     public class OscMessage
@@ -31,10 +31,6 @@ namespace VS4.Osc
                     case int i:
                         tags.Append('i');
                         WriteInt(data, i);
-                        break;
-                    case float f:
-                        tags.Append('f');
-                        WriteInt(data, BitConverter.SingleToInt32Bits(f));
                         break;
                     case string or null:
                         tags.Append('s');
@@ -76,9 +72,6 @@ namespace VS4.Osc
                 {
                     case 'i':
                         args[i] = ReadInt(data, ref pos);
-                        break;
-                    case 'f':
-                        args[i] = BitConverter.Int32BitsToSingle(ReadInt(data, ref pos));
                         break;
                     case 's':
                         args[i] = ReadString(data, ref pos);

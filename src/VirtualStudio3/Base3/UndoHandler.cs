@@ -38,13 +38,14 @@ namespace VirtualStudio3.Base3
         }
 
         /// <summary>
-        /// The restored project is a new object, refreshed as a loaded project is; the selection
-        /// held clips of the replaced one.
+        /// The restored project is a new object, refreshed as a loaded project is, with new media
+        /// players; the selection held clips of the replaced one.
         /// </summary>
         private static void Restore(int index)
         {
             _index = index;
             ProjectSystem3.currentProject = (ProjectData3) Serializer.Deserialize(typeof(ProjectData3), _snapshots[index]);
+            Media3.MediaPlayerHandler3.CreateMediaPlayers();
             Composition3.ClipSelection3.A_Deselect(false);
             ApiEvents3.OnProjectLoaded();
             ApiEvents3.OnUndoOrRedo();

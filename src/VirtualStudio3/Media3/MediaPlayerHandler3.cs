@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using VirtualStudio3.Composition3;
+using VirtualStudio3.Project3;
 
 namespace VirtualStudio3.Media3
 {
@@ -23,6 +24,22 @@ namespace VirtualStudio3.Media3
             player.Open(clip);
             mediaPlayers[clip.uid] = player;
             clip.hasMediaPlayer = true;
+        }
+
+        /// <summary>
+        /// Replaces the players with one per media clip of the current project (after a load or
+        /// an undo, whose clips are new objects).
+        /// </summary>
+        public static void CreateMediaPlayers()
+        {
+            Clear();
+            foreach (List<CompositionClip3> clips in ProjectSystem3.currentProject.clips.Values)
+            {
+                foreach (CompositionClip3 clip in clips)
+                {
+                    CreateMediaPlayer(clip);
+                }
+            }
         }
 
         public static void RemoveMediaPlayer(string uid)

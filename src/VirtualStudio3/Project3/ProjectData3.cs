@@ -28,7 +28,6 @@ namespace VirtualStudio3.Project3
         [OnDeserialized]
         private void AddMissingClipLists(StreamingContext context)
         {
-            clips ??= new Dictionary<CompositionClipType3, List<CompositionClip3>>();
             foreach (CompositionClipType3 clipType in Enum.GetValues(typeof(CompositionClipType3)))
             {
                 if (!clips.ContainsKey(clipType))

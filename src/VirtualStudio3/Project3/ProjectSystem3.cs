@@ -22,21 +22,16 @@ namespace VirtualStudio3.Project3
 
         private static string _projectFilePath;
 
-        public static void LoadProject(string path, UnityAction onFinish)
+        public static void LoadProjectVersion(string path, UnityAction onFinish)
         {
-            Load(path, onFinish);
+            LoadProject(path, onFinish);
         }
 
         /// <summary>
-        /// A version file that does not exist yet (a new project) loads an empty project, which
-        /// the next save writes there.
+        /// A file that does not exist yet (a new project's first version) loads an empty project,
+        /// which the next save writes there.
         /// </summary>
-        public static void LoadProjectVersion(string path, UnityAction onFinish)
-        {
-            Load(path, onFinish);
-        }
-
-        private static void Load(string path, UnityAction onFinish)
+        public static void LoadProject(string path, UnityAction onFinish)
         {
             loadFinished = false;
             currentProject = File.Exists(path)
@@ -46,14 +41,13 @@ namespace VirtualStudio3.Project3
             Api3.canQuickSave = true;
             loadFinished = true;
 
+            MediaPlayerHandler3.CreateMediaPlayers();
             // Missing media only raises the flag; the project still opens.
-            string mediaPath = currentProjectInfo?.mediaPath ?? "";
-            MediaPlayerHandler3.Clear();
+            string mediaPath = currentProjectInfo.mediaPath;
             foreach (List<CompositionClip3> clipsOfType in currentProject.clips.Values)
             {
                 foreach (CompositionClip3 clip in clipsOfType)
                 {
-                    MediaPlayerHandler3.CreateMediaPlayer(clip);
                     if (clip.mediaParams != null && !string.IsNullOrEmpty(clip.mediaParams.mediaPoolFileName)
                         && !File.Exists(Path.Combine(mediaPath, clip.mediaParams.mediaPoolFileName)))
                     {

@@ -1,12 +1,9 @@
-using VirtualStudio3.Composition3;
-
 namespace VirtualStudio3.Ui3.Inspector
 {
     /// <summary>
-    /// What an inspector panel is opened for: the clip, or nothing.
+    /// What an inspector panel is opened with; the panels of this code take none (null).
     /// </summary>
     public class InspectorArgs
     {
-        public CompositionClip3 clip;
     }
 }

@@ -75,7 +75,7 @@ namespace VirtualStudio3.Ui3.Inspector
                 CompositionClipType3.Marker => InspectorPanel.Marker,
                 _ => InspectorPanel.None
             };
-            OpenPanel(panel, new InspectorArgs { clip = clip });
+            OpenPanel(panel);
         }
     }
 }

@@ -22,12 +22,6 @@ namespace VirtualStudio3.Ui3.Inspector
 
         public void Close()
         {
-            // OnClose follows only an open panel.
-            if (!_viewport.activeSelf)
-            {
-                return;
-            }
-
             _viewport.SetActive(false);
             GetComponent<IInspectorPanel>()?.OnClose();
         }

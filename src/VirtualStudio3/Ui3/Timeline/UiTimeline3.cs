@@ -63,8 +63,7 @@ namespace VirtualStudio3.Ui3.Timeline
 
         public static void RemoveUiClip(string uid)
         {
-            // Clips without uid have no entry; the redraw that follows a deletion removes their view.
-            if (uid != null && timelineClips.Remove(uid, out UiTimelineClip3 view))
+            if (timelineClips.Remove(uid, out UiTimelineClip3 view))
             {
                 _instance._clipViews.Remove(view.gameObject);
                 Destroy(view.gameObject);
