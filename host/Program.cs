@@ -168,33 +168,50 @@ public static class HostProgram
     }
 
     /// <summary>
-    /// First active object with that name; else the first active button or toggle whose label
-    /// shows that text (cloned list rows share their template's name).
+    /// First active object with that name; else the first active button, toggle or clickable row
+    /// whose label shows that text (cloned list rows share their template's name).
     /// </summary>
     private static GameObject Find(string name)
     {
         var active = EngineHost.Objects.Where(g => g != null && g.activeInHierarchy).ToList();
         GameObject go = active.FirstOrDefault(g => g.name == name)
-                        ?? active.FirstOrDefault(g => (g.GetComponent<Button>() != null || g.GetComponent<Toggle>() != null)
+                        ?? active.FirstOrDefault(g => (g.GetComponent<Button>() != null || g.GetComponent<Toggle>() != null || g.GetComponent<IPointerClickHandler>() != null)
                                                       && g.GetComponentsInChildren<TMP_Text>().Any(t => t.text == name));
         if (go == null)
             Console.WriteLine("No active object named " + name);
         return go;
     }
 
+    /// <summary>
+    /// Clicks as the event system delivers it: keys before a "+" (LeftAlt+NAME) are held during the
+    /// click, the clicked object takes the focus if it is selectable (a text field keeps it), a
+    /// button or toggle is pressed and pointer click handlers are called.
+    /// </summary>
     private static void Click(string name)
     {
+        string[] parts = name.Split('+');
+        int held = 0;
+        while (held < parts.Length - 1 && Enum.TryParse(parts[held], true, out KeyCode key))
+        {
+            Input.Press(key);
+            held++;
+        }
+        name = string.Join("+", parts.Skip(held));
         GameObject go = Find(name);
         if (go == null)
             return;
+        EventSystem.current.SetSelectedGameObject(go.GetComponent<Selectable>() != null ? go : null);
         var button = go.GetComponent<Button>();
         var toggle = go.GetComponent<Toggle>();
+        IPointerClickHandler[] handlers = go.GetComponents<IPointerClickHandler>();
         if (button != null && button.interactable)
             button.onClick.Invoke();
         else if (toggle != null && toggle.interactable)
             toggle.isOn = !toggle.isOn;
-        else
-            Console.WriteLine(name + " is not an interactable button or toggle");
+        else if (handlers.Length == 0 && go.GetComponent<TMP_InputField>() == null)
+            Console.WriteLine(name + " is not an interactable button, toggle, text field or clickable object");
+        foreach (IPointerClickHandler handler in handlers)
+            handler.OnPointerClick(new PointerEventData(EventSystem.current));
     }
 
     private static void Type(string name, string text)
@@ -208,9 +225,15 @@ public static class HostProgram
             return;
         }
         EventSystem.current.SetSelectedGameObject(go);
-        field.text = text;
-        field.onEndEdit.Invoke(text);
-        EventSystem.current.SetSelectedGameObject(null);
+        try
+        {
+            field.text = text;
+            field.onEndEdit.Invoke(text);
+        }
+        finally
+        {
+            EventSystem.current.SetSelectedGameObject(null);
+        }
     }
 
     private static void Pointer(string name, bool enter)

@@ -297,12 +297,10 @@ public class EditorTests
         Api3.SetCurrentFrame(0);
         Api3.AddViewMarkerAtCurrentFrame();
         Api3.Play();
-        // Keys do nothing while typing.
-        EventSystem.current.SetSelectedGameObject(Sandbox.Find<TMP_InputField>("InputProjectName").gameObject);
-        s.Run("key Escape", "key Backspace", "key Space");
+        // Keys do nothing while a clicked text field has the focus.
+        s.Run("key LeftCommand+I", "click InputProjectName", "key Escape", "key Backspace", "key Space");
         Assert.True(TimeBase3.isPlaying && ClipSelection3.selection.Count == 1 && DialogText == null);
-        EventSystem.current.SetSelectedGameObject(null);
-        s.Run("key Backspace");
+        s.Run("click ButtonProjectInfoCancel", "key Backspace");
         Assert.Contains("delete the selected", DialogText);
         s.Run("click ButtonDialogCancel", "key Escape");
         Assert.False(TimeBase3.isPlaying || ClipSelection3.selection.Count > 0);
@@ -326,21 +324,21 @@ public class EditorTests
         MediaPoolItem3 item = Assert.Single(MediaFileHandler3.GetMediaItems());
         string copy = Path.Combine(s.project, "Media", "logo.png");
         Assert.True(File.Exists(copy));
-        UiMediaPoolItem3 Row() => Views<UiMediaPoolItem3>().Single();
-        bool Checked() => Row().transform.Find("Checkmark").gameObject.activeSelf;
-        void Click() => Row().OnPointerClick(new PointerEventData(EventSystem.current));
+        bool Checked() => Views<UiMediaPoolItem3>().Single().transform.Find("Checkmark").gameObject.activeSelf;
 
-        Api3.DeleteSelectedMediaPoolItem();
+        s.Run("key Backspace");
         Assert.Single(MediaFileHandler3.GetMediaItems());
-        Click();
+        s.Run("click logo");
         Assert.True(Api3.selectedMediaPoolItem == item && Checked());
-        Api3.DeselectMediaItem();
+        s.Run("key Escape");
         Assert.False(Api3.selectedMediaPoolItem != null || item.isSelected || Checked());
 
-        Click();
-        Api3.DeleteSelectedMediaPoolItem();
+        s.Run("click logo", "key Backspace");
         Assert.Empty(MediaFileHandler3.GetMediaItems());
         Assert.False(Api3.selectedMediaPoolItem != null || File.Exists(copy) || Views<UiMediaPoolItem3>().Length > 0);
+        // A row's own Delete button removes its item.
+        s.Run("click MenuMedia", "click Menu_Import_Image", "answer " + png, "click ButtonDelete");
+        Assert.Empty(MediaFileHandler3.GetMediaItems());
         s.AssertNoException();
     }
 

@@ -124,9 +124,8 @@ public class LiveTests
         Assert.True(Checkmark("ButtonSpeedFast").enabled);
         Assert.Equal(-1f, rig.dollyX, 3);
 
-        EventSystem.current.SetSelectedGameObject(Sandbox.Find<TMP_InputField>("InputName").gameObject);
-        s.Run("key Q", "key Escape", "key Alpha1", "frames 30");
-        EventSystem.current.SetSelectedGameObject(null);
+        // Keys are ignored while a clicked text field (an image list row's name) has the focus.
+        s.Run("drop " + s.Png("red.png", 8, 4, new Color32(255, 0, 0, 255)), "frames 10", "click InputName", "key Q", "key Escape", "key Alpha1", "frames 30", "click Canvas");
         Assert.True(Checkmark("ButtonSpeedFast").enabled && !Held && LiveCameraControl4.cameraIndex == 1);
 
         // Slow (4 s): still on the way.

@@ -88,15 +88,16 @@ public class LoginTests
     [Fact]
     public void LicenceDialogOpenAtStartWithoutValidCertificate()
     {
-        foreach (bool stored in new[] { false, true })
+        // None stored, one of another machine, one that can't be read.
+        foreach (string stored in new[] { null, "{\"serial\":\"0000\",\"key\":\"0000\",\"expirationDate\":\"2099-01-01\"}", "not a certificate" })
         {
             using var s = new Sandbox();
-            if (stored)
-                File.WriteAllText(Path.Combine(s.data, "LicenseCertificate.hlf"), "{\"serial\":\"0000\",\"key\":\"0000\",\"expirationDate\":\"2099-01-01\"}");
+            if (stored != null)
+                File.WriteAllText(Path.Combine(s.data, "LicenseCertificate.hlf"), stored);
             using var server = Login(s, "getConfig.json", SameVersion);
             Assert.True(Sandbox.Active("LicenseDialogViewport"));
             Assert.False(Sandbox.Active("ValidationInfo"));
-            Assert.Equal(stored, s.Log.Contains("License validation failed: wrong serial"));
+            Assert.Equal(stored?.StartsWith("{") == true, s.Log.Contains("License validation failed: wrong serial"));
         }
     }
 

@@ -168,8 +168,7 @@ public class MediaTests
         Assert.True(Checkmark("ButtonLive"));
 
         // Alt+click clears the slot instead of showing it.
-        Input.Press(KeyCode.LeftAlt);
-        s.Run("click MediaButton5");
+        s.Run("click LeftAlt+MediaButton5");
         Assert.Null(SavedButtons(s)[5]);
         Assert.Equal("---", Label(5));
         Assert.Same(LiveRt(), Display().GetTexture("_MainTex"));

@@ -72,12 +72,10 @@ public class MenuTests
         using var s = new Sandbox();
         s.Start("editor");
 
-        // A plain key is ignored while a text field has focus; a wrong modifier does nothing.
-        EventSystem.current.SetSelectedGameObject(Sandbox.Find<TMP_InputField>("InputProjectName").gameObject);
-        s.Run("key M");
+        // A plain key is ignored while a clicked text field has the focus; a wrong modifier does nothing.
+        s.Run("key LeftCommand+I", "click InputProjectName", "key M");
         Assert.Empty(Markers);
-        EventSystem.current.SetSelectedGameObject(null);
-        s.Run("key LeftCommand+M", "key LeftAlt+M");
+        s.Run("click ButtonProjectInfoCancel", "key LeftCommand+M", "key LeftAlt+M");
         Assert.Empty(Markers);
 
         s.Run("key M");

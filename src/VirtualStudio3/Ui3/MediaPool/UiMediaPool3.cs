@@ -39,7 +39,10 @@ namespace VirtualStudio3.Ui3.MediaPool
                 GameObject g = Instantiate(_instance._itemTemplate, _instance._itemTemplate.transform.parent);
                 g.SetActive(true);
                 _instance._items.Add(g);
-                g.GetComponent<UiMediaPoolItem3>().Configure(mediaItem);
+                UiMediaPoolItem3 item = g.GetComponent<UiMediaPoolItem3>();
+                item.Configure(mediaItem);
+                // As Api3.DeleteSelectedMediaPoolItem does for the selected item.
+                item.buttonDelete.onClick.AddListener(delegate { MediaFileHandler3.RemoveItem(mediaItem, null); });
             }
         }
     }
