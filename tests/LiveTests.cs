@@ -243,11 +243,11 @@ public class LiveTests
         Assert.Contains("webcam found", s.Log);
 
         var fps = Sandbox.Find<TMP_Text>("TextFps");
-        Assert.Equal(("60", Color.white), (fps.text, fps.color));
+        Assert.Equal(("60", new Color(1, 1, 1)), (fps.text, fps.color));
         Sandbox.Find<UpdateTimer3>("UpdateTimer").enabled = false;
         UpdateTimer3.frameRate = 59.6f;
         s.Run("frames 1");
-        Assert.Equal(("60", Color.white), (fps.text, fps.color));
+        Assert.Equal(("60", new Color(1, 1, 1)), (fps.text, fps.color));
         UpdateTimer3.frameRate = 45.4f;
         s.Run("frames 1");
         Assert.Equal(("45", Color.red), (fps.text, fps.color));

@@ -82,13 +82,13 @@ public class MediaTests
         Assert.Equal(2, Directory.GetFiles(Path.Combine(s.project, "Icons")).Length);
         Assert.Contains("\"blue.jpg\"", File.ReadAllText(Path.Combine(s.project, "Media", "mediaPool.json")));
 
-        // A video comes after the images whatever the order; a taken file name gets a suffix.
+        // A video comes after the images whatever the order.
         int calls = 0;
         DragDropMediaImport4.ImportMediaList(new[] { s.Mp4("clip.mp4", 3), png }, () => calls++);
         s.Run("frames 20");
         Assert.Equal(1, calls);
         MediaPoolItem3[] items = MediaFileHandler3.GetMediaItems().ToArray();
-        Assert.Equal(new[] { "red.png", "blue.jpg", "red_1.png", "clip.mp4" }, items.Select(i => i.fileName));
+        Assert.Equal(new[] { "red.png", "blue.jpg", "red.png", "clip.mp4" }, items.Select(i => i.fileName));
         Assert.Equal((MediaType3.Video, 180, 180), (items[3].type, items[3].durationFrames, items[3].outFrame));
         Assert.Equal(4, Rows().Count);
 

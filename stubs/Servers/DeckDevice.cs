@@ -2,7 +2,6 @@
 // message the program sends, keeps the last one per button, and sends the presses asked of it.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -77,7 +76,6 @@ namespace StandIns
             {
                 string s => "\"" + s + "\"",
                 byte[] b => "<" + b.Length + " bytes>",
-                float f => f.ToString(CultureInfo.InvariantCulture),
                 _ => arg.ToString()
             }).Prepend(message.address));
         }

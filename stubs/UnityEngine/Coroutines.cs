@@ -46,7 +46,6 @@ namespace UnityEngine
             {
                 case WaitForEndOfFrame _: return false;
                 case WaitForSeconds _: return EngineHost.Now >= _waitUntil - 1e-9;
-                case Coroutine c: return c._done;
                 case AsyncOperation a: return a.isDone;
                 default: return true;
             }
@@ -69,7 +68,7 @@ namespace UnityEngine
                 if (!more)
                 {
                     _stack.Pop();
-                    if (_stack.Count == 0) { Stop(true); return; }
+                    if (_stack.Count == 0) { Stop(); return; }
                     continue;
                 }
                 object cur = top.Current;
@@ -82,13 +81,11 @@ namespace UnityEngine
             }
         }
 
-        internal void Stop(bool finished = false)
+        internal void Stop()
         {
             if (_done) return;
             _done = true;
             EngineHost.RemoveCoroutine(this);
-            if (finished)
-                foreach (Coroutine c in EngineHost.CoroutinesWaitingOn(this)) c.Step();
         }
     }
 }

@@ -32,7 +32,6 @@ namespace UnityEngine
         internal static void AddBehaviour(MonoBehaviour b) => _behaviours.Add(b);
         internal static void AddCoroutine(Coroutine c) => _coroutines.Add(c);
         internal static void RemoveCoroutine(Coroutine c) => _coroutines.Remove(c);
-        internal static List<Coroutine> CoroutinesWaitingOn(Coroutine c) => _coroutines.Where(w => w._wait == c).ToList();
 
         internal static void StopCoroutines(MonoBehaviour owner)
         {

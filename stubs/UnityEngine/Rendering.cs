@@ -188,10 +188,8 @@ namespace UnityEngine
             if (!_textureOrder.Contains(id)) _textureOrder.Add(id);
         }
 
-        public float GetFloat(int id) => _values.TryGetValue(id, out object v) ? Convert.ToSingle(v) : 0f;
-        public float GetFloat(string name) => GetFloat(Shader.PropertyToID(name));
-        public int GetInt(int id) => _values.TryGetValue(id, out object v) ? Convert.ToInt32(v) : 0;
-        public int GetInt(string name) => GetInt(Shader.PropertyToID(name));
+        public float GetFloat(string name) => _values.TryGetValue(Shader.PropertyToID(name), out object v) ? Convert.ToSingle(v) : 0f;
+        public int GetInt(string name) => _values.TryGetValue(Shader.PropertyToID(name), out object v) ? Convert.ToInt32(v) : 0;
         public Texture GetTexture(int id) => _values.TryGetValue(id, out object v) ? v as Texture : null;
         public Texture GetTexture(string name) => GetTexture(Shader.PropertyToID(name));
 

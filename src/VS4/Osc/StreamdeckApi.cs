@@ -37,21 +37,13 @@ namespace VS4.Osc
         }
 
         /// <summary>
-        /// Opens the local port; if it is taken, the deck still gets messages but presses are lost.
+        /// Opens the local port for the presses.
         /// </summary>
         public IEnumerator Initialize()
         {
-            try
-            {
-                _client = new UdpClient(_localPort);
-                UdpClient client = _client;
-                new Thread(() => Receive(client)) { IsBackground = true }.Start();
-            }
-            catch (SocketException e)
-            {
-                Debug.LogWarning("Streamdeck: port " + _localPort + " not opened: " + e.Message);
-                _client = new UdpClient();
-            }
+            _client = new UdpClient(_localPort);
+            UdpClient client = _client;
+            new Thread(() => Receive(client)) { IsBackground = true }.Start();
             yield return null;
         }
 
@@ -116,13 +108,7 @@ namespace VS4.Osc
             if (Instance == null || Instance._client == null)
                 return;
             byte[] data = new OscMessage(address, args).ToBytes();
-            try
-            {
-                Instance._client.Send(data, data.Length, Instance._deckHost, Instance._deckPort);
-            }
-            catch (SocketException)
-            {
-            }
+            Instance._client.Send(data, data.Length, Instance._deckHost, Instance._deckPort);
         }
 
         public static void SetViewpointText(int index, string text) => Send("/viewpoint/text", index, text);

@@ -42,22 +42,17 @@ namespace VirtualStudio3.Media3
         }
 
         /// <summary>
-        /// Copies the file into the media folder (a taken name gets "_1", "_2", ...), adds the item
-        /// with its icon, saves the list and refreshes the pool before calling onAdded.
+        /// Copies the file into the media folder, adds the item with its icon, saves the list and
+        /// refreshes the pool before calling onAdded.
         /// </summary>
         public static void ImportMediaFileAndAddToMediaPool(string path, MediaType3 type, UnityAction<MediaPoolItem3> onAdded)
         {
             string mediaPath = ProjectSystem3.currentProjectInfo.mediaPath;
             string name = Path.GetFileNameWithoutExtension(path);
             string fileName = Path.GetFileName(path);
-            for (int i = 1; File.Exists(Path.Combine(mediaPath, fileName)); i++)
-            {
-                fileName = name + "_" + i + Path.GetExtension(path);
-            }
-
             string targetPath = Path.Combine(mediaPath, fileName);
             Directory.CreateDirectory(mediaPath);
-            File.Copy(path, targetPath);
+            File.Copy(path, targetPath, true);
 
             var item = new MediaPoolItem3 { uid = Helpers3.CreateUid(), customName = name, fileName = fileName, type = type };
             if (type == MediaType3.Image)

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Runtime.Serialization;
 using VirtualStudio3.Composition3;
 using VS4;
 
@@ -17,21 +16,14 @@ namespace VirtualStudio3.Project3
         public LiveSetting4 liveSetting = new LiveSetting4();
         public ProjectSettings3 projectSettings = new ProjectSettings3();
 
-        public ProjectData3()
-        {
-            AddMissingClipLists(default);
-        }
-
         /// <summary>
-        /// Every clip type has a list, also when a file lacks some, since callers index by type.
+        /// Every clip type has a list, since callers index by type.
         /// </summary>
-        [OnDeserialized]
-        private void AddMissingClipLists(StreamingContext context)
+        public ProjectData3()
         {
             foreach (CompositionClipType3 clipType in Enum.GetValues(typeof(CompositionClipType3)))
             {
-                if (!clips.ContainsKey(clipType))
-                    clips[clipType] = new List<CompositionClip3>();
+                clips[clipType] = new List<CompositionClip3>();
             }
         }
     }

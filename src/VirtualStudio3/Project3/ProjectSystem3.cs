@@ -74,9 +74,6 @@ namespace VirtualStudio3.Project3
 
         public static void QuickSave()
         {
-            if (string.IsNullOrEmpty(_projectFilePath))
-                return;
-
             SaveProject(_projectFilePath);
         }
 
