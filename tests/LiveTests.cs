@@ -191,18 +191,32 @@ public class LiveTests
     }
 
     [Fact]
-    public void VideoInput_StoresChoice_OpensWebcamOrNdi_UnknownStaysClosed_AiCutsOut()
+    public void VideoInput_PanelsListAndOpenInputs_ChoiceSavedAndChecked_UnknownStaysClosed_AiCutsOut()
     {
         using var s = new Sandbox();
         Environment.SetEnvironmentVariable("UNITY_WEBCAMS", "Cam A=" + s.Png("a.png", 8, 8, new Color32(255, 0, 0, 255)) + ",Cam B");
+        Environment.SetEnvironmentVariable("NDI_SOURCES", "Studio NDI");
+        string[] Rows() => EngineHost.Objects.Where(g => g.name.StartsWith("DeviceItem") && g.activeInHierarchy)
+            .Select(g => g.transform.Find("Label").GetComponent<TMP_Text>().text + (g.transform.Find("Checkmark").GetComponent<Image>().enabled ? "*" : "")).ToArray();
         try
         {
             s.Start("live");
-            s.Run("frames 150");
-            var display = Sandbox.Find<LiveVideoInput>("VideoInputDisplay");
+            s.Run(Ready);
             LiveSetting4 ls = ProjectSystem3.currentProject.liveSetting;
-            display.SetInput(VideoInputType.Webcam, "Cam A");
-            s.Run("frames 1");
+            var actor = Sandbox.Find<LiveVideoInput>("VideoInputActor");
+            ls.actorSettingsClip.actorParams.actorSettings[0].keyerSettings.keyType = ActorKeyType3.Ai;
+            s.Run("click MenuActorInput");
+            Assert.Equal(new[] { "Cam A", "Cam B", "Studio NDI" }, Rows());
+            s.Run("click Cam B", "frames 1");
+            Assert.Equal((true, "Cam B", VideoInputType.Webcam), (actor.useAi, ls.actorLiveInputName, ls.actorVideoInputType));
+            Assert.Equal((new Color32(200, 150, 120, 255), 0), (Pixel(Rt(actor, "_rtAi"), 320, 144), Pixel(Rt(actor, "_rtAi"), 5, 5).a));
+            Assert.Equal("Cam B", ((ProjectData3)Serializer.Deserialize(typeof(ProjectData3),
+                File.ReadAllText(Path.Combine(s.project, "Versions", "version1.json")))).liveSetting.actorLiveInputName);
+
+            s.Run("click MenuDisplayInput");
+            Assert.Equal(new[] { "Cam A", "Cam B", "Studio NDI" }, Rows());
+            s.Run("click Cam A", "frames 1");
+            var display = Sandbox.Find<LiveVideoInput>("VideoInputDisplay");
             Assert.Equal(("Cam A", VideoInputType.Webcam, new Color32(255, 0, 0, 255)),
                 (ls.displayLiveInputName, ls.displayVideoInputType, Pixel(Rt(display, "_rtOut"), 320, 180)));
 
@@ -211,21 +225,22 @@ public class LiveTests
             s.Run("frames 2");
             Assert.Equal(("cam a", new Color32(0, 0, 0, 0)), (ls.displayLiveInputName, Pixel(Rt(display, "_rtOut"), 320, 180)));
 
-            display.SetInput(VideoInputType.Ndi, "Virtual Studio");
+            s.Run("click Studio NDI");
             var receiver = Sandbox.Find<NdiReceiver>("VideoInputDisplay");
-            Assert.Equal((VideoInputType.Ndi, true, "Virtual Studio"), (ls.displayVideoInputType, receiver.enabled, receiver.ndiName));
+            Assert.Equal((VideoInputType.Ndi, true, "Studio NDI"), (ls.displayVideoInputType, receiver.enabled, receiver.ndiName));
 
-            var actor = Sandbox.Find<LiveVideoInput>("VideoInputActor");
-            ls.actorSettingsClip.actorParams.actorSettings[0].keyerSettings.keyType = ActorKeyType3.Ai;
-            actor.SetInput(VideoInputType.Webcam, "Cam B");
-            s.Run("frames 1");
-            Assert.Equal((true, "Cam B", VideoInputType.Webcam), (actor.useAi, ls.actorLiveInputName, ls.actorVideoInputType));
-            Assert.Equal((new Color32(200, 150, 120, 255), 0), (Pixel(Rt(actor, "_rtAi"), 320, 144), Pixel(Rt(actor, "_rtAi"), 5, 5).a));
+            s.Run("click MenuActorInput");
+            Assert.Equal(new[] { "Cam A", "Cam B*", "Studio NDI" }, Rows());
+            Environment.SetEnvironmentVariable("UNITY_WEBCAMS", ",");
+            Environment.SetEnvironmentVariable("NDI_SOURCES", null);
+            s.Run("click MenuDisplayInput");
+            Assert.Equal(new[] { "No input found" }, Rows());
             s.AssertNoException();
         }
         finally
         {
             Environment.SetEnvironmentVariable("UNITY_WEBCAMS", null);
+            Environment.SetEnvironmentVariable("NDI_SOURCES", null);
         }
     }
 

@@ -1,10 +1,18 @@
-// Stand-in for the Klak NDI and Syphon plugins (Klak.Ndi.NdiReceiver, NdiSender; Klak.Syphon.SyphonServer): there is
-// no video network; a receiver shows the source texture of an enabled sender in this program with its ndiName.
+// Stand-in for the Klak NDI and Syphon plugins (Klak.Ndi.NdiReceiver, NdiSender, NdiFinder; Klak.Syphon.SyphonServer):
+// there is no video network; the finder lists the sources named by NDI_SOURCES (comma-separated); a receiver shows the
+// source texture of an enabled sender in this program with its ndiName.
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 
 namespace Klak.Ndi
 {
+    public static class NdiFinder
+    {
+        public static IEnumerable<string> sourceNames => (Environment.GetEnvironmentVariable("NDI_SOURCES") ?? "")
+            .Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
+    }
+
     public partial class NdiSender : MonoBehaviour
     {
         internal static readonly List<NdiSender> _senders = new List<NdiSender>();
