@@ -23,7 +23,7 @@ using VS4.VideoIn;
 using Xunit;
 using VideoInputType = VS4.VideoIn.VideoInputType;
 
-/// <summary>Live mode and its public calls: J8, J11-J14, J18-J21, J40, J41.</summary>
+/// <summary>Live mode and its public calls: J8, J11-J14, J18-J21, J40 (also its editor half), J41.</summary>
 public class LiveTests
 {
     // By hand: the target quad's centre, moved back until its height fills 60°.
@@ -343,6 +343,49 @@ public class LiveTests
         Assert.Equal(1 + (Mathf.Sin(0.04f * 63) + 0.234f) * 0.008f, MotionAiVariations3.ShakeMotionFrame(frame, 102, part).cameraPosition.x, 5);
         var expected = new Vector3(Mathf.Sin(0.5f * 63) + 0.234f, Mathf.Sin(0.5f * 78) + 0.567f, Mathf.Sin(0.5f * 34) + 0.890f) * 0.02f;
         Near(frame.cameraPosition + expected, MotionAiVariations3.ShakeMotionFrame(frame, 125, part).cameraPosition, 0.0001f);
+    }
+
+    [Fact]
+    public void EditorPlayback_CameraFollowsViewMarkers()
+    {
+        using var s = new Sandbox();
+        s.Start("editor");
+        foreach ((int frame, CenterOfInterest3 centre) in new[] { (0, CenterOfInterest3.Studio), (100, CenterOfInterest3.Actor1), (200, CenterOfInterest3.Actor2) })
+        {
+            Api3.SetCurrentFrame(frame);
+            Api3.AddViewMarkerAtCurrentFrame();
+            Api3.Set_MarkerClip_ViewSetting_CenterOfInterest(centre);
+        }
+        // The actor presets frame off centre by the golden ratio (half width w).
+        float w = 1.2f * 16 / 18;
+        Vector3 actor1 = _actor1Medium + Vector3.right * (w - w / ((1 + Mathf.Sqrt(5)) / 2));
+        Vector3[] live = { _studioLarge, actor1, new Vector3(-actor1.x, actor1.y, actor1.z) };
+        Transform camera = Sandbox.Find<Camera>("MainCamera").transform;
+        (Vector3, Vector3) Pose() => (camera.position, camera.eulerAngles);
+
+        Api3.SetCurrentFrame(0);
+        s.Run("key Space");
+        for (int i = 0; i < 3; i++)
+        {
+            s.Run("frames " + (50 + 100 * i - TimeBase3.currentFrame));
+            Assert.Equal(50 + 100 * i, TimeBase3.currentFrame);
+            Near(live[i], camera.position);
+        }
+
+        // The selected marker (at 200) moves and shakes now.
+        Api3.Set_MarkerClip_MotionAi_Strength(1);
+        Api3.Set_MarkerClip_MotionAi_Stress(1);
+        s.Run("frames 20");
+        var played = Pose();
+        s.Run("key Space");
+        Api3.SetCurrentFrame(0);
+        Api3.SetCurrentFrame(270);
+        Near(played.Item1, camera.position, 0.0001f);
+        Near(played.Item2, camera.eulerAngles, 0.0001f);
+        Assert.NotEqual(live[2], camera.position);
+        Api3.Set_MotionClip_MotionSetting_Curve((int)MotionCurveType3.SmoothInOut);
+        Assert.True(Vector3.Distance(played.Item1, camera.position) > 0.01f);
+        s.AssertNoException();
     }
 
     [Fact]

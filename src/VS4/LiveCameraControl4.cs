@@ -328,14 +328,7 @@ namespace VS4
         {
             // The eased t is used for all six rig values, so they arrive together.
             t = MotionAiBase3.motionCurves[MotionCurveType3.SmoothInOut].Evaluate(t);
-            _lerpRig.boomLength = Mathf.Lerp(_currentRig.boomLength, _nextRig.boomLength, t);
-            _lerpRig.dollyX = Mathf.Lerp(_currentRig.dollyX, _nextRig.dollyX, t);
-            _lerpRig.dollyZ = Mathf.Lerp(_currentRig.dollyZ, _nextRig.dollyZ, t);
-            _lerpRig.lift = Mathf.Lerp(_currentRig.lift, _nextRig.lift, t);
-            // LerpAngle takes the short way round, e.g. 350 to 10 degrees goes through 0 rather
-            // than back through 180.
-            _lerpRig.boomTurn = Mathf.LerpAngle(_currentRig.boomTurn, _nextRig.boomTurn, t);
-            _lerpRig.boomTilt = Mathf.LerpAngle(_currentRig.boomTilt, _nextRig.boomTilt, t);
+            _lerpRig.Lerp(_currentRig, _nextRig, t);
         }
 
         private void SetCheckmarkNormal(int index)

@@ -1,4 +1,5 @@
 using System;
+using UnityEngine;
 using VirtualStudio3.Composition3;
 
 namespace VirtualStudio3.MotionAi3
@@ -22,6 +23,21 @@ namespace VirtualStudio3.MotionAi3
         public float focusDistance;
 
         internal MotionRigSetting3 Copy() => (MotionRigSetting3) MemberwiseClone();
+
+        /// <summary>
+        /// Sets the dolly, lift and boom values to those between from and to at t.
+        /// </summary>
+        public void Lerp(MotionRigSetting3 from, MotionRigSetting3 to, float t)
+        {
+            boomLength = Mathf.Lerp(from.boomLength, to.boomLength, t);
+            dollyX = Mathf.Lerp(from.dollyX, to.dollyX, t);
+            dollyZ = Mathf.Lerp(from.dollyZ, to.dollyZ, t);
+            lift = Mathf.Lerp(from.lift, to.lift, t);
+            // LerpAngle takes the short way round, e.g. 350 to 10 degrees goes through 0 rather
+            // than back through 180.
+            boomTurn = Mathf.LerpAngle(from.boomTurn, to.boomTurn, t);
+            boomTilt = Mathf.LerpAngle(from.boomTilt, to.boomTilt, t);
+        }
     }
 
     /// <summary>
