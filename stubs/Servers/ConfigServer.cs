@@ -1,5 +1,6 @@
 // Stand-in for the configuration server that AppConfiguration.configUrl names: answers the form
-// posts from the files of a folder and serves that folder's files by path.
+// posts from the files of a folder and serves that folder's files by path, on the framework's own web
+// server (Kestrel).
 using System;
 using System.IO;
 using System.Net;
@@ -7,6 +8,10 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 using System.Web;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.Logging;
 
 namespace StandIns
 {
@@ -17,7 +22,7 @@ namespace StandIns
     public class ConfigServer : IDisposable
     {
         private readonly string _folder;
-        private readonly HttpListener _listener = new HttpListener();
+        private readonly WebApplication _app;
 
         public string Url { get; }
 
@@ -33,59 +38,32 @@ namespace StandIns
                 probe.Stop();
             }
             Url = "http://127.0.0.1:" + port + "/";
-            _listener.Prefixes.Add(Url);
+            WebApplicationBuilder builder = WebApplication.CreateSlimBuilder();
+            builder.Logging.ClearProviders();
+            builder.WebHost.UseUrls(Url);
+            _app = builder.Build();
+            _app.Run(Answer);
         }
 
-        public void Start()
-        {
-            _listener.Start();
-            Task.Run(Serve);
-        }
+        /// <summary>
+        /// Start, Stop and Dispose wait on the thread pool, so a caller's synchronization context
+        /// (the engine's frame loop) is not needed to finish them.
+        /// </summary>
+        public void Start() => Task.Run(() => _app.StartAsync()).GetAwaiter().GetResult();
 
-        public void Stop()
-        {
-            if (_listener.IsListening)
-                _listener.Stop();
-        }
+        public void Stop() => Task.Run(() => _app.StopAsync()).GetAwaiter().GetResult();
 
-        public void Dispose()
-        {
-            Stop();
-            _listener.Close();
-        }
+        public void Dispose() => Task.Run(() => _app.DisposeAsync().AsTask()).GetAwaiter().GetResult();
 
-        private async Task Serve()
+        private async Task Answer(HttpContext context)
         {
-            while (_listener.IsListening)
-            {
-                HttpListenerContext context;
-                try
-                {
-                    context = await _listener.GetContextAsync();
-                }
-                catch (Exception e) when (e is HttpListenerException || e is ObjectDisposedException)
-                {
-                    return;
-                }
-                try
-                {
-                    Answer(context);
-                }
-                catch (Exception e) when (e is HttpListenerException || e is IOException)
-                {
-                }
-            }
-        }
-
-        private void Answer(HttpListenerContext context)
-        {
-            HttpListenerRequest request = context.Request;
-            HttpListenerResponse response = context.Response;
+            HttpRequest request = context.Request;
+            HttpResponse response = context.Response;
             byte[] body;
-            string path = Uri.UnescapeDataString(request.Url.AbsolutePath).TrimStart('/');
-            if (request.HttpMethod == "POST")
+            string path = Uri.UnescapeDataString(request.Path.Value ?? "").TrimStart('/');
+            if (request.Method == "POST")
             {
-                string form = new StreamReader(request.InputStream, Encoding.UTF8).ReadToEnd();
+                string form = await new StreamReader(request.Body, Encoding.UTF8).ReadToEndAsync();
                 string option = HttpUtility.ParseQueryString(form)["option"];
                 string reply;
                 if (string.IsNullOrEmpty(option))
@@ -113,9 +91,8 @@ namespace StandIns
                 }
                 Console.WriteLine("config: GET /" + path + " -> " + response.StatusCode);
             }
-            response.ContentLength64 = body.Length;
-            response.OutputStream.Write(body);
-            response.Close();
+            response.ContentLength = body.Length;
+            await response.Body.WriteAsync(body);
         }
     }
 }
