@@ -233,9 +233,12 @@ public static class HostProgram
         GameObject go = Find(name);
         if (go == null)
             return;
-        var data = new PointerEventData(EventSystem.current) { position = position };
+        // The press is on the object itself; the pointer then moves to the given point.
+        Vector3 p = go.transform.position;
+        var data = new PointerEventData(EventSystem.current) { position = new Vector2(p.x, p.y) };
         Component[] cs = go.GetComponents<Component>();
         foreach (var c in cs.OfType<IBeginDragHandler>()) c.OnBeginDrag(data);
+        data.position = position;
         foreach (var c in cs.OfType<IDragHandler>()) c.OnDrag(data);
         foreach (var c in cs.OfType<IEndDragHandler>()) c.OnEndDrag(data);
     }

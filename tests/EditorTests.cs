@@ -87,25 +87,23 @@ public class EditorTests
     public void Drag_Clamps_KeepsMinDuration_LockedStay_DeleteAsks()
     {
         using var s = Editor();
+        // Frame 0 is at x 200, the Display row at y 240; a drag starts where the view or edge is.
         CompositionClip3 a = ImageClip(s, Display, 5);
         ClipParams3 p = a.clipParams;
-        Api3.SelectedClips_DragMoveClip(-10);
-        Assert.Equal(0, p.startFrame);
-        Api3.SelectedClips_DragMoveClip(40);
-        Api3.SelectedClips_DragMoveEnd(-289);
-        Assert.Equal((40, 11), (p.startFrame, p.duration));
+        s.Run("drag red 255 240", "drag red End 266 240");
+        Assert.Equal((55, 11), (p.startFrame, p.duration));
         // A step down to the minimum of 10 frames is dropped whole, from either end.
-        Api3.SelectedClips_DragMoveEnd(-1);
-        Api3.SelectedClips_DragMoveStart(1);
-        Assert.Equal((40, 11), (p.startFrame, p.duration));
-        Api3.SelectedClips_DragMoveStart(-20);
-        Assert.Equal((20, 31), (p.startFrame, p.duration));
+        s.Run("drag red End 265 240", "drag red Start 256 240");
+        Assert.Equal((55, 11), (p.startFrame, p.duration));
+        s.Run("drag red Start 235 240");
+        Assert.Equal((35, 31), (p.startFrame, p.duration));
         var view = (RectTransform)UiTimeline3.timelineClips[a.uid].transform;
-        Assert.Equal((20f, 31f), (view.localPosition.x, view.sizeDelta.x));
-        Api3.OnEndDragClips();
+        Assert.Equal((35f, 31f, 266f), (view.localPosition.x, view.sizeDelta.x, view.Find("red End").position.x));
+        s.Run("drag red 100 240");
+        Assert.Equal((0, 31), (p.startFrame, p.duration));
         UndoHandler.Undo();
         a = Clips(Display)[0];
-        Assert.Equal((5, 300), (a.clipParams.startFrame, a.clipParams.duration));
+        Assert.Equal((35, 31), (a.clipParams.startFrame, a.clipParams.duration));
 
         // Locked clips don't change; the others do.
         ClipSelection3.Select(a);
@@ -113,11 +111,10 @@ public class EditorTests
         Assert.True(Shows(a, "Locked"));
         CompositionClip3 b = ImageClip(s, Display, 1000);
         ShiftClick(s, a);
-        Api3.SelectedClips_DragMoveClip(10);
-        Api3.SelectedClips_DragMoveEnd(10);
         Api3.Set_Clip_Name("Z");
+        s.Run("drag red 245 240", "drag Z End 1520 240");
         Api3.Set_Clip_Active(false);
-        Assert.Equal(("red", 5, 300, true), (a.clipParams.name, a.clipParams.startFrame, a.clipParams.duration, a.clipParams.isActive));
+        Assert.Equal(("red", 35, 31, true), (a.clipParams.name, a.clipParams.startFrame, a.clipParams.duration, a.clipParams.isActive));
         Assert.Equal(("Z", 1010, 310, false), (b.clipParams.name, b.clipParams.startFrame, b.clipParams.duration, b.clipParams.isActive));
         Assert.True(Shows(b, "Inactive") && !MediaPlayerHandler3.mediaPlayers[b.uid].gameObject.activeSelf);
 
@@ -141,6 +138,14 @@ public class EditorTests
         Api3.Set_Clip_Locked(false);
         Api3.Set_Clip_Name("Y");
         Assert.Equal("Y", Clips(Display)[0].clipParams.name);
+
+        // A pool row dropped on the Display row at frame 120 becomes a clip there; off the timeline
+        // or on a row without media nothing is made.
+        s.Run("drag MediaItem(Clone) 100 240", "drag MediaItem(Clone) 320 300", "drag MediaItem(Clone) 320 240");
+        Api3.QuickSave();
+        var saved = (ProjectData3)Serializer.Deserialize(typeof(ProjectData3), File.ReadAllText(Path.Combine(s.project, "Versions", "version1.json")));
+        Assert.Equal(new[] { 35, 1010, 120 }, saved.clips[Display].Select(c => c.clipParams.startFrame));
+        Assert.Empty(saved.clips[Motion]);
         s.AssertNoException();
     }
 

@@ -4,13 +4,15 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using VirtualStudio3.Base3;
 using VirtualStudio3.Media3;
+using VirtualStudio3.Ui3.Timeline;
 using VS4;
 
 namespace VirtualStudio3.Ui3.MediaPool
 {
     /// <summary>
     /// One media pool row: icon, name and selection checkmark. In live mode a row dragged onto a
-    /// live media button assigns it; in the editor a click selects the item.
+    /// live media button assigns it; in the editor a click selects the item and a row dropped on
+    /// the timeline makes a clip of it.
     /// </summary>
     public class UiMediaPoolItem3 : MonoBehaviour, IDragHandler, IEndDragHandler, IPointerClickHandler
     {
@@ -46,6 +48,10 @@ namespace VirtualStudio3.Ui3.MediaPool
             if (Api3.isLive)
             {
                 UiLiveMediaControl4.OnDropMedia(_item, eventData.position);
+            }
+            else
+            {
+                UiTimeline3.OnDropMedia(_item, eventData.position);
             }
         }
 

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using VirtualStudio3.Base3;
 using VirtualStudio3.Composition3;
+using VirtualStudio3.Media3;
 using VirtualStudio3.Project3;
 
 namespace VirtualStudio3.Ui3.Timeline
@@ -52,6 +53,21 @@ namespace VirtualStudio3.Ui3.Timeline
         {
             float x = position.x - _instance._clipTemplate.transform.parent.position.x;
             return Mathf.Max(0, Mathf.RoundToInt(x / _instance._pixelsPerFrame));
+        }
+
+        /// <summary>
+        /// A media pool row dropped inside the timeline becomes a clip at the frame under the pointer,
+        /// of the row's type there if it takes media (Actor, Display, Overlay); other drops are ignored.
+        /// </summary>
+        public static void OnDropMedia(MediaPoolItem3 item, Vector2 position)
+        {
+            float y = _instance._clipTemplate.transform.parent.position.y - position.y;
+            CompositionClipType3 type = (CompositionClipType3)(Mathf.RoundToInt(y / _instance._rowHeight) + 1);
+            if (type >= CompositionClipType3.Actor && type <= CompositionClipType3.Overlay
+                && RectTransformUtility.RectangleContainsScreenPoint((RectTransform)_instance.transform, position))
+            {
+                Api3.CreateClipFromMediaPoolItemAtFrame(type, item, GetFrameForPosition(position));
+            }
         }
 
         public static void ClearAll()
