@@ -47,6 +47,15 @@ public class EditorTests
         return ClipSelection3.selectedClip;
     }
 
+    private static ProjectData3 Saved(Sandbox s) =>
+        (ProjectData3)Serializer.Deserialize(typeof(ProjectData3), File.ReadAllText(Path.Combine(s.project, "Versions", "version1.json")));
+
+    private static CompositionClip3 Named(ProjectData3 project, CompositionClipType3 type, string name) => project.clips[type].Single(c => c.clipParams.name == name);
+
+    private static string Field(string name) => Sandbox.Shown<TMP_InputField>(name).text;
+
+    private static bool Checked(string button) => Sandbox.Find<Transform>(button).Find("Checkmark").GetComponent<Image>().enabled;
+
     private static void ShiftClick(Sandbox s, CompositionClip3 clip)
     {
         Input.Press(KeyCode.LeftShift);
@@ -177,16 +186,17 @@ public class EditorTests
     }
 
     [Fact]
-    public void MarkerSetters_PresetsAndValues_LockedUnchanged()
+    public void MarkerPanel_PresetsValuesAndCurve_LockedUnchanged_Saved()
     {
         using var s = Editor();
-        Api3.AddViewMarkerAtCurrentFrame();
-        CompositionClip3 locked = ClipSelection3.selectedClip;
-        Api3.Set_Clip_Locked(true);
+        // A motion clip as project files hold it (the sample clips have none a user can select).
+        Clips(Motion).Add(new CompositionClip3 { uid = "move", clipType = Motion, clipParams = new ClipParams3 { name = "Move", duration = 100 }, motionAiParams = new MotionAiParams3() });
+        Api3.QuickSave();
+        s.Start("editor");
+        s.Run("key M", "type InputClipName Fixed", "click ToggleClipLocked");
         Api3.SetCurrentFrame(20);
-        Api3.AddViewMarkerAtCurrentFrame();
+        s.Run("key M", "type InputClipName View");
         CompositionClip3 m = ClipSelection3.selectedClip;
-        ShiftClick(s, locked);
         int events = 0;
         UnityAction count = () => events++;
         ApiEvents3.onMarkerCenterOfInterestChanged.AddListener(count);
@@ -198,77 +208,83 @@ public class EditorTests
         };
         foreach ((CenterOfInterest3 centre, ViewSize3 size, ViewAlignment3 alignment) in presets)
         {
-            Api3.Set_MarkerClip_ViewSetting_SetViewDirection(ViewDirection3.FarLeft);
-            Api3.Set_MarkerClip_ViewSetting_CenterOfInterest(centre);
+            s.Run("click ButtonViewDirectionFarLeft", "click ButtonCenterOfInterest" + centre);
             ViewSetting3 v = m.motionAiParams.viewSetting;
             Assert.Equal((centre, size, ViewDirection3.Straight, alignment), (v.centerOfInterest, v.viewSize, v.viewDirection, v.viewAlignment));
+            Assert.True(Checked("ButtonViewSize" + size) && Checked("ButtonViewDirectionStraight") && Checked("ButtonViewAlignment" + alignment));
         }
         ApiEvents3.onMarkerCenterOfInterestChanged.RemoveListener(count);
         Assert.Equal(presets.Length, events);
 
-        Api3.Set_MarkerClip_ViewOffset_Height(0.2f);
-        Api3.Set_MarkerClip_MotionAi_Stress(0.8f);
-        Api3.Set_MotionClip_MotionSetting_Curve(1);
-        MotionAiParams3 p = m.motionAiParams;
-        Assert.Equal((0.2f, 0.8f, MotionCurveType3.SmoothInOut), (p.viewOffset.height, p.motionAi.stress, p.motionCurveType));
-        Assert.Equal((CenterOfInterest3.Studio, 0f), (locked.motionAiParams.viewSetting.centerOfInterest, locked.motionAiParams.viewOffset.height));
+        s.Run("click ButtonViewSizeCloseUp", "type InputHeight 0.2", "type InputStrength 0.5", "click Move", "click ButtonCurveSmoothInOut");
+        // The locked marker keeps its values and the panel shows them again.
+        s.Run("click Fixed", "type InputHeight 0.3", "click ButtonViewSizeCloseUp");
+        Assert.True(Field("InputHeight") == "0" && Checked("ButtonViewSizeLargeView"));
+        s.Run("key LeftCommand+S");
+        ProjectData3 saved = Saved(s);
+        MotionAiParams3 p = Named(saved, Marker, "View").motionAiParams, locked = Named(saved, Marker, "Fixed").motionAiParams;
+        Assert.Equal((ViewSize3.CloseUp, 0.2f, 0.5f), (p.viewSetting.viewSize, p.viewOffset.height, p.motionAi.strength));
+        Assert.Equal((ViewSize3.LargeView, 0f), (locked.viewSetting.viewSize, locked.viewOffset.height));
+        Assert.Equal(MotionCurveType3.SmoothInOut, Named(saved, Motion, "Move").motionAiParams.motionCurveType);
         s.AssertNoException();
     }
 
     [Fact]
-    public void ActorSetters_ReachRendererUnderPlayhead()
+    public void ActorPanel_ReachesRendererUnderPlayheadAndAiInput_PerActor_Saved()
     {
         using var s = Editor();
         CompositionClip3 clip = ImageClip(s, Actor, 500);
         Material key = Sandbox.Find<MeshRenderer>("Image").material;
-        Api3.Set_ActorClip_Keyer_Foreground(0, 0.7f);
+        s.Run("click red", "type InputForeground 0.7");
         Assert.Equal((0.7f, 0f), (clip.actorParams.actorSettings[0].keyerSettings.foreground, key.GetFloat("_KeyForeground")));
         // The playhead over the clip hands it to the renderer.
         Api3.SetCurrentFrame(600);
         Assert.Equal(0.7f, key.GetFloat("_KeyForeground"));
 
-        Api3.Set_ActorClip_Keyer_EdgeCrop(0, new EdgeCrop3 { left = 0.1f, top = 0.3f, bottom = 0.4f });
-        Api3.Set_ActorClip_Color_Saturation(0, 1.3f);
-        Api3.Set_ActorClip_Keyer_KeyType(0, ActorKeyType3.Ai);
-        Assert.Equal(new[] { 0.1f, 0.3f, 0.4f, 1.3f }, new[] { "_CropLeft", "_CropTop", "_CropBottom", "_Saturation" }.Select(key.GetFloat));
-        var input = Sandbox.Find<LiveVideoInput>("VideoInputActor");
-        Assert.True(key.GetInt("_KeyType") == 1 && input.useAi);
-        Api3.Set_ActorClip_Keyer_KeyType(0, ActorKeyType3.Color);
-        Assert.False(input.useAi);
+        s.Run("type InputCropLeft 0.1", "type InputCropTop 0.3", "type InputCropBottom 0.4", "type InputBrightness 0.2", "click ButtonKeyTypeAi");
+        Assert.Equal(new[] { 0.1f, 0.3f, 0.4f, 0.2f }, new[] { "_CropLeft", "_CropTop", "_CropBottom", "_Brightness" }.Select(key.GetFloat));
+        Assert.True(key.GetInt("_KeyType") == 1 && Sandbox.Find<LiveVideoInput>("VideoInputActor").useAi);
+        s.Run("click ButtonActor2", "type InputBodySize 1.5");
+        Assert.Equal(("0", 1f), (Field("InputBrightness"), clip.actorParams.actorSettings[0].baseSettings.bodySize));
 
         Transform type = Sandbox.Find<Transform>("Type"), plane = Sandbox.Find<Transform>("Plane");
         MeshFilter mesh = Sandbox.Find<MeshFilter>("Image");
-        Api3.Set_ActorClip_VideoLayout((int)ActorVideoLayout3.TwoUpperBody);
-        Api3.Set_ActorClip_Base_FitScale(0, 2f);
+        s.Run("click ButtonVideoLayoutTwoUpperBody", "click ButtonActor1", "type InputFitScale 2");
         Assert.Equal(new[] { 0f, 0.5f, 0f, 0.5f }, mesh.mesh.uv.Select(uv => uv.x));
         Assert.Equal((0.889f, 0.46f, 2f), (mesh.transform.localScale.x, type.localScale.x, plane.localScale.x));
-        Api3.Set_ActorClip_VideoLayout((int)ActorVideoLayout3.OneFullBody);
+        s.Run("click ButtonVideoLayoutOneFullBody");
         Assert.Equal(new[] { 0f, 1f, 0f, 1f }, mesh.mesh.uv.Select(uv => uv.x));
         Assert.Equal((1.778f, 1f), (mesh.transform.localScale.x, type.localScale.x));
+        s.Run("key LeftCommand+S");
+        ActorParams3 saved = Saved(s).clips[Actor].Single().actorParams;
+        ActorSettings3 first = saved.actorSettings[0];
+        Assert.Equal((ActorVideoLayout3.OneFullBody, ActorKeyType3.Ai, 0.2f, 0.4f, 2f, 1.5f), (saved.videoLayout, first.keyerSettings.keyType,
+            first.colorSettings.brightness, first.keyerSettings.edgeCrop.bottom, first.baseSettings.fitScale, saved.actorSettings[1].baseSettings.bodySize));
         s.AssertNoException();
     }
 
     [Fact]
-    public void MediaOverlaySetters_DelayRoundsHalvesToEven()
+    public void MediaOverlayPanels_DelayRoundsHalvesToEven_NoAudioForImages_LockedUnchanged_Saved()
     {
         using var s = Editor();
+        ImageClip(s, Display, 0);
+        Assert.True(Sandbox.Active("InspectorDisplayClipViewport") && !Sandbox.Active("GroupAudio"));
         var video = new MediaPoolItem3 { customName = "clip", fileName = "clip.mp4", type = MediaType3.Video, inFrame = 30, outFrame = 150 };
         Api3.CreateClipFromMediaPoolItemAtFrame(Overlay, video, 0);
         CompositionClip3 clip = ClipSelection3.selectedClip;
         Assert.Equal(120, clip.clipParams.duration);
-        Api3.Set_MediaClip_Audio_Volume(0.5f);
-        Api3.Set_OverlayClip_Opacity(0.4f);
-        Api3.Set_OverlayClip_KeyActive(true);
+        s.Run("click clip", "type InputVolume 0.5", "type InputOpacity 0.4", "click ToggleKeyActive");
         Assert.Equal((0.5f, 0.4f, true), (clip.mediaAudioParams.volume, clip.overlayParams.opacity, clip.overlayParams.keyActive));
-        foreach ((float value, int frames) in new[] { (2.5f, 2), (3.5f, 4), (-1.5f, -2) })
+        foreach ((string value, string frames) in new[] { ("2.5", "2"), ("3.5", "4"), ("-1.5", "-2") })
         {
-            Api3.Set_MediaClip_Audio_DelayFrames(value);
-            Assert.Equal(frames, clip.mediaAudioParams.syncDelayFrames);
+            s.Run("type InputDelayFrames " + value);
+            Assert.Equal(frames, Field("InputDelayFrames"));
         }
-        Api3.Set_Clip_Locked(true);
-        Api3.Set_OverlayClip_Opacity(1f);
-        Api3.Set_MediaClip_Audio_DelayFrames(7f);
-        Assert.Equal((0.4f, -2), (clip.overlayParams.opacity, clip.mediaAudioParams.syncDelayFrames));
+        s.Run("click ToggleClipLocked", "type InputOpacity 1", "type InputDelayFrames 7");
+        Assert.Equal(("0.4", "-2"), (Field("InputOpacity"), Field("InputDelayFrames")));
+        s.Run("key LeftCommand+S");
+        CompositionClip3 saved = Named(Saved(s), Overlay, "clip");
+        Assert.Equal((0.5f, 0.4f, true, -2), (saved.mediaAudioParams.volume, saved.overlayParams.opacity, saved.overlayParams.keyActive, saved.mediaAudioParams.syncDelayFrames));
         s.AssertNoException();
     }
 
@@ -345,20 +361,21 @@ public class EditorTests
     }
 
     [Fact]
-    public void Lighting_StoredAndApplied()
+    public void LightingPanel_StoredAndApplied()
     {
         using var s = Editor();
         Assert.True(Sandbox.Active("ShadowActor1") && !Sandbox.Active("LightRig"));
-        Api3.SetCastShadows(false);
-        Api3.SetShowLightRig(true);
+        s.Run("click MenuSettings", "click Menu_Settings_Edit_Lighting", "click ToggleCastShadows", "click ToggleShowLightRig");
         Assert.True(!Sandbox.Active("ShadowActor1") && !Sandbox.Active("ShadowActor2") && Sandbox.Active("LightRig"));
-        Api3.QuickSave();
+        s.Run("key LeftCommand+S");
+        ProjectSettings3 saved = Saved(s).projectSettings;
+        Assert.Equal((false, true), (saved.castShadows, saved.showLightRig));
 
         s.Start("editor");
-        ProjectSettings3 settings = ProjectSystem3.currentProject.projectSettings;
-        Assert.Equal((false, true), (settings.castShadows, settings.showLightRig));
         Assert.True(!Sandbox.Active("ShadowActor2") && Sandbox.Active("LightRig"));
-        Api3.SetCastShadows(true);
+        s.Run("click MenuSettings", "click Menu_Settings_Edit_Lighting");
+        Assert.False(Sandbox.Find<Toggle>("ToggleCastShadows").isOn);
+        s.Run("click ToggleCastShadows");
         Assert.True(Sandbox.Active("ShadowActor2"));
         s.AssertNoException();
     }

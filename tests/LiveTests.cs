@@ -143,7 +143,7 @@ public class LiveTests
     }
 
     [Fact]
-    public void ViewSettings_EditTheCurrentViewsMarker_LockedUnchanged()
+    public void ViewAndActorSettings_EditTheCurrentViewAndTheLiveActor_LockedUnchanged_Saved()
     {
         using var s = new Sandbox();
         using var deck = new DeckDevice();
@@ -153,19 +153,26 @@ public class LiveTests
         s.Run("key Alpha4", "key Alpha4");
         Assert.Same(View(3), ClipSelection3.selectedClip);
 
-        Api3.Set_MarkerClip_ViewSetting_ViewSize(ViewSize3.CloseUp);
+        s.Run("click ButtonViewSizeCloseUp");
         Near(new Vector3(0, 2.64f, 1 - 0.72f / (2 * Mathf.Tan(Mathf.PI / 6))), Pos("PreviewCamera4"));
         Near(_studioLarge, Pos("PreviewCamera1"));
         Vector3 preview = Pos("PreviewCamera4");
-        Api3.Set_Clip_Name("Wide");
+        s.Run("type InputClipName Wide");
         Assert.Equal(("Wide", "Wide"), (Label("ButtonCam4"), View(3).clipParams.name));
         s.Until(() => DeckArg(deck, "/viewpoint/text 3") == "Wide");
 
-        Api3.Set_Clip_Locked(true);
-        Api3.Set_MarkerClip_ViewSetting_ViewSize(ViewSize3.WideAngleView);
-        Api3.Set_Clip_Name("Other");
-        Assert.NotEqual(ViewSize3.WideAngleView, View(3).motionAiParams.viewSetting.viewSize);
+        s.Run("click ToggleClipLocked", "click ButtonViewSizeWideAngleView", "type InputClipName Other");
+        Assert.True(Checkmark("ButtonViewSizeCloseUp").enabled && Sandbox.Shown<TMP_InputField>("InputClipName").text == "Wide");
         Assert.Equal((preview, "Wide"), (Pos("PreviewCamera4"), Label("ButtonCam4")));
+
+        // The live actor clip has no audio.
+        s.Run("click MenuActorSettings", "click ButtonKeyTypeAi");
+        Assert.True(Sandbox.Find<LiveVideoInput>("VideoInputActor").useAi && !Sandbox.Active("GroupAudio"));
+        s.Run("quit");
+        LiveSetting4 saved = ((ProjectData3)Serializer.Deserialize(typeof(ProjectData3),
+            File.ReadAllText(Path.Combine(s.project, "Versions", "version1.json")))).liveSetting;
+        Assert.Equal((ViewSize3.CloseUp, "Wide", ActorKeyType3.Ai), (saved.viewSettingsClips[3].motionAiParams.viewSetting.viewSize,
+            saved.viewSettingsClips[3].clipParams.name, saved.actorSettingsClip.actorParams.actorSettings[0].keyerSettings.keyType));
         s.AssertNoException();
     }
 

@@ -48,6 +48,9 @@ public sealed class Sandbox : IDisposable
         return null;
     }
 
+    /// <summary>The component on the active object of that name (inspector panels share control names).</summary>
+    public static T Shown<T>(string name) where T : Component => EngineHost.Objects.First(g => g.name == name && g.activeInHierarchy).GetComponent<T>();
+
     public static bool Active(string name) => EngineHost.Objects.Any(g => g.name == name && g.activeInHierarchy);
 
     /// <summary>Runs frames until done holds (network and UDP replies arrive between frames).</summary>

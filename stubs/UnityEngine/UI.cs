@@ -71,6 +71,8 @@ namespace UnityEngine.UI
                 onValueChanged.Invoke(value);
             }
         }
+
+        public void SetIsOnWithoutNotify(bool value) => m_IsOn = value;
     }
 
     public partial class LayoutElement : MonoBehaviour

@@ -1,12 +1,13 @@
 using UnityEngine;
 using UnityEngine.Events;
+using VirtualStudio3.Base3;
 using VirtualStudio3.Composition3;
 
 namespace VirtualStudio3.Ui3.Inspector
 {
     /// <summary>
-    /// Keeps one inspector panel open. _panels is indexed by InspectorPanel; the None entry stays
-    /// empty.
+    /// Keeps one inspector panel open; each selection change opens the selected clip's panel.
+    /// _panels is indexed by InspectorPanel; the None entry stays empty.
     /// </summary>
     public class UiInspector3 : MonoBehaviour
     {
@@ -21,11 +22,13 @@ namespace VirtualStudio3.Ui3.Inspector
         private void Awake()
         {
             _instance = this;
+            ApiEvents3.doUpdateInspector.AddListener(UpdateFromSelection);
         }
 
         private void OnDestroy()
         {
             _instance = null;
+            ApiEvents3.doUpdateInspector.RemoveListener(UpdateFromSelection);
             // Listeners belong to the scene that added them.
             onPanelChanged.RemoveAllListeners();
         }
