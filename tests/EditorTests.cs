@@ -5,7 +5,6 @@ using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using VirtualStudio3.Actor3;
 using VirtualStudio3.Base3;
@@ -47,14 +46,9 @@ public class EditorTests
         return ClipSelection3.selectedClip;
     }
 
-    private static ProjectData3 Saved(Sandbox s) =>
-        (ProjectData3)Serializer.Deserialize(typeof(ProjectData3), File.ReadAllText(Path.Combine(s.project, "Versions", "version1.json")));
-
     private static CompositionClip3 Named(ProjectData3 project, CompositionClipType3 type, string name) => project.clips[type].Single(c => c.clipParams.name == name);
 
     private static string Field(string name) => Sandbox.Shown<TMP_InputField>(name).text;
-
-    private static bool Checked(string button) => Sandbox.Find<Transform>(button).Find("Checkmark").GetComponent<Image>().enabled;
 
     private static void ShiftClick(Sandbox s, CompositionClip3 clip)
     {
@@ -152,7 +146,7 @@ public class EditorTests
         // or on a row without media nothing is made.
         s.Run("drag MediaItem(Clone) 100 240", "drag MediaItem(Clone) 320 300", "drag MediaItem(Clone) 320 240");
         Api3.QuickSave();
-        var saved = (ProjectData3)Serializer.Deserialize(typeof(ProjectData3), File.ReadAllText(Path.Combine(s.project, "Versions", "version1.json")));
+        ProjectData3 saved = s.Saved();
         Assert.Equal(new[] { 35, 1010, 120 }, saved.clips[Display].Select(c => c.clipParams.startFrame));
         Assert.Empty(saved.clips[Motion]);
         s.AssertNoException();
@@ -216,7 +210,7 @@ public class EditorTests
             s.Run("click ButtonViewDirectionFarLeft", "click ButtonCenterOfInterest" + centre);
             ViewSetting3 v = m.motionAiParams.viewSetting;
             Assert.Equal((centre, size, ViewDirection3.Straight, alignment), (v.centerOfInterest, v.viewSize, v.viewDirection, v.viewAlignment));
-            Assert.True(Checked("ButtonViewSize" + size) && Checked("ButtonViewDirectionStraight") && Checked("ButtonViewAlignment" + alignment));
+            Assert.True(Sandbox.Checkmark("ButtonViewSize" + size).enabled && Sandbox.Checkmark("ButtonViewDirectionStraight").enabled && Sandbox.Checkmark("ButtonViewAlignment" + alignment).enabled);
         }
         ApiEvents3.onMarkerCenterOfInterestChanged.RemoveListener(count);
         Assert.Equal(presets.Length, events);
@@ -224,9 +218,9 @@ public class EditorTests
         s.Run("click ButtonViewSizeCloseUp", "type InputHeight 0.2", "type InputStrength 0.5", "click Move", "click ButtonCurveSmoothInOut");
         // The locked marker keeps its values and the panel shows them again.
         s.Run("click Fixed", "type InputHeight 0.3", "click ButtonViewSizeCloseUp");
-        Assert.True(Field("InputHeight") == "0" && Checked("ButtonViewSizeLargeView"));
+        Assert.True(Field("InputHeight") == "0" && Sandbox.Checkmark("ButtonViewSizeLargeView").enabled);
         s.Run("key LeftCommand+S");
-        ProjectData3 saved = Saved(s);
+        ProjectData3 saved = s.Saved();
         MotionAiParams3 p = Named(saved, Marker, "View").motionAiParams, locked = Named(saved, Marker, "Fixed").motionAiParams;
         Assert.Equal((ViewSize3.CloseUp, 0.2f, 0.5f), (p.viewSetting.viewSize, p.viewOffset.height, p.motionAi.strength));
         Assert.Equal((ViewSize3.LargeView, 0f), (locked.viewSetting.viewSize, locked.viewOffset.height));
@@ -261,7 +255,7 @@ public class EditorTests
         Assert.Equal(new[] { 0f, 1f, 0f, 1f }, mesh.mesh.uv.Select(uv => uv.x));
         Assert.Equal((1.778f, 1f), (mesh.transform.localScale.x, type.localScale.x));
         s.Run("key LeftCommand+S");
-        ActorParams3 saved = Saved(s).clips[Actor].Single().actorParams;
+        ActorParams3 saved = s.Saved().clips[Actor].Single().actorParams;
         ActorSettings3 first = saved.actorSettings[0];
         Assert.Equal((ActorVideoLayout3.OneFullBody, ActorKeyType3.Ai, 0.2f, 0.4f, 2f, 1.5f), (saved.videoLayout, first.keyerSettings.keyType,
             first.colorSettings.brightness, first.keyerSettings.edgeCrop.bottom, first.baseSettings.fitScale, saved.actorSettings[1].baseSettings.bodySize));
@@ -288,7 +282,7 @@ public class EditorTests
         s.Run("click ToggleClipLocked", "type InputOpacity 1", "type InputDelayFrames 7");
         Assert.Equal(("0.4", "-2"), (Field("InputOpacity"), Field("InputDelayFrames")));
         s.Run("key LeftCommand+S");
-        CompositionClip3 saved = Named(Saved(s), Overlay, "clip");
+        CompositionClip3 saved = Named(s.Saved(), Overlay, "clip");
         Assert.Equal((0.5f, 0.4f, true, -2), (saved.mediaAudioParams.volume, saved.overlayParams.opacity, saved.overlayParams.keyActive, saved.mediaAudioParams.syncDelayFrames));
         s.AssertNoException();
     }
@@ -371,7 +365,7 @@ public class EditorTests
         s.Run("click MenuSettings", "click Menu_Settings_Edit_Lighting", "click ToggleCastShadows", "click ToggleShowLightRig");
         Assert.True(!Sandbox.Active("ShadowActor1") && !Sandbox.Active("ShadowActor2") && Sandbox.Active("LightRig"));
         s.Run("key LeftCommand+S");
-        ProjectSettings3 saved = Saved(s).projectSettings;
+        ProjectSettings3 saved = s.Saved().projectSettings;
         Assert.Equal((false, true), (saved.castShadows, saved.showLightRig));
 
         s.Start("editor");

@@ -2,14 +2,11 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
-using HumanSegmentation;
 using Klak.Ndi;
 using Klak.Syphon;
 using StandIns;
 using TMPro;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using VirtualStudio3.Actor3;
@@ -21,17 +18,15 @@ using VirtualStudio3.Timing3;
 using VS4;
 using VS4.VideoIn;
 using Xunit;
+using static Sandbox;
 using VideoInputType = VS4.VideoIn.VideoInputType;
 
-/// <summary>Live mode and its public calls: J8, J11-J14, J18-J21, J40 (also its editor half), J41.</summary>
+/// <summary>Live mode and its public calls: J8, J11-J14, J18-J21 (J41 with the actor input's AI cut-out), J40 (also its editor half).</summary>
 public class LiveTests
 {
     // By hand: the target quad's centre, moved back until its height fills 60°.
     private static readonly Vector3 _studioLarge = new Vector3(0, 2.4f, 1 - 4.8f / (2 * Mathf.Tan(Mathf.PI / 6)));
     private static readonly Vector3 _actor1Medium = new Vector3(-1, 1.3f, -1.2f / (2 * Mathf.Tan(Mathf.PI / 6)));
-
-    // Start sweep (~4 s), the first move to view 0 (2 s), the camera settled.
-    private const string Ready = "frames 460";
 
     private static CompositionClip3 View(int i) => ProjectSystem3.currentProject.liveSetting.viewSettingsClips[i];
     private static void Frame(int i, CenterOfInterest3 centre) =>
@@ -42,7 +37,6 @@ public class LiveTests
         Assert.True(Vector3.Distance(expected, actual) < tolerance, $"expected {expected}, got {actual}");
 
     private static GameObject Go(string name) => EngineHost.Objects.First(g => g.name == name);
-    private static Image Checkmark(string button) => Go(button).transform.Find("Checkmark").GetComponent<Image>();
     private static bool Held => Go("ButtonStop").transform.Find("Checkmark").gameObject.activeSelf;
     private static string Label(string button) => Go(button).transform.Find("Label").GetComponent<TMP_Text>().text;
 
@@ -87,8 +81,7 @@ public class LiveTests
     public void ViewKey_WaitsThenMoves_SecondPressCuts()
     {
         using var s = new Sandbox();
-        s.Start("live");
-        s.Run(Ready);
+        s.StartLive();
         Frame(1, CenterOfInterest3.Actor1);
         View(1).motionAiParams.viewSetting.viewDirection = ViewDirection3.FarLeft;
         Frame(2, CenterOfInterest3.Actor1);
@@ -116,8 +109,7 @@ public class LiveTests
     public void SpeedKeysSetMoveTime_HoldFreezes_FocusedFieldBlocksKeys()
     {
         using var s = new Sandbox();
-        s.Start("live");
-        s.Run(Ready);
+        s.StartLive();
         Frame(1, CenterOfInterest3.Actor1);
         var rig = Sandbox.Find<MotionAiRig3>("MotionAiRig");
         s.Run("key E", "key Alpha2", "frames 75");
@@ -146,8 +138,8 @@ public class LiveTests
     {
         using var s = new Sandbox();
         using var deck = new DeckDevice();
-        s.Start("live");
-        s.Run(Ready, "click MenuViewSettings");
+        s.StartLive();
+        s.Run("click MenuViewSettings");
         Assert.Same(View(0), ClipSelection3.selectedClip);
         s.Run("key Alpha4", "key Alpha4");
         Assert.Same(View(3), ClipSelection3.selectedClip);
@@ -168,8 +160,7 @@ public class LiveTests
         s.Run("click MenuActorSettings", "click ButtonKeyTypeAi");
         Assert.True(Sandbox.Find<LiveVideoInput>("VideoInputActor").useAi && !Sandbox.Active("GroupAudio"));
         s.Run("quit");
-        LiveSetting4 saved = ((ProjectData3)Serializer.Deserialize(typeof(ProjectData3),
-            File.ReadAllText(Path.Combine(s.project, "Versions", "version1.json")))).liveSetting;
+        LiveSetting4 saved = s.Saved().liveSetting;
         Assert.Equal((ViewSize3.CloseUp, "Wide", ActorKeyType3.Ai), (saved.viewSettingsClips[3].motionAiParams.viewSetting.viewSize,
             saved.viewSettingsClips[3].clipParams.name, saved.actorSettingsClip.actorParams.actorSettings[0].keyerSettings.keyType));
         s.AssertNoException();
@@ -179,8 +170,7 @@ public class LiveTests
     public void MenuButtons_OpenOnePanelAtATime()
     {
         using var s = new Sandbox();
-        s.Start("live");
-        s.Run("frames 300");
+        s.StartLive();
         string[] menus = { "ActorInput", "DisplayInput", "ActorSettings", "ViewSettings", "Images", "VideoOut" };
         string[] panels = { "PanelActorInput", "PanelDisplayInput", "InspectorActorClip", "InspectorMarker", "PanelImages", "PanelVideoOut" };
         panels = panels.Select(p => p + "Viewport").ToArray();
@@ -206,8 +196,7 @@ public class LiveTests
             .Select(g => g.transform.Find("Label").GetComponent<TMP_Text>().text + (g.transform.Find("Checkmark").GetComponent<Image>().enabled ? "*" : "")).ToArray();
         try
         {
-            s.Start("live");
-            s.Run(Ready);
+            s.StartLive();
             LiveSetting4 ls = ProjectSystem3.currentProject.liveSetting;
             var actor = Sandbox.Find<LiveVideoInput>("VideoInputActor");
             ls.actorSettingsClip.actorParams.actorSettings[0].keyerSettings.keyType = ActorKeyType3.Ai;
@@ -216,8 +205,7 @@ public class LiveTests
             s.Run("click Cam B", "frames 1");
             Assert.Equal((true, "Cam B", VideoInputType.Webcam), (actor.useAi, ls.actorLiveInputName, ls.actorVideoInputType));
             Assert.Equal((new Color32(200, 150, 120, 255), 0), (Pixel(Rt(actor, "_rtAi"), 320, 144), Pixel(Rt(actor, "_rtAi"), 5, 5).a));
-            Assert.Equal("Cam B", ((ProjectData3)Serializer.Deserialize(typeof(ProjectData3),
-                File.ReadAllText(Path.Combine(s.project, "Versions", "version1.json")))).liveSetting.actorLiveInputName);
+            Assert.Equal("Cam B", s.Saved().liveSetting.actorLiveInputName);
 
             s.Run("click MenuDisplayInput");
             Assert.Equal(new[] { "Cam A", "Cam B", "Studio NDI" }, Rows());
@@ -294,8 +282,7 @@ public class LiveTests
     {
         using var s = new Sandbox();
         using var deck = new DeckDevice();
-        s.Start("live");
-        s.Run(Ready);
+        s.StartLive();
         Frame(2, CenterOfInterest3.Actor1);
         deck.Press("/press/viewpoint", 2);
         s.Until(() => LiveCameraControl4.cameraIndex == 2);
@@ -409,16 +396,4 @@ public class LiveTests
         s.AssertNoException();
     }
 
-    [Fact]
-    public void Segmentation_AiBlit_CutsOutPersonFromBackdrop()
-    {
-        using var s = new Sandbox();
-        s.Start("live");
-        var input = new Texture2D(64, 64);
-        input.SetPixels32(Enumerable.Range(0, 64 * 64).Select(i =>
-            Math.Abs(i % 64 - 32) < 12 && Math.Abs(i / 64 - 32) < 20 ? new Color32(220, 40, 40, 255) : new Color32(0, 180, 60, 255)).ToArray());
-        var output = new RenderTexture(128, 128, 0);
-        Compositor.AiBlit(input, output);
-        Assert.Equal((new Color32(220, 40, 40, 255), 0, 0), (Pixel(output, 64, 64), Pixel(output, 4, 4).a, Pixel(output, 64, 120).a));
-    }
 }

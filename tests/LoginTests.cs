@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using Holodeck.License;
 using License;
 using Newtonsoft.Json.Linq;
@@ -13,6 +12,7 @@ using UnityEngine.UI;
 using VirtualStudio3.Base3;
 using VirtualStudio3.Project3;
 using Xunit;
+using static Sandbox;
 
 /// <summary>Login scene against the configuration server stand-in: version check, licence dialogs, file list, downloads.</summary>
 public class LoginTests
@@ -30,21 +30,11 @@ public class LoginTests
         return server;
     }
 
-    private static string Text(string name) =>
-        EngineHost.Objects.First(g => g.name == name && g.activeInHierarchy).GetComponent<TMP_Text>().text;
-
     /// <summary>Labels of the rows the open file list shows, a "*" after the checked one.</summary>
     private static List<string> Rows() => EngineHost.Objects
         .Where(g => g.activeInHierarchy && g.transform.parent != null && g.transform.parent.name == "FileListContent")
         .Select(g => g.transform.Find("Label").GetComponent<TMP_Text>().text + (g.transform.Find("Checkmark").GetComponent<Image>().enabled ? "*" : ""))
         .OrderBy(l => l, StringComparer.Ordinal).ToList();
-
-    /// <summary>A folder under /Volumes, where the licence dialogs start.</summary>
-    private static string VolumesFolder()
-    {
-        Directory.CreateDirectory("/Volumes");
-        return Directory.CreateDirectory("/Volumes/vs-t1-" + Guid.NewGuid().ToString("N").Substring(0, 8)).FullName;
-    }
 
     private const string SameVersion = "{\"version\":\"0.96b\",\"login\":\"Sign in to the studio\"}";
 
@@ -104,105 +94,84 @@ public class LoginTests
     [Fact]
     public void ExportWritesRequestIntoChosenFolderButNotRootOrVolumes()
     {
-        string folder = VolumesFolder();
-        try
-        {
-            using var s = new Sandbox();
-            using var server = Login(s, "getConfig.json", SameVersion);
-            s.Run("click ButtonLicenseExport", "click ButtonExport");
-            Assert.Contains("No valid export path: /Volumes", s.Log);
-            s.Run("click ButtonUp", "click ButtonExport");
-            Assert.Contains("No valid export path: /\n", s.Log.Replace("\r", ""));
-            Assert.True(Sandbox.Active("LicenseExportViewport"));
+        using var s = new Sandbox();
+        string folder = s.Volumes();
+        using var server = Login(s, "getConfig.json", SameVersion);
+        s.Run("click ButtonLicenseExport", "click ButtonExport");
+        Assert.Contains("No valid export path: /Volumes", s.Log);
+        s.Run("click ButtonUp", "click ButtonExport");
+        Assert.Contains("No valid export path: /\n", s.Log.Replace("\r", ""));
+        Assert.True(Sandbox.Active("LicenseExportViewport"));
 
-            s.Run("click " + Path.GetFileName(folder), "click ButtonExport");
-            string file = Path.Combine(folder, "VirtualStudio1_License_Request.hlr");
-            JObject request = JObject.Parse(File.ReadAllText(file));
-            Assert.Equal("Holodeck One V1", (string)request["application"]);
-            Assert.Equal(LicenseBase.GetSerial(), (string)request["serial"]);
-            Assert.StartsWith(DateTime.Now.ToString("yyyy-MM-dd_"), (string)request["date"]);
-            Assert.False(Sandbox.Active("LicenseExportViewport"));
-            Assert.Equal("License request exported.\n" + file, Text("TextInfo"));
-            s.AssertNoException();
-        }
-        finally
-        {
-            Directory.Delete(folder, true);
-        }
+        s.Run("click " + Path.GetFileName(folder), "click ButtonExport");
+        string file = Path.Combine(folder, "VirtualStudio1_License_Request.hlr");
+        JObject request = JObject.Parse(File.ReadAllText(file));
+        Assert.Equal("Holodeck One V1", (string)request["application"]);
+        Assert.Equal(LicenseBase.GetSerial(), (string)request["serial"]);
+        Assert.StartsWith(DateTime.Now.ToString("yyyy-MM-dd_"), (string)request["date"]);
+        Assert.False(Sandbox.Active("LicenseExportViewport"));
+        Assert.Equal("License request exported.\n" + file, Text("TextInfo"));
+        s.AssertNoException();
     }
 
     [Fact]
     public void InstallRefusesWrongSerialAndWrongKey()
     {
-        string folder = VolumesFolder();
-        try
-        {
-            File.WriteAllText(Path.Combine(folder, "other.hlf"), "{\"serial\":\"0123\",\"key\":\"abc\",\"expirationDate\":\"2099-01-01\"}");
-            File.WriteAllText(Path.Combine(folder, "mine.hlf"),
-                "{\"serial\":\"" + LicenseBase.GetSerial() + "\",\"key\":\"not-the-key\",\"expirationDate\":\"2099-12-31\"}");
-            using var s = new Sandbox();
-            using var server = Login(s, "getConfig.json", SameVersion);
-            s.Run("click ButtonLicenseInstall", "click " + Path.GetFileName(folder), "click other.hlf", "click ButtonInstall");
-            Assert.Contains("License validation failed: wrong serial", s.Log);
-            Assert.True(Sandbox.Active("ValidationInfo"));
-            Assert.True(Sandbox.Active("LicenseDialogViewport"));
+        using var s = new Sandbox();
+        string folder = s.Volumes();
+        File.WriteAllText(Path.Combine(folder, "other.hlf"), "{\"serial\":\"0123\",\"key\":\"abc\",\"expirationDate\":\"2099-01-01\"}");
+        File.WriteAllText(Path.Combine(folder, "mine.hlf"),
+            "{\"serial\":\"" + LicenseBase.GetSerial() + "\",\"key\":\"not-the-key\",\"expirationDate\":\"2099-12-31\"}");
+        using var server = Login(s, "getConfig.json", SameVersion);
+        s.Run("click ButtonLicenseInstall", "click " + Path.GetFileName(folder), "click other.hlf", "click ButtonInstall");
+        Assert.Contains("License validation failed: wrong serial", s.Log);
+        Assert.True(Sandbox.Active("ValidationInfo"));
+        Assert.True(Sandbox.Active("LicenseDialogViewport"));
 
-            // Opens again in the folder of the last pick.
-            s.Run("click ButtonLicenseInstall", "click mine.hlf", "click ButtonInstall");
-            Assert.Contains("License validation failed: wrong key", s.Log);
-            Assert.True(Sandbox.Active("LicenseDialogViewport"));
-            Assert.False(File.Exists(Path.Combine(s.data, "LicenseCertificate.hlf")));
-            Assert.False(LicenseManager.ValidateLicense());
-            s.AssertNoException();
-        }
-        finally
-        {
-            Directory.Delete(folder, true);
-        }
+        // Opens again in the folder of the last pick.
+        s.Run("click ButtonLicenseInstall", "click mine.hlf", "click ButtonInstall");
+        Assert.Contains("License validation failed: wrong key", s.Log);
+        Assert.True(Sandbox.Active("LicenseDialogViewport"));
+        Assert.False(File.Exists(Path.Combine(s.data, "LicenseCertificate.hlf")));
+        Assert.False(LicenseManager.ValidateLicense());
+        s.AssertNoException();
     }
 
     [Fact]
     public void FileListBrowsesFoldersAndFilesOfTheType()
     {
-        string folder = VolumesFolder();
+        using var s = new Sandbox();
+        string folder = s.Volumes();
         string name = Path.GetFileName(folder);
-        try
-        {
-            foreach (string d in new[] { "Sub", ".hidden", "Gone" })
-                Directory.CreateDirectory(Path.Combine(folder, d));
-            foreach (string f in new[] { "a.hlf", "B.HLF", ".c.hlf", "d.txt", "Sub/e.hlf" })
-                File.WriteAllText(Path.Combine(folder, f), "{}");
-            using var s = new Sandbox();
-            using var server = Login(s, "getConfig.json", SameVersion);
-            s.Run("click ButtonLicenseInstall");
-            Assert.Contains(name, Rows());
-            Assert.Equal("/Volumes", Text("TextPath"));
+        foreach (string d in new[] { "Sub", ".hidden", "Gone" })
+            Directory.CreateDirectory(Path.Combine(folder, d));
+        foreach (string f in new[] { "a.hlf", "B.HLF", ".c.hlf", "d.txt", "Sub/e.hlf" })
+            File.WriteAllText(Path.Combine(folder, f), "{}");
+        using var server = Login(s, "getConfig.json", SameVersion);
+        s.Run("click ButtonLicenseInstall");
+        Assert.Contains(name, Rows());
+        Assert.Equal("/Volumes", Text("TextPath"));
 
-            s.Run("click " + name);
-            Assert.Equal(new[] { "B.HLF", "Gone", "Sub", "a.hlf" }, Rows());
-            s.Run("click a.hlf", "click B.HLF");
-            Assert.Equal(new[] { "B.HLF*", "Gone", "Sub", "a.hlf" }, Rows());
+        s.Run("click " + name);
+        Assert.Equal(new[] { "B.HLF", "Gone", "Sub", "a.hlf" }, Rows());
+        s.Run("click a.hlf", "click B.HLF");
+        Assert.Equal(new[] { "B.HLF*", "Gone", "Sub", "a.hlf" }, Rows());
 
-            s.Run("click Sub");
-            Assert.Equal(new[] { "e.hlf" }, Rows());
-            s.Run("click ButtonUp");
-            Assert.Equal(new[] { "B.HLF", "Gone", "Sub", "a.hlf" }, Rows());
-            s.Run("click ButtonHome");
-            Assert.Contains(name, Rows());
-            Assert.Equal("/Volumes", Text("TextPath"));
+        s.Run("click Sub");
+        Assert.Equal(new[] { "e.hlf" }, Rows());
+        s.Run("click ButtonUp");
+        Assert.Equal(new[] { "B.HLF", "Gone", "Sub", "a.hlf" }, Rows());
+        s.Run("click ButtonHome");
+        Assert.Contains(name, Rows());
+        Assert.Equal("/Volumes", Text("TextPath"));
 
-            // A folder removed after it was listed falls back to the home folder.
-            s.Run("click " + name);
-            Directory.Delete(Path.Combine(folder, "Gone"));
-            s.Run("click Gone");
-            Assert.Equal(Path.Combine(folder, "Gone"), Text("TextPath"));
-            Assert.Contains(name, Rows());
-            s.AssertNoException();
-        }
-        finally
-        {
-            Directory.Delete(folder, true);
-        }
+        // A folder removed after it was listed falls back to the home folder.
+        s.Run("click " + name);
+        Directory.Delete(Path.Combine(folder, "Gone"));
+        s.Run("click Gone");
+        Assert.Equal(Path.Combine(folder, "Gone"), Text("TextPath"));
+        Assert.Contains(name, Rows());
+        s.AssertNoException();
     }
 
     [Fact]

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -12,6 +11,7 @@ using VirtualStudio3.Project3;
 using VirtualStudio3.Ui3.MediaPool;
 using VS4;
 using Xunit;
+using static Sandbox;
 
 /// <summary>J15 import media, J16 image list rows, J17 live media buttons and display.</summary>
 public class MediaTests
@@ -22,14 +22,11 @@ public class MediaTests
     private static Sandbox Live(params string[] images)
     {
         var s = new Sandbox();
-        s.Start("live");
-        s.Run("frames 300");
+        s.StartLive();
         if (images.Length > 0)
             s.Run("drop " + string.Join(" ", images.Select(n => s.Png(n + ".png", 8, 4, Red))), "frames 10");
         return s;
     }
-
-    private static string Text(string name) => Sandbox.Find<TMP_Text>(name).text;
 
     private static List<UiMediaPoolItem3> Rows() => EngineHost.Objects
         .Where(g => g.activeInHierarchy && g.transform.parent?.name == "ImageListContent")
@@ -44,13 +41,6 @@ public class MediaTests
     private static Material Display() => Field<Material>(Sandbox.Find<DisplayControl4>("DisplayControl"), "_material");
 
     private static RenderTexture LiveRt() => Field<RenderTexture>(Sandbox.Find<DisplayControl4>("DisplayControl"), "_displayRt");
-
-    private static bool Checkmark(string button) =>
-        EngineHost.Objects.First(g => g.name == button).transform.Find("Checkmark").GetComponent<Image>().enabled;
-
-    private static LiveMediaButton[] SavedButtons(Sandbox s) =>
-        ((ProjectData3)Serializer.Deserialize(typeof(ProjectData3),
-            File.ReadAllText(Path.Combine(s.project, "Versions", "version1.json")))).liveSetting.liveMediaButtons;
 
     [Fact]
     public void DropImportsImagesInOrderWithProgressAndSkipsOtherFiles()
@@ -110,21 +100,21 @@ public class MediaTests
         s.Run("type InputName Logo");
         Assert.Equal(("Logo", "Logo"), (Label(5), Label(0)));
         Assert.Contains("\"Logo\"", File.ReadAllText(Path.Combine(s.project, "Media", "mediaPool.json")));
-        LiveMediaButton[] saved = SavedButtons(s);
+        LiveMediaButton[] saved = s.Saved().liveSetting.liveMediaButtons;
         Assert.Equal(("Logo", uid, "Logo", uid), (saved[5].name, saved[5].mediaUid, saved[0].name, saved[0].mediaUid));
 
         // An empty name puts the stored one back and changes nothing.
         s.Run("type InputName");
         Assert.Equal("Logo", Rows()[0].inputLabel.text);
         Assert.Equal("Logo", MediaFileHandler3.GetMediaItems()[0].customName);
-        Assert.Equal("Logo", SavedButtons(s)[5].name);
+        Assert.Equal("Logo", s.Saved().liveSetting.liveMediaButtons[5].name);
 
         s.Run("click ButtonDelete");
         Assert.Empty(Rows());
         Assert.Empty(MediaFileHandler3.GetMediaItems());
         Assert.False(File.Exists(Path.Combine(s.project, "Media", "red.png")));
         Assert.Empty(Directory.GetFiles(Path.Combine(s.project, "Icons")));
-        Assert.All(SavedButtons(s), b => Assert.Null(b));
+        Assert.All(s.Saved().liveSetting.liveMediaButtons, b => Assert.Null(b));
         Assert.Equal("---", Label(5));
         s.AssertNoException();
     }
@@ -139,37 +129,37 @@ public class MediaTests
         Assert.Equal("---", Label(5));
 
         s.Run("drag MediaItem(Clone) 1210 350");
-        Assert.Equal((item.uid, "red", MediaTarget.Display), (SavedButtons(s)[5].mediaUid, SavedButtons(s)[5].name, SavedButtons(s)[5].target));
+        Assert.Equal((item.uid, "red", MediaTarget.Display), (s.Saved().liveSetting.liveMediaButtons[5].mediaUid, s.Saved().liveSetting.liveMediaButtons[5].name, s.Saved().liveSetting.liveMediaButtons[5].target));
         Assert.Equal(("red", item.icon), (Label(5), Sandbox.Find<UiLiveMediaButton4>("MediaButton5").transform.Find("Icon").GetComponent<RawImage>().texture));
 
         s.Run("click MediaButton5");
         var shown = Display().GetTexture("_MainTex") as Texture2D;
         Assert.Equal((8, 4), (shown.width, shown.height));
         Assert.All(shown.GetPixels32(), p => Assert.Equal(Red, p));
-        Assert.True(Checkmark("MediaButton5"));
-        Assert.False(Checkmark("ButtonLive"));
+        Assert.True(Checkmark("MediaButton5").enabled);
+        Assert.False(Checkmark("ButtonLive").enabled);
 
         // The display fades out over one second and back in.
         Assert.Equal(1f, Display().GetFloat("_Opacity"));
         s.Run("click ButtonDisplay", "frames 29");
         Assert.InRange(Display().GetFloat("_Opacity"), 0.2f, 0.8f);
-        Assert.False(Checkmark("ButtonDisplay"));
+        Assert.False(Checkmark("ButtonDisplay").enabled);
         s.Run("frames 35");
         Assert.Equal(0f, Display().GetFloat("_Opacity"));
         s.Run("click ButtonDisplay", "frames 29");
         Assert.InRange(Display().GetFloat("_Opacity"), 0.2f, 0.8f);
         s.Run("frames 35");
         Assert.Equal(1f, Display().GetFloat("_Opacity"));
-        Assert.True(Checkmark("ButtonDisplay"));
+        Assert.True(Checkmark("ButtonDisplay").enabled);
 
         s.Run("click ButtonLive");
         Assert.Same(LiveRt(), Display().GetTexture("_MainTex"));
-        Assert.False(Checkmark("MediaButton5"));
-        Assert.True(Checkmark("ButtonLive"));
+        Assert.False(Checkmark("MediaButton5").enabled);
+        Assert.True(Checkmark("ButtonLive").enabled);
 
         // Alt+click clears the slot instead of showing it.
         s.Run("click LeftAlt+MediaButton5");
-        Assert.Null(SavedButtons(s)[5]);
+        Assert.Null(s.Saved().liveSetting.liveMediaButtons[5]);
         Assert.Equal("---", Label(5));
         Assert.Same(LiveRt(), Display().GetTexture("_MainTex"));
         s.AssertNoException();
@@ -183,14 +173,13 @@ public class MediaTests
         ProjectSystem3.currentProject.liveSetting.liveMediaButtons[2] = new LiveMediaButton { mediaUid = "gone", name = "Gone" };
         VirtualStudio3.Base3.Api3.AutoSave();
 
-        s.Start("live");
-        s.Run("frames 300");
+        s.StartLive();
         Assert.Equal(2, s.Log.Split("Loaded scene: 3-VirtualStudio-Live").Length - 1);
         Assert.Equal(new[] { "red" }, Rows().Select(r => r.inputLabel.text));
         Assert.Equal(256, Field<RawImage>(Rows()[0], "_icon").texture.width);
         Assert.Equal(("red", "---"), (Label(5), Label(2)));
         Assert.Equal("gone", ProjectSystem3.currentProject.liveSetting.liveMediaButtons[2].mediaUid);
-        Assert.True(Checkmark("ButtonLive") && Checkmark("ButtonDisplay"));
+        Assert.True(Checkmark("ButtonLive").enabled && Checkmark("ButtonDisplay").enabled);
         Assert.Same(LiveRt(), Display().GetTexture("_MainTex"));
         s.Run("click MediaButton5");
         Assert.Equal(8, Display().GetTexture("_MainTex").width);

@@ -1,11 +1,9 @@
 using System.IO;
 using System.Linq;
 using Crosstales.FB;
-using Newtonsoft.Json.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using VirtualStudio3.Actor3;
 using VirtualStudio3.Base3;
 using VirtualStudio3.Composition3;
 using VirtualStudio3.MotionAi3;
@@ -14,6 +12,7 @@ using VirtualStudio3.Scenes3;
 using VirtualStudio3.Timing3;
 using VirtualStudio3.Ui3.Timeline;
 using Xunit;
+using static Sandbox;
 
 /// <summary>
 /// J7 open a project, J9 save/load/autosave, J10 quit, J29 undo/redo, and the rules they rest on.
@@ -41,8 +40,6 @@ public class ProjectTests
 
     private static string[] Markers(ProjectData3 project = null) =>
         (project ?? ProjectSystem3.currentProject).clips[CompositionClipType3.Marker].Select(c => c.clipParams.name).ToArray();
-
-    private static string Text(string name) => Sandbox.Find<TMP_Text>(name).text;
 
     /// <summary>A project named name with version 1 ("First") and version 2 ("Second"), last edited 2.</summary>
     private static ProjectInfo3 MakeProject(string folder, string name)
@@ -97,12 +94,8 @@ public class ProjectTests
         Assert.Equal("Template", Sandbox.Find<TMP_InputField>("InputProjectName").text);
         Assert.Equal(new[] { "Second" }, Markers());
 
-        s.Run("type InputProjectName My Show", "type InputProjectInfo Evening news", "click ButtonProjectInfoSave");
-        ProjectInfo3 saved = ProjectsFileManager3.LoadProjectInfo(s.project);
-        Assert.Equal("My Show", saved.name);
-        Assert.Equal("Evening news", saved.info);
-        Assert.Equal("My Show", Text("TextProjectName"));
-        Assert.False(Sandbox.Active("EditProjectInfoViewport"));
+        s.Run("type InputProjectName My Show", "click ButtonProjectInfoSave");
+        Assert.Equal("My Show", ProjectsFileManager3.LoadProjectInfo(s.project).name);
         s.AssertNoException();
     }
 

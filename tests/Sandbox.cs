@@ -2,7 +2,10 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
+using VirtualStudio3.Project3;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -18,6 +21,7 @@ public sealed class Sandbox : IDisposable
     public readonly string project;
     private readonly StringWriter _log = new StringWriter();
     private readonly TextWriter _console = Console.Out;
+    private string _volumes;
 
     public Sandbox()
     {
@@ -32,6 +36,13 @@ public sealed class Sandbox : IDisposable
     public string Log => _log.ToString();
 
     public void Start(string scene, string folder = null) => HostProgram.Start(scene, folder ?? project);
+
+    /// <summary>The live scene past its start-up: the start sweep (~4 s), the first move to view 0 (2 s), settled.</summary>
+    public void StartLive()
+    {
+        Start("live");
+        Run("frames 460");
+    }
 
     /// <summary>Runs host commands, one a line, as typed into the program.</summary>
     public void Run(params string[] commands)
@@ -50,6 +61,21 @@ public sealed class Sandbox : IDisposable
 
     /// <summary>The component on the active object of that name (inspector panels share control names).</summary>
     public static T Shown<T>(string name) where T : Component => EngineHost.Objects.First(g => g.name == name && g.activeInHierarchy).GetComponent<T>();
+
+    public static string Text(string name) => Shown<TMP_Text>(name).text;
+
+    public static Image Checkmark(string button) => Find<Transform>(button).Find("Checkmark").GetComponent<Image>();
+
+    /// <summary>The project as the program last saved it in the project folder.</summary>
+    public ProjectData3 Saved() =>
+        (ProjectData3)Serializer.Deserialize(typeof(ProjectData3), File.ReadAllText(Path.Combine(project, "Versions", "version1.json")));
+
+    /// <summary>A new folder under /Volumes, where the licence dialogs start; removed with the sandbox.</summary>
+    public string Volumes()
+    {
+        Directory.CreateDirectory("/Volumes");
+        return _volumes = Directory.CreateDirectory("/Volumes/vs-t1-" + Guid.NewGuid().ToString("N").Substring(0, 8)).FullName;
+    }
 
     public static bool Active(string name) => EngineHost.Objects.Any(g => g.name == name && g.activeInHierarchy);
 
@@ -98,5 +124,7 @@ public sealed class Sandbox : IDisposable
         Console.SetOut(_console);
         EngineHost.Reset();
         try { Directory.Delete(root, true); } catch (IOException) { }
+        if (_volumes != null)
+            Directory.Delete(_volumes, true);
     }
 }
