@@ -374,6 +374,9 @@ public class EditorTests
         Assert.False(Sandbox.Find<Toggle>("ToggleCastShadows").isOn);
         s.Run("click ToggleCastShadows");
         Assert.True(Sandbox.Active("ShadowActor2"));
+        // Undo restores the setting and closes the panel that showed the undone value.
+        s.Run("key LeftCommand+Z");
+        Assert.False(Sandbox.Active("ShadowActor2") || Sandbox.Active("ToggleCastShadows"));
         s.AssertNoException();
     }
 

@@ -336,6 +336,7 @@ namespace VirtualStudio3.Base3
 
         public static void OnUndoOrRedo()
         {
+            Do_UpdateInspector();
         }
     }
 }
