@@ -78,15 +78,20 @@ public class MediaTests
         s.Run("frames 20");
         Assert.Equal(1, calls);
         MediaPoolItem3[] items = MediaFileHandler3.GetMediaItems().ToArray();
-        Assert.Equal(new[] { "red.png", "blue.jpg", "red.png", "clip.mp4" }, items.Select(i => i.fileName));
+        Assert.Equal(new[] { "red.png", "blue.jpg", "red_1.png", "clip.mp4" }, items.Select(i => i.fileName));
+        Assert.Equal("red", items[2].customName);
         Assert.Equal((MediaType3.Video, 180, 180), (items[3].type, items[3].durationFrames, items[3].outFrame));
         Assert.Equal(4, Rows().Count);
+        // Deleting the first "red" leaves the second one's file.
+        s.Run("click ButtonDelete");
+        Assert.Equal(new[] { "blue.jpg", "clip.mp4", "red_1.png" }, Directory.GetFiles(Path.Combine(s.project, "Media"), "*.*")
+            .Select(Path.GetFileName).Where(f => f != "mediaPool.json").OrderBy(f => f));
 
         // Nothing to import: the callback still runs once.
         DragDropMediaImport4.ImportMediaList(new[] { txt, Path.Combine(s.root, "missing.mov") }, () => calls++);
         s.Run("frames 5");
         Assert.Equal(2, calls);
-        Assert.Equal(4, MediaFileHandler3.GetMediaItems().Count);
+        Assert.Equal(3, MediaFileHandler3.GetMediaItems().Count);
         s.AssertNoException();
     }
 

@@ -50,9 +50,15 @@ namespace VirtualStudio3.Media3
             string mediaPath = ProjectSystem3.currentProjectInfo.mediaPath;
             string name = Path.GetFileNameWithoutExtension(path);
             string fileName = Path.GetFileName(path);
+            // Each item owns its file: a taken name gets the first free "_1", "_2", ... suffix.
+            for (int i = 1; File.Exists(Path.Combine(mediaPath, fileName)); i++)
+            {
+                fileName = name + "_" + i + Path.GetExtension(path);
+            }
+
             string targetPath = Path.Combine(mediaPath, fileName);
             Directory.CreateDirectory(mediaPath);
-            File.Copy(path, targetPath, true);
+            File.Copy(path, targetPath);
 
             var item = new MediaPoolItem3 { uid = Helpers3.CreateUid(), customName = name, fileName = fileName, type = type };
             if (type == MediaType3.Image)
