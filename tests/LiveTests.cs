@@ -363,11 +363,12 @@ public class LiveTests
             Api3.SetCurrentFrame(frame);
             Api3.AddViewMarkerAtCurrentFrame();
             Api3.Set_MarkerClip_ViewSetting_CenterOfInterest(centre);
+            Api3.Set_MarkerClip_ViewOffset_Height(0.2f);
         }
-        // The actor presets frame off centre by the golden ratio (half width w).
+        // The actor presets frame off centre by the golden ratio (half width w); the height offset is added once.
         float w = 1.2f * 16 / 18;
-        Vector3 actor1 = _actor1Medium + Vector3.right * (w - w / ((1 + Mathf.Sqrt(5)) / 2));
-        Vector3[] live = { _studioLarge, actor1, new Vector3(-actor1.x, actor1.y, actor1.z) };
+        Vector3 actor1 = _actor1Medium + Vector3.right * (w - w / ((1 + Mathf.Sqrt(5)) / 2)) + Vector3.up * 0.2f;
+        Vector3[] live = { _studioLarge + Vector3.up * 0.2f, actor1, new Vector3(-actor1.x, actor1.y, actor1.z) };
         Transform camera = Sandbox.Find<Camera>("MainCamera").transform;
         (Vector3, Vector3) Pose() => (camera.position, camera.eulerAngles);
 
@@ -393,6 +394,9 @@ public class LiveTests
         Assert.NotEqual(live[2], camera.position);
         Api3.Set_MotionClip_MotionSetting_Curve((int)MotionCurveType3.SmoothInOut);
         Assert.True(Vector3.Distance(played.Item1, camera.position) > 0.01f);
+        // Switched off, the marker at 200 starts no part: the one at 100 lasts to the end.
+        s.Run("click ToggleClipActive");
+        Near(live[1], camera.position);
         s.AssertNoException();
     }
 

@@ -32,9 +32,10 @@ namespace VirtualStudio3.MotionAi3
         private void UpdateSequence()
         {
             _parts.Clear();
-            // The sample markers of Composition3.Test carry no motion settings and are skipped.
+            // Inactive markers take no part, as in the transitions. The sample markers of
+            // Composition3.Test carry no motion settings and are skipped.
             List<CompositionClip3> markers = ProjectSystem3.currentProject.clips[CompositionClipType3.Marker]
-                .Where(m => m.motionAiParams != null).OrderBy(m => m.clipParams.startFrame).ToList();
+                .Where(m => m.clipParams.isActive && m.motionAiParams != null).OrderBy(m => m.clipParams.startFrame).ToList();
             for (int i = 0; i < markers.Count; i++)
             {
                 int start = markers[i].clipParams.startFrame;
@@ -56,7 +57,7 @@ namespace VirtualStudio3.MotionAi3
                 return;
             }
 
-            MotionRigSettingGroup3 group = MotionAiVariations3.ComputeRigGroup(MotionAiSystem3.GetMotionRig(part.markerStart), part);
+            MotionRigSettingGroup3 group = MotionAiVariations3.ComputeRigGroup(MotionAiSystem3.ComputeRigSetting(part.markerStart.motionAiParams), part);
             var rig = new MotionRigSetting3();
             rig.Lerp(group.start, group.end, MotionAiBase3.motionCurves[Curve(part)].Evaluate((frame - part.startFrame) / (float)part.durationFrames));
             MotionFrame3 motionFrame = MotionAiVariations3.ShakeMotionFrame(MotionAiHelper3.ConvertRigToMotionFrame(rig), frame, part);
