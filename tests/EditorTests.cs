@@ -162,9 +162,9 @@ public class EditorTests
         (c.clipParams.userStartTransitionFrames, c.clipParams.userEndTransitionFrames) = (20, 30);
         ApiEvents3.Do_UpdateTransitions();
         string Describe() => string.Join(" ", TransitionsSystem3.transitions[Display].Select(t => $"{t.type}:{t.startFrame}-{t.endFrame}"));
-        const string expected = "Cross:250-299 Start:0-0 End:550-550 End:1270-1300 Start:1000-1020";
+        const string expected = "Cross:250-300 Start:0-0 End:550-550 End:1270-1300 Start:1000-1020";
         Assert.Equal(expected, Describe());
-        Assert.Equal((49, 49, 20, 30), (a.clipParams.endTransitionFrames, b.clipParams.startTransitionFrames, c.clipParams.startTransitionFrames, c.clipParams.endTransitionFrames));
+        Assert.Equal((50, 50, 20, 30), (a.clipParams.endTransitionFrames, b.clipParams.startTransitionFrames, c.clipParams.startTransitionFrames, c.clipParams.endTransitionFrames));
 
         // One view per transition; a click marks it alone.
         UiTransitionClip[] views = Views<UiTransitionClip>();
@@ -181,6 +181,10 @@ public class EditorTests
         Api3.SelectedClips_DragMoveClip(1900);
         Assert.False(d.isMisplaced);
         Assert.Equal(7, TransitionsSystem3.transitions[Display].Count);
+        // A clip that starts where the last ends only touches it: an end and a start, no cross.
+        CompositionClip3 e = ImageClip(s, Display, d.clipParams.endFrame);
+        Assert.Equal(2100, e.clipParams.startFrame);
+        Assert.EndsWith("End:2100-2100 Start:2000-2000 End:2400-2400 Start:2100-2100", Describe());
         s.AssertNoException();
     }
 

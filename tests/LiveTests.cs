@@ -59,7 +59,8 @@ public class LiveTests
         using var deck = new DeckDevice();
         string version = Path.Combine(s.project, "Versions", "version1.json");
         s.Start("live");
-        s.Run("frames 200");
+        // A hold before the first view is chosen does not end the start sweep.
+        s.Run("key Escape", "frames 200");
         Assert.False(Go("SplashViewport").activeSelf || File.Exists(version));
         s.Run("frames 260");
         Assert.Contains("\"CAM 8\"", File.ReadAllText(version));
@@ -73,8 +74,11 @@ public class LiveTests
         Assert.False(File.Exists(version));
         s.AssertNoException();
 
+        // As at the program's first start, no project is open.
+        ProjectSystem3.currentProjectInfo = null;
         s.Start("live", Path.Combine(s.root, "missing"));
         Assert.Equal("2-ProjectsManager", SceneManager.GetActiveScene().name);
+        s.AssertNoException();
     }
 
     [Fact]
@@ -130,6 +134,10 @@ public class LiveTests
         s.Run("frames 60");
         Assert.Equal(held, rig.dollyX);
         Near(camera, Pos("MainCamera"), 0.0001f);
+
+        // A hold ends a pending cut wait: the same view again waits anew instead of cutting.
+        s.Run("key Alpha3", "key Escape", "key Alpha3", "frames 2");
+        Assert.Equal((0, Color.yellow), (LiveCameraControl4.cameraIndex, Checkmark("ButtonCam3").color));
         s.AssertNoException();
     }
 
@@ -225,6 +233,13 @@ public class LiveTests
 
             s.Run("click MenuActorInput");
             Assert.Equal(new[] { "Cam A", "Cam B*", "Studio NDI" }, Rows());
+
+            // An overlay input draws the raw frame, as the display's does.
+            typeof(LiveVideoInput).GetField("_target", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(display, VideoInputTarget.Overlay);
+            Graphics.Blit(new RenderTexture(8, 8, 0), Rt(display, "_rtOut"));
+            display.SetInput(VideoInputType.Webcam, "Cam A");
+            s.Run("frames 1");
+            Assert.Equal(("Cam A", new Color32(255, 0, 0, 255)), (ls.overlayLiveInputName, Pixel(Rt(display, "_rtOut"), 320, 180)));
             Environment.SetEnvironmentVariable("UNITY_WEBCAMS", ",");
             Environment.SetEnvironmentVariable("NDI_SOURCES", null);
             s.Run("click MenuDisplayInput");
@@ -324,6 +339,12 @@ public class LiveTests
         Near(new Vector3(-1, 1.5f, 2), frame.cameraPosition, 0.001f);
         Near(new Vector3(0, 100, 0), frame.cameraAngles, 0.01f);
         Assert.Equal((35f, 3f), (frame.fieldOfView, frame.focusDistance));
+
+        // The boom tilts about the turned crane's axis, the head about the camera's own.
+        frame = MotionAiHelper3.ConvertRigToMotionFrame(new MotionRigSetting3 { lift = 1.5f, boomTurn = 30, boomTilt = 10, boomLength = 2, headTurn = 20, headTilt = 10 });
+        float back = 2 * MathF.Cos(MathF.PI / 18);
+        Near(new Vector3(-back / 2, 1.5f + 2 * MathF.Sin(MathF.PI / 18), -back * MathF.Cos(MathF.PI / 6)), frame.cameraPosition, 0.001f);
+        Near(new Vector3(20, 50, 0), frame.cameraAngles, 0.01f);
     }
 
     [Fact]

@@ -114,13 +114,17 @@ public class MediaTests
         Assert.Equal("Logo", MediaFileHandler3.GetMediaItems()[0].customName);
         Assert.Equal("Logo", s.Saved().liveSetting.liveMediaButtons[5].name);
 
-        s.Run("click ButtonDelete");
+        s.Run("click MediaButton5", "click ButtonDelete");
         Assert.Empty(Rows());
         Assert.Empty(MediaFileHandler3.GetMediaItems());
         Assert.False(File.Exists(Path.Combine(s.project, "Media", "red.png")));
         Assert.Empty(Directory.GetFiles(Path.Combine(s.project, "Icons")));
         Assert.All(s.Saved().liveSetting.liveMediaButtons, b => Assert.Null(b));
         Assert.Equal("---", Label(5));
+        // The deleted image was on the display: live video comes back, and new media on its button shows.
+        Assert.Same(LiveRt(), Display().GetTexture("_MainTex"));
+        s.Run("drop " + s.Png("green.png", 8, 4, Red), "frames 10", "drag MediaItem(Clone) 1210 350", "click MediaButton5");
+        Assert.Same(Sandbox.Find<UiLiveMediaButton4>("MediaButton5").texture, Display().GetTexture("_MainTex"));
         s.AssertNoException();
     }
 

@@ -34,13 +34,14 @@ public class MenuTests
         Assert.True(File.Exists(version));
 
         string vs1 = Path.Combine(s.root, "Show.vs1");
-        s.Run("click MenuProject", "click Menu_Project_Save_As", "answer " + vs1);
+        // Save As shares S with Save, which is listed first.
+        s.Run("key LeftCommand+LeftAlt+S", "answer " + vs1);
         Assert.Contains("\"clips\"", File.ReadAllText(vs1));
         Assert.Equal("Show", Api3.currentProjectName);
-        Assert.False(Sandbox.Active("PopupProject"));
 
         string png = Path.Combine(s.root, "shot.png");
         s.Run("click MenuProject", "click Menu_Project_Export_Image", "answer " + png);
+        Assert.False(Sandbox.Active("PopupProject"));
         var image = new Texture2D(2, 2);
         Assert.True(image.LoadImage(File.ReadAllBytes(png)));
         Assert.Equal((1920, 1080), (image.width, image.height));

@@ -73,11 +73,14 @@ public class ProjectTests
     public void OpenProject_MissingFolder_LoadsProjectsManager()
     {
         using var s = new Sandbox();
+        // As at the program's first start, no project is open.
+        ProjectSystem3.currentProjectInfo = null;
         s.Start("editor", Path.Combine(s.root, "Gone"));
 
         Assert.Equal("2-ProjectsManager", SceneManager.GetActiveScene().name);
         Assert.Contains("Loaded scene: 2-ProjectsManager", s.Log);
         Assert.False(Directory.Exists(Path.Combine(s.root, "Gone")));
+        s.AssertNoException();
     }
 
     [Fact]

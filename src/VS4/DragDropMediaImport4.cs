@@ -49,8 +49,8 @@ namespace VS4
 
         public static void ImportMediaList(string[] paths, UnityAction _onImportAllFinished)
         {
-            // The callback is kept on the instance and cleared once it has been invoked, so each
-            // one fires at most once.
+            // The callback is kept on the instance until the import takes it, so each one fires
+            // at most once.
             _instance._onImportAllFinished = _onImportAllFinished;
             _instance.OnDrop(paths);
         }
@@ -85,6 +85,10 @@ namespace VS4
 
         private IEnumerator IeImportMediaFromPaths(List<string> imageFiles, List<string> videoFiles)
         {
+            // Each import keeps the callback it was started with, so a later list or drop neither
+            // replaces it nor fires it early.
+            UnityAction onImportAllFinished = _onImportAllFinished;
+            _onImportAllFinished = null;
             var totalFileCount = imageFiles.Count + videoFiles.Count;
             // Counting starts at 1 because the dialog shows the file being imported, e.g. "(1 of
             // 3)".
@@ -110,8 +114,7 @@ namespace VS4
             yield return null;
             UiBlockMessage3.Close();
 
-            _onImportAllFinished?.Invoke();
-            _onImportAllFinished = null;
+            onImportAllFinished?.Invoke();
         }
 
         private void ShowDialog(MediaType3 type, string path, int importedFileCount, int totalFileCount)

@@ -161,8 +161,9 @@ namespace VS4
         /// </summary>
         private void Hold()
         {
-            // A second hold does nothing, so the checkmarks are not reset again.
-            if (_hold)
+            // A second hold does nothing, so the checkmarks are not reset again; nor does one
+            // before the first view is chosen, which would end the startup sweep.
+            if (_hold || _wantedCameraIndex < 0)
                 return;
 
             // Keys typed in a text field must not trigger live camera actions.
@@ -170,6 +171,7 @@ namespace VS4
                 return;
 
             StopAllCoroutines();
+            _waitForCut = false;
             SetCheckmarkNormal(_currentCameraIndex);
             // After a completed move _wantedCameraIndex equals _currentCameraIndex, so the same
             // view is reset twice, which does no harm.
@@ -259,9 +261,10 @@ namespace VS4
 
         private void CutToNext(int index)
         {
-            // Stops the pending wait; _waitForCut is left true, so the next press starts a new
+            // Stops the pending wait and closes the cut window, so the next press starts a new
             // wait.
             StopAllCoroutines();
+            _waitForCut = false;
             SetCheckmarkNormal(_currentCameraIndex);
             _currentCameraIndex = index;
             _nextRig =

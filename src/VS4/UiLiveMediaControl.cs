@@ -184,6 +184,11 @@ public class UiLiveMediaControl4 : MonoBehaviour
 
     public static void ClearButton(int index)
     {
+        // A cleared slot that is on the display hands the display back to live video.
+        if (index == _currentMediaIndex)
+        {
+            SetLiveDisplay();
+        }
         // Setting the slot to null is how an empty button is stored in the project.
         ProjectSystem3.currentProject.liveSetting.liveMediaButtons[index] = null;
         _instance._buttons[index].Clear();

@@ -98,8 +98,8 @@ namespace UnityEngine
         public void Translate(Vector3 translation, Space relativeTo = Space.Self) =>
             position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
 
-        /// <summary>The program rotates in world space only.</summary>
-        public void Rotate(Vector3 eulers, Space relativeTo) => rotation = Quaternion.Euler(eulers) * rotation;
+        public void Rotate(Vector3 eulers, Space relativeTo) =>
+            rotation = relativeTo == Space.Self ? rotation * Quaternion.Euler(eulers) : Quaternion.Euler(eulers) * rotation;
     }
 
     public partial class RectTransform : Transform

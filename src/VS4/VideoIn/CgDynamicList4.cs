@@ -34,13 +34,14 @@ public class CgDynamicList4 : MonoBehaviour
         float spacing = GetComponent<VerticalLayoutGroup>().spacing;
 
         // With no options, the template itself is shown with the placeholder text; it has no click
-        // handler and the height is not applied.
+        // handler.
         if (options.Count == 0)
         {
             _itemTemplate.SetActive(true);
             _itemTemplate.transform.Find("Label").GetComponent<TMP_Text>().text = nullOptions;
             height += itemHeight;
             height += spacing;
+            GetComponent<LayoutElement>().preferredHeight = height;
             return;
         }
         

@@ -138,9 +138,8 @@ namespace VS4.VideoIn
     private void OpenWebcamInput(string deviceName)
     {
       // Update skips work while this flag is false. If the device name is not found, the method
-      // returns early, the flag stays false and nothing is drawn.
+      // returns early after closing the previous input, the flag stays false and nothing is drawn.
       _isInitialized = false;
-      if (!WebCamDeviceAvailable(deviceName)) return;
 
       if (_webcamTexture != null)
       {
@@ -153,6 +152,7 @@ namespace VS4.VideoIn
       {
         _ndiReceiver.enabled = false;
       }
+      if (!WebCamDeviceAvailable(deviceName)) return;
 
       // Asks for 1920x1080 at 30 fps. Unity treats these as requested values, and the device may
       // pick its nearest supported mode.
@@ -249,8 +249,8 @@ namespace VS4.VideoIn
 
       #region DISPLAY
 
-      // The display target gets the raw frame with no keying or masking.
-      if (_target == VideoInputTarget.Display)
+      // The display and overlay targets get the raw frame with no keying or masking.
+      if (_target == VideoInputTarget.Display || _target == VideoInputTarget.Overlay)
       {
         if (_videoInputType == VideoInputType.Webcam)
         {

@@ -56,6 +56,11 @@ namespace VirtualStudio3.Actor3
             ApiEvents3.doUpdateActors.AddListener(UpdateActor);
         }
 
+        private void OnDestroy()
+        {
+            ApiEvents3.doUpdateActors.RemoveListener(UpdateActor);
+        }
+
         public void UpdateActorFromClip(CompositionClip3 newClip)
         {
             _clip = newClip;

@@ -272,8 +272,11 @@ namespace VirtualStudio3.Base3
                 // image with its alpha handled by that material rather than copied raw.
                 Graphics.Blit(outputRt, tmpRt, noAlphaBlitMaterial);
 
-                byte[] bytes = CreateTexture2DFromRenderTexture(tmpRt).EncodeToPNG();
+                Texture2D tmpTex = CreateTexture2DFromRenderTexture(tmpRt);
+                byte[] bytes = tmpTex.EncodeToPNG();
                 File.WriteAllBytes(path, bytes);
+                Destroy(tmpTex);
+                Destroy(tmpRt);
             }
         }
 

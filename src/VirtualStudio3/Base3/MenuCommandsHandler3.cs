@@ -53,14 +53,14 @@ namespace VirtualStudio3.Base3
                         // while Command is held.
                         if (desc.useCommandKey != commandKeyIsPressed)
                         {
-                            // Returning ends the scan for this frame, so later bindings for the
-                            // same key are not checked.
-                            return;
+                            // The scan goes on, so a later binding for the same key with these
+                            // modifiers still fires.
+                            continue;
                         }
 
                         if (desc.useOptionKey != optionKeyIsPressed)
                         {
-                            return;
+                            continue;
                         }
 
                         // Plain-key bindings are ignored while typing in a field. Bindings that

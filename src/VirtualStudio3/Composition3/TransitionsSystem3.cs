@@ -70,20 +70,19 @@ namespace VirtualStudio3.Composition3
             {
                 // set end transition or cross transition
                 // if not at the end and current clip end frame is bigger than next clip start frame
-                if (i < clipList.Count - 1 && clipList[i].clipParams.endFrame >= clipList[i + 1].clipParams.startFrame)
+                if (i < clipList.Count - 1 && clipList[i].clipParams.endFrame > clipList[i + 1].clipParams.startFrame)
                 {
                     // create transition
                     DveTransitionType3 type = DveTransitionType3.Cross;
                     // Only neighbouring clips in start order are paired. A crossfade spans from
-                    // the next clip's start to one frame before this clip's end, so an end of 250
-                    // and a next start of 200 give frames 200 to 249 and a length of 49. This
-                    // overwrites both clips' transition lengths instead of using the user-set
-                    // ones.
+                    // the next clip's start to this clip's end, so an end of 250 and a next start
+                    // of 200 give frames 200 to 249 and a length of 50. This overwrites both
+                    // clips' transition lengths instead of using the user-set ones.
                     DveTransition3 newTransition = new DveTransition3
                     {
                         type = type,
                         startFrame = clipList[i + 1].clipParams.startFrame,
-                        endFrame = clipList[i].clipParams.endFrame - 1,
+                        endFrame = clipList[i].clipParams.endFrame,
                         backgroundClip = clipList[i],
                         foregroundClip = clipList[i + 1],
 
@@ -129,8 +128,8 @@ namespace VirtualStudio3.Composition3
                 }
 
                 // set start transition
-                // if first clip or previous clip end frame is smaller than current clip start frame
-                if (i == 0 || (i > 0 && clipList[i - 1].clipParams.endFrame < clipList[i].clipParams.startFrame))
+                // if first clip or previous clip end frame is not bigger than current clip start frame
+                if (i == 0 || (i > 0 && clipList[i - 1].clipParams.endFrame <= clipList[i].clipParams.startFrame))
                 {
                     // create transition
                     DveTransition3 newTransition = new DveTransition3

@@ -26,16 +26,16 @@ namespace VirtualStudio3.MotionAi3
 
             _helper.Translate(Vector3.up * rigSetting.lift, Space.World);
             _helper.Rotate(Vector3.up * rigSetting.boomTurn, Space.World);
-            _helper.Rotate(Vector3.right * rigSetting.boomTilt, Space.World);
+            _helper.Rotate(Vector3.right * rigSetting.boomTilt, Space.Self);
 
             // Local-space translate, so the boom extends backwards along the direction set by the
             // preceding turn and tilt.
             _helper.Translate(Vector3.back * rigSetting.boomLength);
 
             // Head turn and tilt come after the boom move, so they rotate the camera in place
-            // without moving it.
+            // without moving it; the tilts turn about the turned crane's and camera's own axes.
             _helper.Rotate(Vector3.up * rigSetting.headTurn, Space.World);
-            _helper.Rotate(Vector3.right * rigSetting.headTilt, Space.World);
+            _helper.Rotate(Vector3.right * rigSetting.headTilt, Space.Self);
 
             return new MotionFrame3()
             {

@@ -46,6 +46,7 @@ namespace VirtualStudio3.MotionAi3
         private void Awake()
         {
             _instance = this;
+            _cameraHelperTransform = new GameObject("Helper").transform;
         }
 
         private void OnDestroy()
@@ -56,7 +57,6 @@ namespace VirtualStudio3.MotionAi3
         private void Start()
         {
             _cameraTransform = _camera.transform;
-            _cameraHelperTransform = new GameObject("Helper").transform;
             // Reparents the scene camera under this object, so its world pose follows this
             // transform from now on.
             _cameraTransform.parent = transform;
@@ -110,8 +110,8 @@ namespace VirtualStudio3.MotionAi3
             m_setting.headTurn = 0;
             m_setting.aperture = 0;
             m_setting.fieldOfView = 35;
-            // Taken from the unused field setting, not from the computed boom length.
-            m_setting.focusDistance = setting.boomLength;
+            // The focus is on the target, at the computed boom length.
+            m_setting.focusDistance = m_setting.boomLength;
         }
 
         private void ApplyToRig(MotionAiParams3 motionAiParams)
@@ -130,7 +130,8 @@ namespace VirtualStudio3.MotionAi3
 
         private void PositionCameraForQuad(MotionAiParams3 motionAiParams)
         {
-            // Before Start, the helper does not exist yet and positioning is skipped.
+            // The helper is made in Awake, so callers that run before Start are positioned too;
+            // without it positioning is skipped.
             if (_cameraHelperTransform == null)
             {
                 return;

@@ -43,6 +43,8 @@ namespace VirtualStudio3.Scenes3
                 // manager instead.
                 if (!Directory.Exists(initInfo.path))
                 {
+                    // Start is not run for a scene that is being left.
+                    enabled = false;
                     ScenesHandler3.OpenProjectsManagerFromEditor(true);
                     return;
                 }
@@ -53,6 +55,7 @@ namespace VirtualStudio3.Scenes3
             }
 
             // Any other command, including None, goes back to the project manager.
+            enabled = false;
             ScenesHandler3.OpenProjectsManagerFromEditor(true);
         }
 

@@ -23,6 +23,8 @@ namespace VirtualStudio3.Scenes3
             {
                 if (!Directory.Exists(initInfo.path))
                 {
+                    // Start is not run for a scene that is being left.
+                    enabled = false;
                     ScenesHandler3.OpenProjectsManagerFromLive(true);
                     return;
                 }
@@ -32,6 +34,7 @@ namespace VirtualStudio3.Scenes3
                 return;
             }
 
+            enabled = false;
             ScenesHandler3.OpenProjectsManagerFromLive(true);
         }
 
