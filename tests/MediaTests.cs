@@ -123,7 +123,7 @@ public class MediaTests
         Assert.Equal("---", Label(5));
         // The deleted image was on the display: live video comes back, and new media on its button shows.
         Assert.Same(LiveRt(), Display().GetTexture("_MainTex"));
-        s.Run("drop " + s.Png("green.png", 8, 4, Red), "frames 10", "drag MediaItem(Clone) 1210 350", "click MediaButton5");
+        s.Run("drop " + s.Png("logo.png", 8, 4, Red), "frames 10", "drag MediaItem(Clone) 1210 350", "click MediaButton5");
         Assert.Same(Sandbox.Find<UiLiveMediaButton4>("MediaButton5").texture, Display().GetTexture("_MainTex"));
         s.AssertNoException();
     }

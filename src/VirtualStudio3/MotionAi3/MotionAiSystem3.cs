@@ -24,7 +24,6 @@ namespace VirtualStudio3.MotionAi3
             };
         }
 
-        private readonly MotionRigSetting3 setting = new MotionRigSetting3();
         private static MotionAiSystem3 _instance;
 
         public MotionViewTarget3[] viewTargets;
