@@ -17,9 +17,9 @@ public static class Serializer
         ObjectCreationHandling = ObjectCreationHandling.Replace
     };
 
-    public static string Serialize(Type type, object dataObject, bool formating)
+    public static string Serialize(Type type, object dataObject, bool formatting)
     {
-        return JsonConvert.SerializeObject(dataObject, type, formating ? Formatting.Indented : Formatting.None, _settings);
+        return JsonConvert.SerializeObject(dataObject, type, formatting ? Formatting.Indented : Formatting.None, _settings);
     }
 
     public static object Deserialize(Type type, string json)

@@ -47,11 +47,11 @@ namespace VS4
             DragDrop.onDrop(OnDrop);
         }
 
-        public static void ImportMediaList(string[] paths, UnityAction _onImportAllFinished)
+        public static void ImportMediaList(string[] paths, UnityAction onImportAllFinished)
         {
             // The callback is kept on the instance until the import takes it, so each one fires
             // at most once.
-            _instance._onImportAllFinished = _onImportAllFinished;
+            _instance._onImportAllFinished = onImportAllFinished;
             _instance.OnDrop(paths);
         }
 

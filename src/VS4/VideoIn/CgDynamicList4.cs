@@ -23,7 +23,7 @@ public class CgDynamicList4 : MonoBehaviour
         _itemTemplate.SetActive(false);
     }
 
-    public void Configure(int value, List<string> options, string nullOptions, UnityAction<int> onValueChanged)
+    public void Configure(int value, List<string> options, string emptyText, UnityAction<int> onValueChanged)
     {
         _itemTemplate.SetActive(false);
         
@@ -38,7 +38,7 @@ public class CgDynamicList4 : MonoBehaviour
         if (options.Count == 0)
         {
             _itemTemplate.SetActive(true);
-            _itemTemplate.transform.Find("Label").GetComponent<TMP_Text>().text = nullOptions;
+            _itemTemplate.transform.Find("Label").GetComponent<TMP_Text>().text = emptyText;
             height += itemHeight;
             height += spacing;
             GetComponent<LayoutElement>().preferredHeight = height;

@@ -96,10 +96,10 @@ namespace VirtualStudio3.Actor3
         }
         private void ApplyActorType()
         {
-            var actorVideoLayout3 = _clip.actorParams.videoLayout;
+            var videoLayout = _clip.actorParams.videoLayout;
             
-            if (actorVideoLayout3 == ActorVideoLayout3.OneFullBody ||
-                actorVideoLayout3 == ActorVideoLayout3.TwoFullBody)
+            if (videoLayout == ActorVideoLayout3.OneFullBody ||
+                videoLayout == ActorVideoLayout3.TwoFullBody)
             {
                 _typeTransform.localScale = Vector3.one;
                 _typeTransform.localPosition = Vector3.zero;

@@ -82,7 +82,7 @@ namespace VirtualStudio3.Base3
         /// <summary>
         /// The extension has no leading dot. It is passed as-is to the file browser filters.
         /// </summary>
-        public static string _projectFileExtension = "vs1";
+        public static string projectFileExtension = "vs1";
 
         /// <summary>
         /// This preference key stores the folder last used to save or load a project, so both
@@ -130,7 +130,7 @@ namespace VirtualStudio3.Base3
         public static void SaveProject()
         {
             string initialPath = Helpers3.ReadDirectoryFromPrefs(_lastProjectPathKey);
-            Singleton<FileBrowser>.Instance.SaveFileAsync(OnSaveProjectComplete, "Save Project", initialPath, currentProjectName, _projectFileExtension);
+            Singleton<FileBrowser>.Instance.SaveFileAsync(OnSaveProjectComplete, "Save Project", initialPath, currentProjectName, projectFileExtension);
         }
 
         public static void QuickSave()
@@ -177,7 +177,7 @@ namespace VirtualStudio3.Base3
             // way one load dialog triggers exactly one load, and repeated calls do not stack
             // handlers.
             Singleton<FileBrowser>.Instance.OnOpenFilesComplete += OnOpenProjectComplete;
-            Singleton<FileBrowser>.Instance.OpenSingleFileAsync("Load Project", initialPath, currentProjectName, _projectFileExtension);
+            Singleton<FileBrowser>.Instance.OpenSingleFileAsync("Load Project", initialPath, currentProjectName, projectFileExtension);
         }
 
         private static void OnOpenProjectComplete(bool selected, string singlePath, string[] multiPaths)
@@ -280,20 +280,20 @@ namespace VirtualStudio3.Base3
             }
         }
 
-        internal static Texture2D CreateTexture2DFromRenderTexture(RenderTexture tmpRt)
+        internal static Texture2D CreateTexture2DFromRenderTexture(RenderTexture renderTexture)
         {
-            var tmpTex = new Texture2D(tmpRt.width, tmpRt.height, TextureFormat.RGBA32, false);
-            // ReadPixels reads from whichever RenderTexture is active, so the temporary one has to
+            var texture = new Texture2D(renderTexture.width, renderTexture.height, TextureFormat.RGBA32, false);
+            // ReadPixels reads from whichever RenderTexture is active, so the source has to
             // be made active first.
-            RenderTexture.active = tmpRt;
-            tmpTex.ReadPixels(new Rect(0, 0, tmpRt.width, tmpRt.height), 0, 0);
+            RenderTexture.active = renderTexture;
+            texture.ReadPixels(new Rect(0, 0, renderTexture.width, renderTexture.height), 0, 0);
             // Apply uploads the pixels that were read. EncodeToPNG uses the CPU-side data read
             // just before.
-            tmpTex.Apply();
+            texture.Apply();
             // Reset the active target so later rendering does not draw into or read from the
-            // temporary texture.
+            // source texture.
             RenderTexture.active = null;
-            return tmpTex;
+            return texture;
         }
 
         public static void ExportVideo()
@@ -399,20 +399,20 @@ namespace VirtualStudio3.Base3
                     // delta +5 gives start 105, duration 45, and the end stays at 150.
                     int newFrame = clip.clipParams.startFrame + deltaFrames;
                     int newDuration = clip.clipParams.duration - deltaFrames;
-                    int newTransitionsDuration = clip.clipParams.startTransitionFrames + clip.clipParams.endTransitionFrames;
+                    int minDuration = clip.clipParams.startTransitionFrames + clip.clipParams.endTransitionFrames;
                     // The combined transitions set the minimum, but it never goes below
                     // _clipMinDurationFrames. For example, transitions 4 + 3 = 7 are raised to 10,
                     // while 8 + 6 = 14 stays 14.
-                    if(newTransitionsDuration <= _clipMinDurationFrames)
+                    if(minDuration <= _clipMinDurationFrames)
                     {
-                        newTransitionsDuration = _clipMinDurationFrames;
+                        minDuration = _clipMinDurationFrames;
                     }
 
                     // If the new duration would not exceed that minimum, the whole step is
                     // rejected and start and duration both keep their old values, so the end point
                     // cannot drift. With the 14 example, duration 20 and delta +7 give 13, so the
                     // clip stays at 20.
-                    if(newDuration <= newTransitionsDuration)
+                    if(newDuration <= minDuration)
                     {
                         newFrame = clip.clipParams.startFrame;
                         newDuration = clip.clipParams.duration;
@@ -448,14 +448,14 @@ namespace VirtualStudio3.Base3
                 {
                     // Dragging the end changes only the duration and leaves the start untouched.
                     int newDuration = clip.clipParams.duration + deltaFrames;
-                    int newTransitionsDuration = clip.clipParams.startTransitionFrames + clip.clipParams.endTransitionFrames;
-                    if(newTransitionsDuration <= _clipMinDurationFrames)
+                    int minDuration = clip.clipParams.startTransitionFrames + clip.clipParams.endTransitionFrames;
+                    if(minDuration <= _clipMinDurationFrames)
                     {
-                        newTransitionsDuration = _clipMinDurationFrames;
+                        minDuration = _clipMinDurationFrames;
                     }
                     // The same minimum applies as when dragging the start. A step that would reach
                     // or go below it is dropped entirely rather than clamped to the limit.
-                    if(newDuration <= newTransitionsDuration)
+                    if(newDuration <= minDuration)
                     {
                         newDuration = clip.clipParams.duration;
                     }
@@ -618,7 +618,7 @@ namespace VirtualStudio3.Base3
             }
         }
 
-        public static void Set_MarkerClip_ViewSetting_SetViewDirection(ViewDirection3 value)
+        public static void Set_MarkerClip_ViewSetting_ViewDirection(ViewDirection3 value)
         {
             foreach(CompositionClip3 clip in ClipSelection3.selection)
             {

@@ -42,21 +42,21 @@ namespace VirtualStudio3.Base3
         /// Formats as minutes:seconds:frames, two digits each. For example, 3737 at 25 fps is
         /// 149.48 s, giving 02:29:12.
         /// </summary>
-        public static string FormatTime(int mFrame, float fps)
+        public static string FormatTime(int totalFrames, float fps)
         {
-            float secondsTotal = mFrame/fps;
+            float secondsTotal = totalFrames/fps;
             int minutes = Mathf.FloorToInt(secondsTotal/60);
             int seconds = Mathf.FloorToInt(secondsTotal%60);
-            int frame = Mathf.FloorToInt(mFrame%fps);
+            int frame = Mathf.FloorToInt(totalFrames%fps);
             return string.Format("{0:D2}:{1:D2}:{2:D2}", minutes, seconds, frame);
         }
         
-        public static void FormatTime(int mFrame, float fps, out int minutes, out int seconds, out int frames)
+        public static void FormatTime(int totalFrames, float fps, out int minutes, out int seconds, out int frames)
         {
-            float secondsTotal = mFrame/fps;
+            float secondsTotal = totalFrames/fps;
             minutes = Mathf.FloorToInt(secondsTotal/60);
             seconds = Mathf.FloorToInt(secondsTotal%60);
-            frames = Mathf.FloorToInt(mFrame%fps);
+            frames = Mathf.FloorToInt(totalFrames%fps);
         }
         
         public static string CreateUid()

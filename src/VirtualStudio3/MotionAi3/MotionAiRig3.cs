@@ -53,9 +53,9 @@ namespace VirtualStudio3.MotionAi3
             get => _turnTransform.localEulerAngles.y;
             set
             {
-                var pos = _turnTransform.localEulerAngles;
-                pos.y = value;
-                _turnTransform.localEulerAngles = pos;
+                var rot = _turnTransform.localEulerAngles;
+                rot.y = value;
+                _turnTransform.localEulerAngles = rot;
             }
         }
 

@@ -97,20 +97,20 @@ namespace VirtualStudio3.MotionAi3
             return rigSetting;
         }
 
-        private void ApplyRigToSettings(MotionRigSetting3 m_setting)
+        private void ApplyRigToSettings(MotionRigSetting3 rigSetting)
         {
-            m_setting.dollyX = _motionAiRig.dollyX;
-            m_setting.dollyZ = _motionAiRig.dollyZ;
-            m_setting.lift = _motionAiRig.lift;
-            m_setting.boomTurn = _motionAiRig.turn;
-            m_setting.boomTilt = _motionAiRig.tilt;
-            m_setting.boomLength = _motionAiRig.boomLength;
-            m_setting.headTilt = 0;
-            m_setting.headTurn = 0;
-            m_setting.aperture = 0;
-            m_setting.fieldOfView = 35;
+            rigSetting.dollyX = _motionAiRig.dollyX;
+            rigSetting.dollyZ = _motionAiRig.dollyZ;
+            rigSetting.lift = _motionAiRig.lift;
+            rigSetting.boomTurn = _motionAiRig.turn;
+            rigSetting.boomTilt = _motionAiRig.tilt;
+            rigSetting.boomLength = _motionAiRig.boomLength;
+            rigSetting.headTilt = 0;
+            rigSetting.headTurn = 0;
+            rigSetting.aperture = 0;
+            rigSetting.fieldOfView = 35;
             // The focus is on the target, at the computed boom length.
-            m_setting.focusDistance = m_setting.boomLength;
+            rigSetting.focusDistance = rigSetting.boomLength;
         }
 
         private void ApplyToRig(MotionAiParams3 motionAiParams)
@@ -193,29 +193,29 @@ namespace VirtualStudio3.MotionAi3
             ApplyRigSettingsToCamera(p, index);
         }
 
-        private static void ApplyViewOffsetToRig(MotionRigSetting3 rigSetting3, MotionAiParams3 motionAiParams3)
+        private static void ApplyViewOffsetToRig(MotionRigSetting3 rigSetting, MotionAiParams3 motionAiParams)
         {
-            rigSetting3.dollyX += motionAiParams3.viewOffset.horizontal;
-            rigSetting3.lift += motionAiParams3.viewOffset.height;
-            rigSetting3.boomLength += motionAiParams3.viewOffset.distance;
+            rigSetting.dollyX += motionAiParams.viewOffset.horizontal;
+            rigSetting.lift += motionAiParams.viewOffset.height;
+            rigSetting.boomLength += motionAiParams.viewOffset.distance;
             // Each direction unit adds 10° of boom turn; tilt is overwritten rather than added.
-            rigSetting3.boomTurn += motionAiParams3.viewOffset.direction * 10;
-            rigSetting3.boomTilt = motionAiParams3.viewOffset.lineOfSight * 10;
+            rigSetting.boomTurn += motionAiParams.viewOffset.direction * 10;
+            rigSetting.boomTilt = motionAiParams.viewOffset.lineOfSight * 10;
         }
 
 
-        public static void ApplyRigSettingsToCamera(MotionRigSetting3 rigSetting3, int index)
+        public static void ApplyRigSettingsToCamera(MotionRigSetting3 rigSetting, int index)
         {
-            _instance._motionAiRig.dollyX = rigSetting3.dollyX;
-            _instance._motionAiRig.dollyZ = rigSetting3.dollyZ;
-            _instance._motionAiRig.lift = rigSetting3.lift;
-            _instance._motionAiRig.turn = rigSetting3.boomTurn;
-            _instance._motionAiRig.tilt = rigSetting3.boomTilt;
-            _instance._motionAiRig.boomLength = rigSetting3.boomLength;
+            _instance._motionAiRig.dollyX = rigSetting.dollyX;
+            _instance._motionAiRig.dollyZ = rigSetting.dollyZ;
+            _instance._motionAiRig.lift = rigSetting.lift;
+            _instance._motionAiRig.turn = rigSetting.boomTurn;
+            _instance._motionAiRig.tilt = rigSetting.boomTilt;
+            _instance._motionAiRig.boomLength = rigSetting.boomLength;
 
             // Applies the rig again with the same values, then sends the live output a smooth
             // move.
-            SmoothApplyRigSettingsToCamera(rigSetting3);
+            SmoothApplyRigSettingsToCamera(rigSetting);
             // The preview camera copies the main camera's field of view, not the one stored in the
             // setting.
             LivePreviewCameras4.UpdatePreviewCamera(_instance._motionAiRig.headPosition,
@@ -223,14 +223,14 @@ namespace VirtualStudio3.MotionAi3
                 camera.fieldOfView, index);
         }
 
-        public static void SmoothApplyRigSettingsToCamera(MotionRigSetting3 rigSetting3)
+        public static void SmoothApplyRigSettingsToCamera(MotionRigSetting3 rigSetting)
         {
-            _instance._motionAiRig.dollyX = rigSetting3.dollyX;
-            _instance._motionAiRig.dollyZ = rigSetting3.dollyZ;
-            _instance._motionAiRig.lift = rigSetting3.lift;
-            _instance._motionAiRig.turn = rigSetting3.boomTurn;
-            _instance._motionAiRig.tilt = rigSetting3.boomTilt;
-            _instance._motionAiRig.boomLength = rigSetting3.boomLength;
+            _instance._motionAiRig.dollyX = rigSetting.dollyX;
+            _instance._motionAiRig.dollyZ = rigSetting.dollyZ;
+            _instance._motionAiRig.lift = rigSetting.lift;
+            _instance._motionAiRig.turn = rigSetting.boomTurn;
+            _instance._motionAiRig.tilt = rigSetting.boomTilt;
+            _instance._motionAiRig.boomLength = rigSetting.boomLength;
 
             LiveMotionAi.SetSmoothTransform(_instance._motionAiRig.headPosition, _instance._motionAiRig.headRotation);
         }
@@ -238,14 +238,14 @@ namespace VirtualStudio3.MotionAi3
         /// <summary>
         /// Same as the smooth path, but the live output jumps to the new pose.
         /// </summary>
-        public static void CutApplyRigSettingsToCamera(MotionRigSetting3 rigSetting3)
+        public static void CutApplyRigSettingsToCamera(MotionRigSetting3 rigSetting)
         {
-            _instance._motionAiRig.dollyX = rigSetting3.dollyX;
-            _instance._motionAiRig.dollyZ = rigSetting3.dollyZ;
-            _instance._motionAiRig.lift = rigSetting3.lift;
-            _instance._motionAiRig.turn = rigSetting3.boomTurn;
-            _instance._motionAiRig.tilt = rigSetting3.boomTilt;
-            _instance._motionAiRig.boomLength = rigSetting3.boomLength;
+            _instance._motionAiRig.dollyX = rigSetting.dollyX;
+            _instance._motionAiRig.dollyZ = rigSetting.dollyZ;
+            _instance._motionAiRig.lift = rigSetting.lift;
+            _instance._motionAiRig.turn = rigSetting.boomTurn;
+            _instance._motionAiRig.tilt = rigSetting.boomTilt;
+            _instance._motionAiRig.boomLength = rigSetting.boomLength;
 
             LiveMotionAi.SetCutTransform(_instance._motionAiRig.headPosition, _instance._motionAiRig.headRotation);
         }

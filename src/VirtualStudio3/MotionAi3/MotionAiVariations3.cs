@@ -34,7 +34,7 @@ namespace VirtualStudio3.MotionAi3
             float deltaLift = ComputeDelta(0.01f, 1f, viewSize, variant, 4) * strength;
 
 
-            float weightBoomLength = ComputeWeightBoomLenght(marker, part);
+            float weightBoomLength = ComputeWeightBoomLength(marker, part);
             float weightBoomTurn = ComputeWeightBoomTurn(marker, part);
             float weightBoomTilt = ComputeWeightBoomTilt(marker, part);
             float weightDollyX = ComputeWeightDollyX(marker, part);
@@ -71,30 +71,30 @@ namespace VirtualStudio3.MotionAi3
             group.end.boomLength += offset.distance * 1f;
         }
 
-        public static MotionFrame3 ShakeMotionFrame(MotionFrame3 motionFrame, int index, MotionSequencePart3 part)
+        public static MotionFrame3 ShakeMotionFrame(MotionFrame3 motionFrame, int frame, MotionSequencePart3 part)
         {
             // Normalised progress through the part, 0 at the first frame and 1 at startFrame +
             // durationFrames; a zero duration divides by zero.
-            var t = 1f / part.durationFrames * (index - part.startFrame);
+            var t = 1f / part.durationFrames * (frame - part.startFrame);
 
-            var m_values = part.markerStart.motionAiParams.motionAi;
+            var motionAi = part.markerStart.motionAiParams.motionAi;
 
 
             // Different frequencies per axis avoid a repeating diagonal path; the added constants
             // bias the sine so the shake is not centred on zero.
-            var m_sinX = Mathf.Sin(t * (m_values.speed * 63)) + 0.234f;
-            var m_sinY = Mathf.Sin(t * (m_values.speed * 78)) + 0.567f;
-            var m_sinZ = Mathf.Sin(t * (m_values.speed * 34)) + 0.890f;
+            var sinX = Mathf.Sin(t * (motionAi.speed * 63)) + 0.234f;
+            var sinY = Mathf.Sin(t * (motionAi.speed * 78)) + 0.567f;
+            var sinZ = Mathf.Sin(t * (motionAi.speed * 34)) + 0.890f;
             var shakeVector = Vector3.zero;
-            shakeVector.x = m_sinX * (m_values.stress * 0.010f);
-            shakeVector.y = m_sinY * (m_values.stress * 0.010f);
-            shakeVector.z = m_sinZ * (m_values.stress * 0.010f);
+            shakeVector.x = sinX * (motionAi.stress * 0.010f);
+            shakeVector.y = sinY * (motionAi.stress * 0.010f);
+            shakeVector.z = sinZ * (motionAi.stress * 0.010f);
 
             // Fades the shake in over the first 10% and out over the last 10%: at t = 0.05 the
             // amount is 0.5.
-            var ammount = Mathf.Min(t * 10f, (1f - t) * 10f);
-            ammount = Mathf.Clamp01(ammount);
-            shakeVector *= ammount;
+            var amount = Mathf.Min(t * 10f, (1f - t) * 10f);
+            amount = Mathf.Clamp01(amount);
+            shakeVector *= amount;
 
             var pos = motionFrame.cameraPosition;
             pos.x += shakeVector.x;
@@ -110,7 +110,7 @@ namespace VirtualStudio3.MotionAi3
         /// <summary>
         /// Weight between 0 and 1, on how strongly this animation should be affected by the change of boom length of the camera rig
         /// </summary>
-        private static float ComputeWeightBoomLenght(CompositionClip3 marker, MotionSequencePart3 part)
+        private static float ComputeWeightBoomLength(CompositionClip3 marker, MotionSequencePart3 part)
         {
             return 0.5f;
         }

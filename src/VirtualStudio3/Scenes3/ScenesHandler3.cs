@@ -36,7 +36,7 @@ namespace VirtualStudio3.Scenes3
 
         public static void SaveInitInfo(InitInfo info)
         {
-            var json = Serializer.Serialize(typeof(InitInfo), info, formating: true);
+            var json = Serializer.Serialize(typeof(InitInfo), info, formatting: true);
             System.IO.File.WriteAllText(initFile, json);
         }
 

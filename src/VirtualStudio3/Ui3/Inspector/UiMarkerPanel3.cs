@@ -32,7 +32,7 @@ namespace VirtualStudio3.Ui3.Inspector
             Join(_selectionCenterOfInterest, v => Api3.Set_MarkerClip_ViewSetting_CenterOfInterest((CenterOfInterest3)v));
             Join(_selectionViewSize, v => Api3.Set_MarkerClip_ViewSetting_ViewSize((ViewSize3)v));
             Join(_selectionViewAlignment, v => Api3.Set_MarkerClip_ViewSetting_ViewAlignment((ViewAlignment3)v));
-            Join(_selectionViewDirection, v => Api3.Set_MarkerClip_ViewSetting_SetViewDirection((ViewDirection3)v));
+            Join(_selectionViewDirection, v => Api3.Set_MarkerClip_ViewSetting_ViewDirection((ViewDirection3)v));
             Join(_inputHorizontal, Api3.Set_MarkerClip_ViewOffset_Horizontal);
             Join(_inputHeight, Api3.Set_MarkerClip_ViewOffset_Height);
             Join(_inputDistance, Api3.Set_MarkerClip_ViewOffset_Distance);
