@@ -119,8 +119,8 @@ namespace VS4
 
         private void ShowDialog(MediaType3 type, string path, int importedFileCount, int totalFileCount)
         {
-            var fileName = System.IO.Path.GetFileName(path);
-            UiBlockMessage3.Open($"Importing " + type.ToString().ToLower() + " file: \n" + fileName + "\n" + $"({importedFileCount} of {totalFileCount})");
+            var fileName = Path.GetFileName(path);
+            UiBlockMessage3.Open("Importing " + type.ToString().ToLower() + " file: \n" + fileName + "\n" + $"({importedFileCount} of {totalFileCount})");
         }
 
         /// <summary>

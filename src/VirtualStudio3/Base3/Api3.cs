@@ -137,7 +137,7 @@ namespace VirtualStudio3.Base3
         {
             // Quick save writes to the current project location. Until that is allowed, it falls
             // back to the full Save dialog so the user can choose a path.
-            if(canQuickSave == true)
+            if(canQuickSave)
             {
                 ProjectSystem3.QuickSave();
                 // Unused media players are released only after the save, so the saved project
@@ -198,7 +198,7 @@ namespace VirtualStudio3.Base3
                     currentProjectName = Path.GetFileNameWithoutExtension(singlePath);
                     UiMainMenu3.UpdateProjectName();
                     // The project still opens when media is missing. The user only gets a warning.
-                    if(hasMediaLoadErrors==true)
+                    if(hasMediaLoadErrors)
                     {
                         UiDialog3.Open("Warning: Some media files are missing.\nYour project might not behave as expected.\n" +
                             "\nCaution: Ensure that the media files used in the project are not deleted or moved to maintain project integrity. Changes to file paths may result in loss.", "Dismiss");
@@ -365,7 +365,7 @@ namespace VirtualStudio3.Base3
                     // A clip that lands in a position flagged as misplaced drops any automatically
                     // adjusted transitions and gets back the lengths the user set.
                     clip.isMisplaced = TransitionsSystem3.CheckIfClipIsMisplaced(clip);
-                    if(clip.isMisplaced == true)
+                    if(clip.isMisplaced)
                     {
                         clip.clipParams.startTransitionFrames = clip.clipParams.userStartTransitionFrames;
                         clip.clipParams.endTransitionFrames = clip.clipParams.userEndTransitionFrames;
@@ -422,7 +422,7 @@ namespace VirtualStudio3.Base3
                     clip.clipParams.duration = newDuration;
 
                     clip.isMisplaced = TransitionsSystem3.CheckIfClipIsMisplaced(clip);
-                    if(clip.isMisplaced == true)
+                    if(clip.isMisplaced)
                     {
                         clip.clipParams.startTransitionFrames = clip.clipParams.userStartTransitionFrames;
                         clip.clipParams.endTransitionFrames = clip.clipParams.userEndTransitionFrames;
@@ -462,7 +462,7 @@ namespace VirtualStudio3.Base3
                     clip.clipParams.duration = newDuration;
 
                     clip.isMisplaced = TransitionsSystem3.CheckIfClipIsMisplaced(clip);
-                    if(clip.isMisplaced == true)
+                    if(clip.isMisplaced)
                     {
                         clip.clipParams.startTransitionFrames = clip.clipParams.userStartTransitionFrames;
                         clip.clipParams.endTransitionFrames = clip.clipParams.userEndTransitionFrames;
@@ -769,7 +769,7 @@ namespace VirtualStudio3.Base3
                         {
                             // Only clips that own a media player have one to toggle. The player is
                             // looked up by the clip's uid and shown or hidden to match isActive.
-                            if(clip.hasMediaPlayer == true)
+                            if(clip.hasMediaPlayer)
                             {
                                 MediaPlayerHandler3.mediaPlayers[clip.uid].gameObject.SetActive(clip.clipParams.isActive);
                             }
@@ -899,7 +899,7 @@ namespace VirtualStudio3.Base3
         {
             // This searches the entire scene for transition clips, unsorted, and hides every
             // checkmark regardless of selection.
-            foreach(Ui3.Timeline.UiTransitionClip transition in Object.FindObjectsByType<Ui3.Timeline.UiTransitionClip>(FindObjectsSortMode.None))
+            foreach(UiTransitionClip transition in Object.FindObjectsByType<UiTransitionClip>(FindObjectsSortMode.None))
             {
                 transition._checkmark.SetActive(false);
             }

@@ -95,7 +95,7 @@ namespace VirtualStudio3.Base3
 
             // DVE listeners are not notified until project loading has finished, so calls made
             // during a load are dropped.
-            if (ProjectSystem3.loadFinished == false)
+            if (!ProjectSystem3.loadFinished)
             {
                 return;
             }

@@ -58,7 +58,7 @@ namespace VirtualStudio3.Composition3
 
         /// <summary>
         /// hasMediaPlayer is only stored on the clip. No player is created here, and index is not
-        /// used in the shown body.
+        /// used.
         /// </summary>
         private void AddTestClip(CompositionClipType3 clipType, string clipName, int startFrame, int duration, bool addTestMediaPlayer = false, int index = 0)
         {

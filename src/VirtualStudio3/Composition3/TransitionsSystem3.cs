@@ -73,14 +73,13 @@ namespace VirtualStudio3.Composition3
                 if (i < clipList.Count - 1 && clipList[i].clipParams.endFrame > clipList[i + 1].clipParams.startFrame)
                 {
                     // create transition
-                    DveTransitionType3 type = DveTransitionType3.Cross;
                     // Only neighbouring clips in start order are paired. A crossfade spans from
                     // the next clip's start to this clip's end, so an end of 250 and a next start
                     // of 200 give frames 200 to 249 and a length of 50. This overwrites both
                     // clips' transition lengths instead of using the user-set ones.
                     DveTransition3 newTransition = new DveTransition3
                     {
-                        type = type,
+                        type = DveTransitionType3.Cross,
                         startFrame = clipList[i + 1].clipParams.startFrame,
                         endFrame = clipList[i].clipParams.endFrame,
                         backgroundClip = clipList[i],

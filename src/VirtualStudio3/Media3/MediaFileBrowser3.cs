@@ -12,9 +12,6 @@ namespace VirtualStudio3.Media3
     /// </summary>
     public class MediaFileBrowser3 : MonoBehaviour
     {
-        private const string _lastImportImageKey = "_lastImportDirectory";
-        private const string _lastImportVideoKey = "_lastImportVideo";
-
         /// <summary>
         /// Only one request can be pending; a second call replaces the first callback.
         /// </summary>

@@ -156,7 +156,7 @@ namespace VirtualStudio3.Project3
 
         public static void DownloadProjectBundle(ProjectBundleInfo3 bundleInfo, UnityAction<string, ProjectBundleInfo3> onFinish, UnityAction<float> onProgress, UnityAction<string> onError)
         {
-            Debug.Log($"DownloadProjectBundle -> CheckUrlReachability: " + bundleInfo.bundleUrl);
+            Debug.Log("DownloadProjectBundle -> CheckUrlReachability: " + bundleInfo.bundleUrl);
             
             Helpers3.CheckUrlReachability(bundleInfo.bundleUrl,
                 () =>
@@ -195,7 +195,7 @@ namespace VirtualStudio3.Project3
                 // Each download gets a new uid as its file name, so downloading the same bundle
                 // twice never overwrites the first file.
                 var path = Path.Combine(_tmpDownloadPath, Helpers3.CreateUid());
-                System.IO.File.WriteAllBytes(path, bytes);
+                File.WriteAllBytes(path, bytes);
                 
                 onFinish(path, bundleInfo);
             }

@@ -37,7 +37,7 @@ namespace VirtualStudio3.Scenes3
         public static void SaveInitInfo(InitInfo info)
         {
             var json = Serializer.Serialize(typeof(InitInfo), info, formatting: true);
-            System.IO.File.WriteAllText(initFile, json);
+            File.WriteAllText(initFile, json);
         }
 
         public static void LoadEditor(InitInfo initInfo)
