@@ -1,7 +1,5 @@
 using MediaPipe.Selfie;
 using UnityEngine;
-using UnityEngine.Events;
-using UnityEngine.UI;
 
 namespace HumanSegmentation
 {

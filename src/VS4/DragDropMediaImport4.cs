@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
-using System;
 using UnityEngine.Events;
 using UniversalDragDrop;
 using VirtualStudio3.Composition3;

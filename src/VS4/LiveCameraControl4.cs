@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using System.Collections.Generic;
 using VirtualStudio3.Base3;
 using UnityEngine.Events;
 using VirtualStudio3.MotionAi3;

@@ -1,5 +1,4 @@
 using System.Collections;
-using System.Collections.Generic;
 using UnityEngine;
 using VirtualStudio3.Actor3;
 using VirtualStudio3.Base3;

@@ -3,7 +3,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using VirtualStudio3.Base3;
-using VirtualStudio3.Composition3;
 using VirtualStudio3.Media3;
 using VirtualStudio3.Project3;
 using VS4.Osc;

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 namespace VS4 {
     /// <summary>
     /// None is 0, so default(VideoInputType) is None.

@@ -1,5 +1,4 @@
 using System.Collections;
-using System.Collections.Generic;
 using Klak.Ndi;
 using VirtualStudio3.Actor3;
 using VirtualStudio3.Project3;

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 namespace VS4.VideoIn {
     /// <summary>
     /// None is 0, so an unset target reads as None.

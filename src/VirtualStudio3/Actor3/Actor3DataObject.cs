@@ -1,7 +1,3 @@
-using UnityEngine;
-using VS4;
-using VS4.VideoIn;
-
 namespace VirtualStudio3.Actor3 {
     /// <summary>
     /// An unset field is 0, which is Left here, and likewise OneUpperBody, GreenScreen and Color

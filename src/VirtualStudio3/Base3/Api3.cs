@@ -2,7 +2,6 @@ namespace VirtualStudio3.Base3
 {
     using System.Collections;
     using System.IO;
-    using System.Linq;
     using UnityEngine;
     using Crosstales.Common.Util;
     using Crosstales.FB;

@@ -4,15 +4,12 @@ using VirtualStudio3.Debugging;
 using VirtualStudio3.MotionAi3;
 using VirtualStudio3.Project3;
 using VirtualStudio3.Timing3;
-using VirtualStudio3.Ui3.Inspector;
 using VirtualStudio3.Ui3.Timeline;
 using UnityEngine.Events;
 using VirtualStudio3.Audio3;
 using VirtualStudio3.Media3;
 using VirtualStudio3.Overlays3;
-using VirtualStudio3.Ui3.MainMenu;
 using VirtualStudio3.Ui3.Overlays;
-using VirtualStudio3.Scenes3;
 using VS4;
 
 namespace VirtualStudio3.Base3

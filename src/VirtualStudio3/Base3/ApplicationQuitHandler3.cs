@@ -1,8 +1,5 @@
 using UnityEngine;
-using UnityEngine.SceneManagement;
-using VirtualStudio3.Project3;
 using VirtualStudio3.Scenes3;
-using VirtualStudio3.Ui3.Timeline;
 
 namespace VirtualStudio3.Base3
 {

@@ -1,6 +1,4 @@
 using UnityEngine;
-using UnityEngine.SceneManagement;
-using VirtualStudio3.Project3;
 
 namespace VirtualStudio3.Base3
 {

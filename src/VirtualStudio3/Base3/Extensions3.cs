@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using VirtualStudio3.Composition3;
-using VirtualStudio3.MotionAi3;
 
 namespace VirtualStudio3.Base3
 {

@@ -1,9 +1,6 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
 using TMPro;
-using UnityEngine.SceneManagement;
-using VirtualStudio3.Project3;
-using VirtualStudio3.Timing3;
 
 namespace VirtualStudio3.Base3
 {

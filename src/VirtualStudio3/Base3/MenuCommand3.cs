@@ -1,5 +1,3 @@
-using UnityEngine;
-
 namespace VirtualStudio3.Base3
 {
     /// <summary>

@@ -1,15 +1,10 @@
 using UnityEngine;
 using VirtualStudio3.Audio3;
-using VirtualStudio3.Composition3;
 using VirtualStudio3.Media3;
 using VirtualStudio3.Project3;
 using VirtualStudio3.Scenes3;
 using VirtualStudio3.Ui3.Inspector;
-using VirtualStudio3.Ui3.MainMenu;
 using VirtualStudio3.Ui3.Overlays;
-using VirtualStudio3.Ui3.Project;
-using VirtualStudio3.Ui3.Timeline;
-using VS4;
 
 namespace VirtualStudio3.Base3
 {

@@ -1,8 +1,5 @@
-using System;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using VirtualStudio3.Scenes3;
-using SceneManager = UnityEngine.SceneManagement.SceneManager;
 using TMPro;
 
 namespace VirtualStudio3.Base3

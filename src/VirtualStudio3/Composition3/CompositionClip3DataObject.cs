@@ -1,7 +1,3 @@
-using UnityEngine;
-using UnityEngine.UI;
-using VirtualStudio3.Dve3;
-
 namespace VirtualStudio3.Composition3
 {
     /// <summary>

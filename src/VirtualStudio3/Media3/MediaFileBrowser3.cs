@@ -1,4 +1,3 @@
-using Crosstales.Common.Util;
 using Crosstales.FB;
 using UnityEngine;
 using UnityEngine.Events;

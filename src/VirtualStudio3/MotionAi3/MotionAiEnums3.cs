@@ -1,5 +1,3 @@
-using UnityEngine;
-
 namespace VirtualStudio3.MotionAi3 {
     public enum ViewSize3 {
         WideAngleView,

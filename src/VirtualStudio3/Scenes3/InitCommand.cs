@@ -1,6 +1,3 @@
-using UnityEngine;
-using VirtualStudio3.Base3;
-
 namespace VirtualStudio3.Scenes3 {
     /// <summary>
     /// None is last (6); a zero default means NewProject, not None.

@@ -1,7 +1,6 @@
 using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using VirtualStudio3.Base3;
 using VirtualStudio3.Project3;
 
 namespace VirtualStudio3.Scenes3

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 namespace VirtualStudio3.Studio3 {
     /// <summary>
     /// Center is 0 and the default; the other groups are 1 to 4.

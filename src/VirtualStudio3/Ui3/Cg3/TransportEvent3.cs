@@ -1,6 +1,3 @@
-using UnityEngine;
-using UnityEngine.UI;
-
 namespace VirtualStudio3.Ui3.Cg3 {
     /// <summary>
     /// Play is 0, so a default event reads as Play.

@@ -1,6 +1,3 @@
-using UnityEngine;
-using UnityEngine.UI;
-
 namespace VirtualStudio3.Ui3.Inspector {
     /// <summary>
     /// None is 0; BlockMultiEdit is 1 up to ProjectSettings 12.

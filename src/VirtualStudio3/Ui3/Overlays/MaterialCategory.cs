@@ -1,5 +1,3 @@
-using UnityEngine;
-
 namespace VirtualStudio3.Ui3.Overlays {
     
     /// <summary>
