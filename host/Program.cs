@@ -82,17 +82,17 @@ public static class HostProgram
     /// </summary>
     public static bool Execute(string line)
     {
-        string[] w = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
-        if (w.Length == 0)
+        string[] words = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0)
             return true;
-        string rest = w.Length > 1 ? line.Trim().Substring(w[0].Length).Trim() : "";
+        string rest = words.Length > 1 ? line.Trim().Substring(words[0].Length).Trim() : "";
         // As in the engine, an exception in a handler the command runs is logged and the program goes on.
         try
         {
-            switch (w[0])
+            switch (words[0])
             {
                 case "frames":
-                    if (w.Length < 2 || !int.TryParse(w[1], out int n))
+                    if (words.Length < 2 || !int.TryParse(words[1], out int n))
                         Console.WriteLine("frames needs a number");
                     else
                         Frames(n);
@@ -113,20 +113,20 @@ public static class HostProgram
                     Click(rest);
                     break;
                 case "type":
-                    Type(w.Length > 1 ? w[1] : "", w.Length > 2 ? rest.Substring(w[1].Length).Trim() : "");
+                    Type(words.Length > 1 ? words[1] : "", words.Length > 2 ? rest.Substring(words[1].Length).Trim() : "");
                     break;
                 case "enter":
                 case "exit":
-                    Pointer(rest, w[0] == "enter");
+                    Pointer(rest, words[0] == "enter");
                     break;
                 case "drag":
-                    if (w.Length < 4 || !float.TryParse(w[^2], out float x) || !float.TryParse(w[^1], out float y))
+                    if (words.Length < 4 || !float.TryParse(words[^2], out float x) || !float.TryParse(words[^1], out float y))
                         Console.WriteLine("drag needs NAME X Y");
                     else
-                        Drag(string.Join(" ", w.Skip(1).Take(w.Length - 3)), new Vector2(x, y));
+                        Drag(string.Join(" ", words.Skip(1).Take(words.Length - 3)), new Vector2(x, y));
                     break;
                 case "drop":
-                    DragDrop.Drop(w.Skip(1).Select(Path.GetFullPath).ToArray());
+                    DragDrop.Drop(words.Skip(1).Select(Path.GetFullPath).ToArray());
                     break;
                 case "answer":
                     if (!FileBrowser.Instance.IsOpen)
@@ -143,7 +143,7 @@ public static class HostProgram
                     Console.WriteLine("Quit cancelled in scene " + SceneManager.GetActiveScene().name);
                     break;
                 default:
-                    Console.WriteLine("Unknown command: " + w[0]);
+                    Console.WriteLine("Unknown command: " + words[0]);
                     return true;
             }
         }

@@ -15,8 +15,8 @@ namespace UnityEngine
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
-            Type tt = components.FirstOrDefault(t => typeof(Transform).IsAssignableFrom(t)) ?? typeof(Transform);
-            _transform = (Transform)Activator.CreateInstance(tt, true);
+            Type transformType = components.FirstOrDefault(t => typeof(Transform).IsAssignableFrom(t)) ?? typeof(Transform);
+            _transform = (Transform)Activator.CreateInstance(transformType, true);
             _transform.Attach(this);
             EngineHost.Register(this);
             foreach (Type t in components)

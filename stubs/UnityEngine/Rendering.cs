@@ -300,14 +300,14 @@ namespace UnityEngine
 
         private static Dictionary<string, string> Sources()
         {
-            var list = new Dictionary<string, string>();
+            var sources = new Dictionary<string, string>();
             string env = Environment.GetEnvironmentVariable("UNITY_WEBCAMS");
             foreach (string entry in (string.IsNullOrEmpty(env) ? "Stand-in Camera" : env).Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries))
             {
                 int eq = entry.IndexOf('=');
-                list[eq < 0 ? entry : entry.Substring(0, eq)] = eq < 0 ? null : entry.Substring(eq + 1);
+                sources[eq < 0 ? entry : entry.Substring(0, eq)] = eq < 0 ? null : entry.Substring(eq + 1);
             }
-            return list;
+            return sources;
         }
 
         public void Play()

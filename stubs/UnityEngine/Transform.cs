@@ -10,9 +10,9 @@ namespace UnityEngine
     {
         internal Transform _parent;
         internal List<Transform> _children = new List<Transform>();
-        private Vector3 _lp;
-        private Quaternion _lr = Quaternion.identity;
-        private Vector3 _ls = Vector3.one;
+        private Vector3 _localPosition;
+        private Quaternion _localRotation = Quaternion.identity;
+        private Vector3 _localScale = Vector3.one;
 
         internal IEnumerable<Transform> Children => _children;
         internal override void ResetForClone()
@@ -21,22 +21,22 @@ namespace UnityEngine
             _children = new List<Transform>();
         }
 
-        public Vector3 localPosition { get => _lp; set => _lp = value; }
-        public Quaternion localRotation { get => _lr; set => _lr = value.normalized; }
-        public Vector3 localScale { get => _ls; set => _ls = value; }
-        public Vector3 localEulerAngles { get => _lr.eulerAngles; set => _lr = Quaternion.Euler(value); }
+        public Vector3 localPosition { get => _localPosition; set => _localPosition = value; }
+        public Quaternion localRotation { get => _localRotation; set => _localRotation = value.normalized; }
+        public Vector3 localScale { get => _localScale; set => _localScale = value; }
+        public Vector3 localEulerAngles { get => _localRotation.eulerAngles; set => _localRotation = Quaternion.Euler(value); }
         public Vector3 position
         {
-            get => _parent == null ? _lp : _parent.TransformPoint(_lp);
-            set => _lp = _parent == null ? value : _parent.InverseTransformPoint(value);
+            get => _parent == null ? _localPosition : _parent.TransformPoint(_localPosition);
+            set => _localPosition = _parent == null ? value : _parent.InverseTransformPoint(value);
         }
         public Quaternion rotation
         {
-            get => _parent == null ? _lr : _parent.rotation * _lr;
-            set => _lr = (_parent == null ? value : Quaternion.Inverse(_parent.rotation) * value).normalized;
+            get => _parent == null ? _localRotation : _parent.rotation * _localRotation;
+            set => _localRotation = (_parent == null ? value : Quaternion.Inverse(_parent.rotation) * value).normalized;
         }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-        public Vector3 lossyScale => _parent == null ? _ls : Vector3.Scale(_parent.lossyScale, _ls);
+        public Vector3 lossyScale => _parent == null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale);
 
         public Transform parent { get => _parent; set => SetParent(value, true); }
         public Transform root => _parent == null ? this : _parent.root;
@@ -71,7 +71,7 @@ namespace UnityEngine
             {
                 rotation = rot;
                 position = pos;
-                _ls = _parent == null ? scale : Vector3.Divide(scale, _parent.lossyScale);
+                _localScale = _parent == null ? scale : Vector3.Divide(scale, _parent.lossyScale);
             }
             if (was != gameObject.activeInHierarchy) gameObject.OnActiveChanged(!was);
         }
@@ -85,13 +85,13 @@ namespace UnityEngine
 
         public Vector3 TransformPoint(Vector3 p)
         {
-            Vector3 w = _lp + _lr * Vector3.Scale(_ls, p);
+            Vector3 w = _localPosition + _localRotation * Vector3.Scale(_localScale, p);
             return _parent == null ? w : _parent.TransformPoint(w);
         }
         public Vector3 InverseTransformPoint(Vector3 p)
         {
             if (_parent != null) p = _parent.InverseTransformPoint(p);
-            return Vector3.Divide(Quaternion.Inverse(_lr) * (p - _lp), _ls);
+            return Vector3.Divide(Quaternion.Inverse(_localRotation) * (p - _localPosition), _localScale);
         }
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
 
