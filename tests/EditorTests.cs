@@ -19,7 +19,7 @@ using VS4.VideoIn;
 using Xunit;
 using static VirtualStudio3.Composition3.CompositionClipType3;
 
-/// <summary>The editor: J22-J26, J28, J30, J33, J34, J42.</summary>
+/// <summary>The editor: new clips, dragging, transitions, inspector panels, playback and keys, media pool, lighting, sample clips.</summary>
 public class EditorTests
 {
     private static List<CompositionClip3> Clips(CompositionClipType3 type) => ProjectSystem3.currentProject.clips[type];

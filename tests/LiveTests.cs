@@ -21,7 +21,7 @@ using Xunit;
 using static Sandbox;
 using VideoInputType = VS4.VideoIn.VideoInputType;
 
-/// <summary>Live mode and its public calls: J8, J11-J14, J18-J21 (J41 with the actor input's AI cut-out), J40 (also its editor half).</summary>
+/// <summary>Live mode and its public calls: views, speed and hold, settings panels, video inputs (with the actor input's AI cut-out), video out, the deck, motion AI (also its editor half).</summary>
 public class LiveTests
 {
     // By hand: the target quad's centre, moved back until its height fills 60°.
@@ -29,7 +29,7 @@ public class LiveTests
     private static readonly Vector3 _actor1Medium = new Vector3(-1, 1.3f, -1.2f / (2 * Mathf.Tan(Mathf.PI / 6)));
 
     private static CompositionClip3 View(int i) => ProjectSystem3.currentProject.liveSetting.viewSettingsClips[i];
-    private static void Frame(int i, CenterOfInterest3 centre) =>
+    private static void FrameView(int i, CenterOfInterest3 centre) =>
         View(i).motionAiParams.viewSetting = new ViewSetting3 { centerOfInterest = centre, viewSize = ViewSize3.MediumView };
 
     private static Vector3 Pos(string camera) => Sandbox.Find<Camera>(camera).transform.position;
@@ -86,10 +86,10 @@ public class LiveTests
     {
         using var s = new Sandbox();
         s.StartLive();
-        Frame(1, CenterOfInterest3.Actor1);
+        FrameView(1, CenterOfInterest3.Actor1);
         View(1).motionAiParams.viewSetting.viewDirection = ViewDirection3.FarLeft;
-        Frame(2, CenterOfInterest3.Actor1);
-        Frame(4, CenterOfInterest3.Actor2);
+        FrameView(2, CenterOfInterest3.Actor1);
+        FrameView(4, CenterOfInterest3.Actor2);
         s.Run("key Alpha3", "frames 5");
         Near(_studioLarge, Pos("MainCamera"), 0.001f);
         Assert.Equal((Color.yellow, 0), (Checkmark("ButtonCam3").color, LiveCameraControl4.cameraIndex));
@@ -114,7 +114,7 @@ public class LiveTests
     {
         using var s = new Sandbox();
         s.StartLive();
-        Frame(1, CenterOfInterest3.Actor1);
+        FrameView(1, CenterOfInterest3.Actor1);
         var rig = Sandbox.Find<MotionAiRig3>("MotionAiRig");
         s.Run("key E", "key Alpha2", "frames 75");
         Assert.True(Checkmark("ButtonSpeedFast").enabled);
@@ -298,7 +298,7 @@ public class LiveTests
         using var s = new Sandbox();
         using var deck = new DeckDevice();
         s.StartLive();
-        Frame(2, CenterOfInterest3.Actor1);
+        FrameView(2, CenterOfInterest3.Actor1);
         deck.Press("/press/viewpoint", 2);
         s.Until(() => LiveCameraControl4.cameraIndex == 2);
         s.Run("frames 200");
@@ -367,8 +367,8 @@ public class LiveTests
 
         var frame = new MotionFrame3 { cameraPosition = new Vector3(1, 2, 3) };
         // Faded in and out over a tenth of the part each.
-        foreach (int end in new[] { 100, 150 })
-            Assert.Equal(frame.cameraPosition, MotionAiVariations3.ShakeMotionFrame(frame, end, part).cameraPosition);
+        foreach (int edge in new[] { 100, 150 })
+            Assert.Equal(frame.cameraPosition, MotionAiVariations3.ShakeMotionFrame(frame, edge, part).cameraPosition);
         Assert.Equal(1 + (Mathf.Sin(0.04f * 63) + 0.234f) * 0.008f, MotionAiVariations3.ShakeMotionFrame(frame, 102, part).cameraPosition.x, 5);
         var expected = new Vector3(Mathf.Sin(0.5f * 63) + 0.234f, Mathf.Sin(0.5f * 78) + 0.567f, Mathf.Sin(0.5f * 34) + 0.890f) * 0.02f;
         Near(frame.cameraPosition + expected, MotionAiVariations3.ShakeMotionFrame(frame, 125, part).cameraPosition, 0.0001f);

@@ -251,10 +251,10 @@ public class LoginTests
         Assert.Equal(3737, Helpers3.ParseTime(2, 29, 12, 25));
         using var s = new Sandbox();
         string desktop = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
-        Assert.Equal(desktop, Helpers3.ReadDirectoryFromPrefs("t1_none"));
-        Helpers3.SaveDirectoryToPrefs("t1_dir", Path.Combine(s.project, "a.vs1"));
-        Assert.Equal(s.project, Helpers3.ReadDirectoryFromPrefs("t1_dir"));
+        Assert.Equal(desktop, Helpers3.ReadDirectoryFromPrefs("test_none"));
+        Helpers3.SaveDirectoryToPrefs("test_dir", Path.Combine(s.project, "a.vs1"));
+        Assert.Equal(s.project, Helpers3.ReadDirectoryFromPrefs("test_dir"));
         Directory.Delete(s.project);
-        Assert.Equal(desktop, Helpers3.ReadDirectoryFromPrefs("t1_dir"));
+        Assert.Equal(desktop, Helpers3.ReadDirectoryFromPrefs("test_dir"));
     }
 }

@@ -13,7 +13,7 @@ using VS4;
 using Xunit;
 using static Sandbox;
 
-/// <summary>J15 import media, J16 image list rows, J17 live media buttons and display.</summary>
+/// <summary>Importing media, image list rows, live media buttons and the display.</summary>
 public class MediaTests
 {
     private static readonly Color32 Red = new Color32(255, 0, 0, 255);
@@ -193,7 +193,7 @@ public class MediaTests
         s.Run("click MediaButton5");
         Assert.Equal(8, Display().GetTexture("_MainTex").width);
         // Listeners of the first scene's image list are gone with it: a drop imports once.
-        s.Run("drop " + s.Png("green.png", 4, 4, Red), "frames 10");
+        s.Run("drop " + s.Png("second.png", 4, 4, Red), "frames 10");
         Assert.Equal(2, Rows().Count);
         Assert.Equal(2, MediaFileHandler3.GetMediaItems().Count);
         s.AssertNoException();

@@ -15,7 +15,7 @@ using VirtualStudio3.Timing3;
 using Xunit;
 using static Sandbox;
 
-/// <summary>Main menu, shortcuts, exports, project info, help (J27, J31, J32, J35, J36, J37).</summary>
+/// <summary>Main menu, shortcuts, exports, project info, help.</summary>
 public class MenuTests
 {
     private static List<CompositionClip3> Markers => ProjectSystem3.currentProject.clips[CompositionClipType3.Marker];
@@ -99,7 +99,7 @@ public class MenuTests
         using var s = new Sandbox();
         s.Start("editor");
 
-        // Import Image is tried with the editor's media pool.
+        // Import Video copies the file into the project's Media folder.
         s.Run("click MenuMedia", "click Menu_Import_Video", "answer " + s.Mp4("clip.mp4", 2));
         Assert.Equal(MediaType3.Video, Assert.Single(MediaFileHandler3.GetMediaItems()).type);
         Assert.True(File.Exists(Path.Combine(s.project, "Media", "clip.mp4")));

@@ -15,7 +15,7 @@ using Xunit;
 using static Sandbox;
 
 /// <summary>
-/// J7 open a project, J9 save/load/autosave, J10 quit, J29 undo/redo, and the rules they rest on.
+/// Opening a project, save/load/autosave, quit, undo/redo, and the rules they rest on.
 /// </summary>
 public class ProjectTests
 {
@@ -112,7 +112,7 @@ public class ProjectTests
         ProjectSystem3.currentProject.liveSetting.actorLiveInputName = "Studio Cam";
         string file = Path.Combine(s.root, "Show.vs1"), name = Api3.currentProjectName;
 
-        // Mistake: a cancelled dialog writes nothing and keeps the name.
+        // A cancelled dialog writes nothing and keeps the name.
         Api3.SaveProject();
         s.Run("answer");
         Assert.Empty(Directory.GetFiles(s.root, "*.vs1"));
@@ -233,7 +233,7 @@ public class ProjectTests
     {
         using var s = new Sandbox();
         s.Start("editor");
-        // Mistake: nothing to undo leaves the project as loaded.
+        // With nothing to undo the project stays as loaded.
         s.Run("click MenuEdit", "click Menu_Edit_Undo");
         Assert.Empty(Markers());
 

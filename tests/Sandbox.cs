@@ -74,7 +74,7 @@ public sealed class Sandbox : IDisposable
     public string Volumes()
     {
         Directory.CreateDirectory("/Volumes");
-        return _volumes = Directory.CreateDirectory("/Volumes/vs-t1-" + Guid.NewGuid().ToString("N").Substring(0, 8)).FullName;
+        return _volumes = Directory.CreateDirectory("/Volumes/vs-test-" + Guid.NewGuid().ToString("N").Substring(0, 8)).FullName;
     }
 
     public static bool Active(string name) => EngineHost.Objects.Any(g => g.name == name && g.activeInHierarchy);
