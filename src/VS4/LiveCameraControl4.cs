@@ -127,19 +127,19 @@ namespace VS4
             // Hold is set only after the sweep starts, so SetCamera leaves hold and runs a move
             // for the start view even when it is view 0.
             _hold = true;
-            for (int i = 0; i < 8; i++)
+            for (int i = 0; i < _checkmarks.Length; i++)
             {
                 SetCheckmarkActive(i);
                 yield return wait;
             }
 
-            for (int i = 0; i < 8; i++)
+            for (int i = 0; i < _checkmarks.Length; i++)
             {
                 SetCheckmarkWait(i);
                 yield return wait;
             }
 
-            for (int i = 0; i < 8; i++)
+            for (int i = 0; i < _checkmarks.Length; i++)
             {
                 SetCheckmarkNormal(i);
                 yield return wait;
